@@ -1,0 +1,61 @@
+using UndoRedo;
+using UnityEngine;
+
+using LE_LevelEditor.SaveProcessor;
+using LE_LevelEditor.Managers;
+using LE_LevelEditor.Ui;
+using LE_LevelEditor.Core;
+
+
+namespace LE_LevelEditor.Commands
+{
+    /// <summary>
+    /// Sets a placed object's editor name. Rollback only calls the base, so undo keeps the new
+    /// editor name.
+    /// </summary>
+    public class LE_CmdChangeEdName : LE_CmdBase
+    {
+        #region Properties
+        private LE_CmdObjectLink m_object = new LE_CmdObjectLink();
+        private string m_name;
+        #endregion Properties
+
+        #region Constructor(s)/Destructor(s)
+        public LE_CmdChangeEdName(LE_Object p_object, string p_name)
+            : base()
+        {
+            m_object.Obj = p_object;
+            m_name = p_name;
+        }
+        #endregion
+        /// <summary>
+        /// Fixed figure, reported whatever the name's length.
+        /// </summary>
+        public override long GetStoredBytes()
+        {
+            return 1000000;
+        }
+        public override bool Execute()
+        {
+            // Apply runs only if base.Execute succeeds. A null linked object logs an error and
+            // fails the command.
+            return base.Execute() && Apply(m_name);
+        }
+
+        public override bool Rollback()
+        {
+            return base.Rollback();
+        }
+
+        private bool Apply(string p_name)
+        {
+            if(m_object.Obj == null)
+            {
+                Debug.LogError("LE_CmdChangeEdName: Execute: could not execute, m_object is null!");
+                return false;
+            }
+            m_object.Obj.EditorNameProperty = p_name;
+            return true;
+        }
+    }
+}

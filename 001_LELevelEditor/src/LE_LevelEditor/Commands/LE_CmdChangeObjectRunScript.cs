@@ -1,0 +1,59 @@
+using UndoRedo;
+using UnityEngine;
+
+using LE_LevelEditor.SaveProcessor;
+using LE_LevelEditor.Managers;
+using LE_LevelEditor.Ui;
+using LE_LevelEditor.Core;
+
+
+namespace LE_LevelEditor.Commands
+{
+    /// <summary>
+    /// Sets a placed object's script auto-run flag. This is the only command here whose undo writes
+    /// to the object.
+    /// </summary>
+    public class LE_CmdChangeObjectRunScript : LE_CmdBase
+    {
+        #region Properties
+        private LE_CmdObjectLink m_object = new LE_CmdObjectLink();
+        private bool m_runscript;
+        #endregion Properties
+
+        #region Constructor(s)/Destructor(s)
+        public LE_CmdChangeObjectRunScript(LE_Object p_object, bool p_runscript)
+            : base()
+        {
+            m_object.Obj = p_object;
+            m_runscript = p_runscript;
+        }
+        #endregion
+        public override long GetStoredBytes()
+        {
+            return 24;
+        }
+        public override bool Execute()
+        {
+            return base.Execute() && Apply(m_runscript);
+        }
+
+        public override bool Rollback()
+        {
+            // No earlier value is kept, so undo writes the negation of the executed flag.
+            // Executing with true and then undoing sets false. This runs only if base.Rollback
+            // succeeds.
+            return base.Rollback() && Apply(!m_runscript);
+        }
+
+        private bool Apply(bool p_runscriptstart)
+        {
+            if(m_object.Obj == null)
+            {
+                Debug.LogError("LE_CmdChangeObjectRunScript: Execute: could not execute, m_object is null!");
+                return false;
+            }
+            m_object.Obj.RunScriptProperty = p_runscriptstart;
+            return true;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+namespace evteRio {
+public class IgnoreUVPaint:MonoBehaviour {}
+}
