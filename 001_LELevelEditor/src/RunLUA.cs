@@ -1069,7 +1069,7 @@ public class RunLUA : MonoBehaviour {
             {
                 /*clear old results before writing new*/
                 resultInt = 0;
-                result = 0;
+                this.result = 0;
                 resultText = "";
                 resultBool = false;
                 resultVec2 = new Vector2(0, 0);

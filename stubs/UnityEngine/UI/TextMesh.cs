@@ -1,0 +1,79 @@
+// Stand-in for Unity's Font, TextMesh, Sprite and the text enums: they keep their values; nothing is rendered.
+using System;
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAlignment { Left, Center, Right }
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+    public class Font : Object
+    {
+        public Material material;
+        public string[] fontNames = new string[0];
+        public int fontSize;
+        public bool dynamic = true;
+
+        public Font() { }
+        public Font(string name) { this.name = name; }
+    }
+
+    [RequireComponent(typeof(MeshRenderer))]
+    public class TextMesh : Component
+    {
+        private string m_Text = "";
+        private Font m_Font;
+        public Color color = Color.white;
+        public int fontSize;
+        public FontStyle fontStyle = FontStyle.Normal;
+        public float characterSize = 1f;
+        public float lineSpacing = 1f;
+        public float offsetZ;
+        public float tabSize = 4f;
+        public bool richText = true;
+        public TextAnchor anchor = TextAnchor.UpperLeft;
+        public TextAlignment alignment = TextAlignment.Left;
+
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+
+        // A text mesh starts with a built-in dynamic font and its own material, so font.material is usable.
+        public Font font
+        {
+            get
+            {
+                if (m_Font == null) m_Font = new Font("Arial") { material = new Material(Shader.Find("GUI/Text Shader")) };
+                return m_Font;
+            }
+            set { m_Font = value; }
+        }
+    }
+
+    public class Sprite : Object
+    {
+        private Sprite() { }
+
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Rect textureRect { get { return rect; } }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; }
+
+        // pivot is given normalized (0..1 of the rect) and kept in pixels, as Unity reports it.
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        {
+            if (texture == null) throw new ArgumentNullException(nameof(texture));
+            if (rect.x < 0 || rect.y < 0 || rect.x + rect.width > texture.width || rect.y + rect.height > texture.height)
+            {
+                Debug.LogError("Could not create a sprite: the rectangle is outside the texture.");
+                return null;
+            }
+            return new Sprite
+            {
+                texture = texture,
+                rect = rect,
+                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
+                pixelsPerUnit = pixelsPerUnit,
+            };
+        }
+    }
+}
