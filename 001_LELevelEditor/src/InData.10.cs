@@ -16,7 +16,7 @@ partial class InData
     /// <summary>
     /// Draw a quad using shapes, 4 positions and 4 colors which define the 4 points of a 3D shape
     /// </summary>
-    public void shapesQuad(string positionA, string positionB, string positionC, string positionD, string colorA = "1f,1f,1f,1f", string colorB = "", string colorC = "", string colorD = "")
+    public void shapesQuad(string positionA, string positionB, string positionC, string positionD, string colorA = "1,1,1,1", string colorB = "", string colorC = "", string colorD = "")
     {
         // Each corner defaults to the origin when its string has fewer than three comma-separated
         // parts; extra parts are ignored.

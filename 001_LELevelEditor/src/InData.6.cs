@@ -647,10 +647,9 @@ public void setLightCookie(string texture, int index = -1)
 
 		foreach (GameObject entry in myScript.collideObjects)
 		{
-			// The separator is appended after each name, so the first name has no comma and each
-			// later name ends with one: "a" then "b" gives "ab,". listTriggers builds its string
+			// Names are joined by commas: "a" then "b" gives "a,b". listTriggers builds its string
 			// the same way.
-			names += entry.name+sep;
+			names += sep+entry.name;
 			sep = ",";
 		}
 
@@ -665,7 +664,7 @@ public void setLightCookie(string texture, int index = -1)
 
 		foreach (GameObject entry in myScript.triggerObjects)
 		{
-			names += entry.name+sep;
+			names += sep+entry.name;
 			sep = ",";
 		}
 

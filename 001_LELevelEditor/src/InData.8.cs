@@ -1028,7 +1028,7 @@ partial class InData
         if (myScript != null && myScript.m_Line != null)
         {
             myScript.m_LinePoints.Clear();
-            myScript.m_Line.SetPositions(myScript.m_LinePoints.ToArray());
+            UpdateLine();
         }
         if (myScript != null && myScript.m_Line == null)
         {

@@ -1105,7 +1105,7 @@ partial class InData
     /// Corners B and C take colour A unless their own string has a comma. A corner whose position
     /// string has fewer than three fields falls back to the origin.
     /// </summary>
-    public void shapesTriangle(string positionA, string positionB, string positionC, string colorA = "1f,1f,1f,1f", string colorB="", string colorC="")
+    public void shapesTriangle(string positionA, string positionB, string positionC, string colorA = "1,1,1,1", string colorB="", string colorC="")
     {
         Vector3 newPosA = new Vector3(0, 0, 0);
         Vector3 newPosB = new Vector3(0, 0, 0);
@@ -1138,8 +1138,6 @@ partial class InData
             float.TryParse(data3[2], out newPosC.z);
         }
 
-        // The default "1f,1f,1f,1f" does not parse, because of the "f" suffix, so each field stays
-        // at its starting value of 1 and the result is still opaque white.
         string[] data4 = colorA.Split(',');
         if (data4.Length > 3)
         {

@@ -251,7 +251,7 @@ internal partial class InData
                         storedIndexes.Add(indx);
                     }
 
-                    loadFromScript();
+                    saveToScript();
 
                     // Timers are recreated and not shared, so both objects keep separate
                     // countdowns after the copy.
@@ -485,7 +485,7 @@ internal partial class InData
                 for (int index = 0; index < storedObjs.Count; index++)
                 {
                     GameObject obj = storedObjs[index];
-                    if (obj.GetComponent<ObjUID>().myUID == UID)
+                    if (obj.GetComponent<ObjUID>() != null && obj.GetComponent<ObjUID>().myUID == UID)
                     {
                         // With onlyActive set, a match is accepted only if it and all of its
                         // parents are active.
@@ -851,7 +851,7 @@ internal partial class InData
         {
             if (myScript != null)
             {
-                myScript.gameObject.SetActive(false);
+                myScript.gameObject.SetActive(_tf);
             }
         }
         else

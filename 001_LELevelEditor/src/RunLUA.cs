@@ -484,9 +484,9 @@ public class RunLUA : MonoBehaviour {
     /// </summary>
     private void registerAccessory(Accessory acc)
     {
-        if (!myAccessories.ContainsKey(acc.name.ToLower()))
+        if (!myAccessories.ContainsKey(acc.accessoryName.ToLower()))
         {
-            myAccessories.Add(acc.name.ToLower(), acc);
+            myAccessories.Add(acc.accessoryName.ToLower(), acc);
         }
     }
 

@@ -11,6 +11,8 @@ public class TriggerClickUI : MonoBehaviour
     private Camera mainCam;
     bool wasRT = false;
     bool wasLT = false;
+    bool wasVRT = false;
+    bool wasVLT = false;
 
     // Update is called once per frame
     void Update()
@@ -222,27 +224,27 @@ public class TriggerClickUI : MonoBehaviour
         // These edge flags update every frame, even outside VR.
         if (OVRInput.Get(OVRInput.Axis1D.SecondaryIndexTrigger) > 0.5f)
         {
-            if (!wasRT)
+            if (!wasVRT)
             {
                 rightTrigger = true;
             }
-            wasRT = true;
+            wasVRT = true;
         }
         else
         {
-            wasRT = false;
+            wasVRT = false;
         }
         if(OVRInput.Get(OVRInput.Axis1D.PrimaryIndexTrigger) > 0.5f)
         {
-            if (!wasLT)
+            if (!wasVLT)
             {
                 leftTrigger = true;
             }
-            wasLT = true;
+            wasVLT = true;
         }
         else
         {
-            wasLT = false;
+            wasVLT = false;
         }
 
         // Both operands are plain bools, so & gives the same result as && here.

@@ -288,7 +288,7 @@ public class XMLM : MonoBehaviour
                     break;
                 }
             }
-            if (!check)
+            if (!check && linesNo >= answers.Count)
             {
                 ++countCorrect;
             }

@@ -47,6 +47,8 @@ namespace SWS
                 if (pts.Length == 1) { t.position = pts[0]; return; }
                 float seg = dist[i] - dist[i - 1];
                 t.position = Vector3.Lerp(pts[i - 1], pts[i], seg > 0 ? (d - dist[i - 1]) / seg : 1);
+                // Faces along the path, as the mover's default 3D path mode does.
+                if (seg > 0) t.rotation = Quaternion.LookRotation(pts[i] - pts[i - 1]);
             }).SetEase(Ease.Linear);
             tween.fullPosition = 0;
         }

@@ -178,7 +178,7 @@ namespace LE_LevelEditor.SaveProcessor
             Level level = new Level { Objects = records };
             o_objectCount = records.Count;
             o_signature = Signature(records);
-            return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(level, Formatting.Indented, s_settings));
+            return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(level, s_settings));
         }
 
         internal static Level Read(byte[] p_data)

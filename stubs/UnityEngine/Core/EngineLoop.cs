@@ -32,6 +32,8 @@ namespace UnityEngine
                 Phase = PStart;
                 foreach (MonoBehaviour mb in Live())
                     if (mb.isOn && !mb.started && !mb.destroyed) { mb.started = true; Call(mb, "Start", null); }
+                // The player window has focus from the first frame on, and the engine says so then.
+                if (Time.frameCount == 1) Each("OnApplicationFocus", true);
                 if (Time.timeScale > 0f)
                 {
                     Phase = PFixed;
@@ -74,10 +76,10 @@ namespace UnityEngine
             return list;
         }
 
-        static void Each(string message)
+        static void Each(string message, object arg = null)
         {
             foreach (MonoBehaviour mb in Live())
-                if (mb.isOn && mb.started && !mb.destroyed) Call(mb, message, null);
+                if (mb.isOn && mb.started && !mb.destroyed) Call(mb, message, arg);
         }
 
         // ---- activation ----

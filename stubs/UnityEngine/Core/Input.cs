@@ -88,9 +88,9 @@ namespace UnityEngine
         public static string inputString => frameString;
         public static bool anyKey => live.Count > 0;
         public static bool anyKeyDown { get { foreach (KeyCode k in now) if (!prev.Contains(k)) return true; return false; } }
-        public static bool GetKey(KeyCode key) => live.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => now.Contains(key) && !prev.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => !now.Contains(key) && prev.Contains(key);
+        public static bool GetKey(KeyCode key) => Held(live, key);
+        public static bool GetKeyDown(KeyCode key) => Held(now, key) && !Held(prev, key);
+        public static bool GetKeyUp(KeyCode key) => !Held(now, key) && Held(prev, key);
         public static bool GetKey(string name) => GetKey(Key(name));
         public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
         public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
@@ -103,7 +103,16 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName) => Button(buttonName, now, axesNow) && !Button(buttonName, prev, axesPrev);
         public static bool GetButtonUp(string buttonName) => !Button(buttonName, now, axesNow) && Button(buttonName, prev, axesPrev);
 
-        static bool Any(KeyCode[] keys, HashSet<KeyCode> state) { foreach (KeyCode k in keys) if (state.Contains(k)) return true; return false; }
+        static bool Any(KeyCode[] keys, HashSet<KeyCode> state) { foreach (KeyCode k in keys) if (Held(state, k)) return true; return false; }
+
+        // A JoystickButtonN code is button N on any pad.
+        static bool Held(HashSet<KeyCode> state, KeyCode k)
+        {
+            if (state.Contains(k)) return true;
+            if (k < KeyCode.JoystickButton0 || k > KeyCode.JoystickButton19) return false;
+            for (int j = 0; j < 8; j++) if (state.Contains(KeyCode.Joystick1Button0 + j * 20 + (k - KeyCode.JoystickButton0))) return true;
+            return false;
+        }
 
         static float Axis(string name, HashSet<KeyCode> keys, Dictionary<string, float> values)
         {

@@ -20,7 +20,7 @@ namespace UnityEngine.UI
         [SerializeField] private int m_CharacterLimit;
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [NonSerialized] private bool m_Focused;
+        [NonSerialized] private bool m_Focused, m_ActivateNext;
         private int m_Caret;
 
         public Text textComponent;
@@ -74,9 +74,14 @@ namespace UnityEngine.UI
         protected virtual void OnEnable() { UpdateLabel(); }
         protected virtual void OnDisable() { DeactivateInputField(); }
 
+        // As in the engine, the field takes focus in its next LateUpdate, not at once.
         public void ActivateInputField()
         {
-            if (m_Focused || !IsActive() || !IsInteractable()) return;
+            if (!m_Focused && IsActive() && IsInteractable()) m_ActivateNext = true;
+        }
+
+        private void Focus()
+        {
             if (s_Focused != null && s_Focused != this) s_Focused.DeactivateInputField();
             s_Focused = this;
             m_Focused = true;
@@ -86,6 +91,7 @@ namespace UnityEngine.UI
         // Losing focus ends the edit: onEndEdit hears the final text.
         public void DeactivateInputField()
         {
+            m_ActivateNext = false;
             if (!m_Focused) return;
             m_Focused = false;
             if (ReferenceEquals(s_Focused, this)) s_Focused = null;
@@ -103,6 +109,7 @@ namespace UnityEngine.UI
         // Typed characters arrive through Input.inputString: backspace deletes, Enter ends a single-line edit.
         protected virtual void LateUpdate()
         {
+            if (m_ActivateNext) { m_ActivateNext = false; if (!m_Focused && IsActive() && IsInteractable()) Focus(); return; }
             if (!m_Focused || readOnly) return;
             string typed = Input.inputString;
             if (string.IsNullOrEmpty(typed)) return;

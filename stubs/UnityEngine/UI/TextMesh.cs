@@ -36,6 +36,13 @@ namespace UnityEngine
 
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 
+        // Its renderer draws with the font's material, as a new text mesh does in the engine.
+        public TextMesh()
+        {
+            MeshRenderer r = gameObject != null ? gameObject.GetComponent<MeshRenderer>() : null;
+            if (r != null && r.sharedMaterial == null) r.sharedMaterial = font.material;
+        }
+
         // A text mesh starts with a built-in dynamic font and its own material, so font.material is usable.
         public Font font
         {

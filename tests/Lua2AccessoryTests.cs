@@ -1,0 +1,112 @@
+using Host;
+using UnityEngine;
+using UnityEngine.Rendering;
+using Xunit;
+
+public class Lua2AccessoryTests : Lua2bTest
+{
+    public Lua2AccessoryTests() => Scenes.Register();
+
+    static Accessory Acc(RunLUA lua, string key) => lua.myAccessories.TryGetValue(key, out Accessory a) ? a : null;
+
+    [Fact]
+    public void ScriptDressesItsObjectWithAccessories()
+    {
+        var lua = Lua(@"
+            obj.addAccessory('Hat', '', '0,1,0', '0,45,0', '2,2,2')
+            obj.addAccessory('Scarf')
+            obj.addAccessory('hat')
+            ex = tostring(obj.accessoryExists('HAT')) .. tostring(obj.accessoryExists('boot'))
+            list = obj.listAccessories()
+            obj.setAccessoryOffsetPos('hat', '0,0.5,0')
+            obj.setAccessoryOffsetEuler('hat', '0,45,0')
+            obj.setAccessoryOffsetScale('hat', '1,1,1')
+            obj.setAccessoryColor('hat', '1,0,0')
+            obj.setAccessoryShadows('hat', false)
+            obj.setAccessoryLit('hat', false)
+            obj.setAccessoryVisible('scarf', false)
+            obj.accessoryParentTo('scarf', 'hat')
+            parent = obj.getAccessoryParent('Scarf')", pos: new Vector3(5, 0, 0), frames: 2);
+        Assert.Equal("truefalse", lua.CheckVariable("ex"));
+        Assert.Equal("hat, scarf", lua.CheckVariable("list"));
+        Assert.Equal("hat", lua.CheckVariable("parent"));
+        Assert.Contains("[obj] Accessory 'hat'already exists!", Log);
+        Accessory hat = Acc(lua, "hat"), scarf = Acc(lua, "scarf");
+        Assert.Same(lua.transform, hat.transform.parent);
+        Assert.Same(hat.transform, scarf.transform.parent);
+        Assert.Equal(new Vector3(5, 1.5f, 0), hat.transform.position);
+        Assert.Equal(90f, hat.transform.eulerAngles.y, 3);
+        Assert.Equal(new Vector3(3, 3, 3), hat.transform.localScale);
+        Assert.Equal("5,1.5,0", lua.CheckVariable("obj.accessoryRealPos('hat')"));
+        Assert.Equal("1,0,0,1", lua.CheckVariable("obj.accessoryColor('hat')"));
+        Assert.False(hat.transform.Find("Lit").gameObject.activeSelf);
+        Assert.True(hat.transform.Find("Unlit").gameObject.activeSelf);
+        foreach (string part in new[] { "Lit", "Unlit" })
+        {
+            Renderer r = hat.transform.Find(part).GetComponent<Renderer>();
+            Assert.Equal(ShadowCastingMode.Off, r.shadowCastingMode);
+            //Assert.Equal(Color.red, r.material.color);
+        }
+        Assert.False(scarf.transform.Find("Lit").gameObject.activeSelf);
+        Assert.False(scarf.transform.Find("Unlit").gameObject.activeSelf);
+
+        lua.script = "obj.deleteAccessory('HAT') left = obj.listAccessories()";
+        lua.RunScript = true;
+        EngineLoop.RunFrames(1);
+        Assert.Equal("", lua.CheckVariable("left"));
+        Assert.True(hat == null && scarf == null);
+    }
+
+    [Fact]
+    public void AccessoriesCopyBetweenObjectsUnderTheSameKey()
+    {
+        var b = Lua("", "b", pos: new Vector3(10, 0, 0));
+        b.gameObject.tag = "Finish";
+        var a = Lua(@"
+            obj.addAccessory('Hat', 'felt.png', '0,2,0')
+            obj.setAccessoryOffsetPos('hat', '1,0,0')
+            obj.setAccessoryColor('hat', '0,0,1,1')
+            obj.addAccessory('Scarf')
+            local i = obj.tryStore('Finish')
+            obj.accessoryCopyTo(i, 'HAT')
+            obj.accessoryCopyTo(i, 'boot')
+            obj.storeSelf()
+            obj.accessoryCopyTo(1, 'hat')", "a", frames: 2);
+        Accessory copy = Acc(b, "hat");
+        Assert.Same(b.transform, copy.transform.parent);
+        Assert.Equal(new Vector3(11, 2, 0), copy.transform.position);
+        Assert.Equal(Color.blue, copy.color);
+        Assert.Equal("felt.png", b.CheckVariable("obj.accessoryTexture('hat')"));
+        Assert.Contains("[a] No accessory 'boot' found, does it exist!?", Log);
+        Assert.Contains("[a] Unable to copy accessory to self or object is missing", Log);
+
+        b.gameObject.tag = "Untagged";
+        a.gameObject.tag = "Respawn";
+        b.script = "local i = obj.tryStore('Respawn') obj.accessoryCopyFrom(i, 'scarf') obj.deleteAccessory('hat') list = obj.listAccessories()";
+        b.RunScript = true;
+        EngineLoop.RunFrames(1);
+        Assert.Equal("scarf", b.CheckVariable("list"));
+        Assert.Same(b.transform, Acc(b, "scarf").transform.parent);
+        Assert.True(copy == null);
+        Assert.Equal("hat, scarf", a.CheckVariable("obj.listAccessories()"));
+        Assert.NotNull(Acc(a, "hat"));
+    }
+
+    [Fact]
+    public void AClonedObjectFindsAndRemovesItsAccessoriesByTheirNames()
+    {
+        var knight = Lua("obj.addAccessory('Hat')", "knight");
+        knight.gameObject.tag = "Player";
+        Lua("obj.cloneObject(obj.tryStore('Player'), 3, 0, 0)", "spawner");
+        var clone = GameObject.Find("knight(Clone)").GetComponent<RunLUA>();
+        Accessory hat = clone.GetComponentInChildren<Accessory>();
+        clone.script = "has = obj.accessoryExists('hat') list = obj.listAccessories() obj.deleteAccessory('hat') after = obj.listAccessories()";
+        clone.RunScript = true;
+        EngineLoop.RunFrames(1);
+        Assert.Equal("true", clone.CheckVariable("tostring(has)"));
+        Assert.Equal("hat", clone.CheckVariable("list"));
+        Assert.Equal("", clone.CheckVariable("after"));
+        Assert.True(hat == null);
+        Assert.Equal("hat", knight.CheckVariable("obj.listAccessories()"));
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using LE_LevelEditor;
+using LE_LevelEditor.Core;
+using LE_LevelEditor.Example;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The start (host/): its scenes, and the program run as a person starts it with "forcelevel NAME".
+public class StartTests : GameTest
+{
+    const string Script = "obj.setDebugMode(true) obj.debugLog('box ran')";
+    static readonly Vector3 StartPos = new Vector3(5, 0, 2);
+    static readonly Quaternion StartRot = Quaternion.Euler(0, 90, 90);
+
+    // "demo" saved through the editor scene as its Save button does: a turned start marker and a scripted box.
+    void SaveDemoLevel()
+    {
+        LevelHandler.DidLoadCMDs = true;
+        RealEditor.m_isComingBackFromGame = false;
+        Host.Scenes.Register();
+        SceneManager.LoadScene("MainScene");
+        EngineLoop.RunFrames(1);
+        LevelHandler.EditorSaveLevel = "demo";
+        LE_Object start = LE_LevelEditorMain.Instance.PlaceObject("", StartPos, StartRot);
+        start.NameProperty = "PlayerStartPosition";
+        LE_Object box = LE_LevelEditorMain.Instance.PlaceObject("", new Vector3(0, 0, 8), Quaternion.identity);
+        box.NameProperty = "Box";
+        box.ScriptProperty = Script;
+        box.RunScriptProperty = true;
+        GameObject.Find("Canvas/Toolbar/Save").GetComponent<Button>().onClick.Invoke();
+        Assert.True(File.Exists(Path.Combine(DataDir, "demo.txt")));
+    }
+
+    public override void Dispose()
+    {
+        LevelHandler.DoDebug = false;
+        base.Dispose();
+    }
+
+    [Fact]
+    public void ForceLevelFromTheCommandLinePlaysTheSavedLevel()
+    {
+        SaveDemoLevel();
+        // The built start, copied where no folder name holds "editor" or "vr" (RealGame reads the program path too).
+        string run = Path.Combine(Path.GetTempPath(), "start_" + Guid.NewGuid().ToString("N")), bin = Path.Combine(run, "bin");
+        Directory.CreateDirectory(bin);
+        Directory.CreateDirectory(Path.Combine(run, "StreamingAssets"));
+        File.Copy(Path.Combine(DataDir, "demo.txt"), Path.Combine(run, "StreamingAssets", "demo.txt"));
+        foreach (string f in new[] { "Host.dll", "Host.runtimeconfig.json", "Game.dll", "Stubs.dll", "MoonSharp.Interpreter.dll", "Newtonsoft.Json.dll", "SharpGLTF.Core.dll", "StbImageSharp.dll" })
+            File.Copy(Path.Combine(AppContext.BaseDirectory, f), Path.Combine(bin, f));
+        try
+        {
+            var info = new ProcessStartInfo("dotnet") { WorkingDirectory = run, RedirectStandardOutput = true, UseShellExecute = false };
+            foreach (string a in new[] { Path.Combine(bin, "Host.dll"), "forcelevel", "demo" }) info.ArgumentList.Add(a);
+            info.Environment["HOST_FRAMES"] = "60";
+            using Process p = Process.Start(info);
+            string output = p.StandardOutput.ReadToEnd();
+            Assert.True(p.WaitForExit(60000));
+            Assert.Contains("[Box] box ran", output);
+            Assert.DoesNotContain(output.Split('\n'), l => l.StartsWith("Exception: ") || l.StartsWith("Error: "));
+            Assert.Equal(new[] { "demo" }, File.ReadAllLines(Path.Combine(run, "StreamingAssets", "_savedLevelFileNames.txt")));
+        }
+        finally
+        {
+            Directory.Delete(run, true);
+        }
+    }
+
+    [Fact]
+    public void ForcedLevelPutsThePlayerRigOneUnitAboveTheStartMarker()
+    {
+        SaveDemoLevel();
+        LevelHandler.NextLevel = LevelHandler.EditorSaveLevel = "demo";
+        SceneManager.LoadScene("RunScene");
+        EngineLoop.RunFrames(1);
+        Transform player = GameObject.Find("Player").transform;
+        Vector3 expected = StartPos + StartRot * Vector3.up;
+        Assert.Equal((expected.x, expected.z), (player.position.x, player.position.z));
+        Assert.InRange(player.position.y, expected.y - 0.01f, expected.y);
+        Assert.True(Quaternion.Angle(StartRot, player.rotation) < 0.01f);
+        Assert.Null(GameObject.Find("Objects/PlayerStartPosition"));
+        Assert.Equal(Script, GameObject.Find("Objects/Box").GetComponent<RunLUA>().script);
+        EngineLoop.RunFrames(3);
+        Assert.Contains("[Box] box ran", Log);
+    }
+}
