@@ -42,11 +42,7 @@ public class Lua2AccessoryTests : Lua2bTest
         Assert.False(hat.transform.Find("Lit").gameObject.activeSelf);
         Assert.True(hat.transform.Find("Unlit").gameObject.activeSelf);
         foreach (string part in new[] { "Lit", "Unlit" })
-        {
-            Renderer r = hat.transform.Find(part).GetComponent<Renderer>();
-            Assert.Equal(ShadowCastingMode.Off, r.shadowCastingMode);
-            //Assert.Equal(Color.red, r.material.color);
-        }
+            Assert.Equal(ShadowCastingMode.Off, hat.transform.Find(part).GetComponent<Renderer>().shadowCastingMode);
         Assert.False(scarf.transform.Find("Lit").gameObject.activeSelf);
         Assert.False(scarf.transform.Find("Unlit").gameObject.activeSelf);
 
@@ -108,5 +104,32 @@ public class Lua2AccessoryTests : Lua2bTest
         Assert.Equal("", clone.CheckVariable("after"));
         Assert.True(hat == null);
         Assert.Equal("hat", knight.CheckVariable("obj.listAccessories()"));
+    }
+
+    [Fact]
+    public void StartPoseUnparentAndDeleteAll()
+    {
+        var lua = Lua(@"
+            obj.addAccessory('Hat') obj.addAccessory('Bow')
+            obj.setAccessoryStartPos('hat', '1,2,3') obj.setAccessoryStartPos('hat', '9,9')
+            obj.setAccessoryStartEuler('hat', '0,30,0') obj.setAccessoryStartScale('hat', '2,2,2')
+            obj.setAccessoryBacksideMirror('hat', false)
+            obj.accessoryParentTo('bow', 'hat') obj.accessoryUnparent('bow')
+            start = obj.accesssoryStartPos('hat') .. '|' .. obj.accesssoryStartScale('hat') .. '|' .. obj.getAccessoryParent('bow')
+            mirror = obj.accessoryBacksideMirror('hat')
+            obj.setAccessoryColor('boot', '1,0,0')", frames: 2);
+        Accessory hat = Acc(lua, "hat"), bow = Acc(lua, "bow");
+        Assert.Equal("1,2,3|2,2,2|", lua.CheckVariable("start"));
+        Assert.Equal("false", lua.CheckVariable("tostring(mirror)"));
+        Assert.Equal(new Vector3(1, 2, 3), hat.transform.localPosition);
+        Assert.Equal(30f, float.Parse(lua.CheckVariable("obj.accessoryRealEuler('hat')").Split(',')[1]), 3);
+        Assert.Same(lua.transform, bow.transform.parent);
+        Assert.Empty(hat.myChildren);
+        Assert.Contains("[obj] Couldn't find the accessory 'boot' does it exist?", Log);
+        lua.script = "obj.deleteAllAccessories() left = obj.listAccessories()";
+        lua.RunScript = true;
+        EngineLoop.RunFrames(1);
+        Assert.Equal("", lua.CheckVariable("left"));
+        Assert.True(hat == null && bow == null);
     }
 }

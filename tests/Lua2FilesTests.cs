@@ -1,10 +1,6 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -54,48 +50,16 @@ public class Lua2FilesTests : Lua2bTest
     [Fact]
     public void WebTextAndBytesArriveInGlobalsFromALocalServerOnly()
     {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        var http = new HttpListener();
-        http.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        http.Start();
-        Task serve = Task.Run(async () =>
-        {
-            while (http.IsListening)
-            {
-                HttpListenerContext c;
-                try { c = await http.GetContextAsync(); } catch (Exception) { return; }
-                byte[] body = Encoding.UTF8.GetBytes("größe " + c.Request.Url.AbsolutePath);
-                c.Response.StatusCode = c.Request.Url.AbsolutePath == "/missing" ? 404 : 200;
-                c.Response.OutputStream.Write(body, 0, body.Length);
-                c.Response.Close();
-            }
-        });
-        try
-        {
-            File.WriteAllText(Path.Combine(DataDir, "local.txt"), "local");
-            LevelHandler.storeString("gone", "old");
-            string url = "http://127.0.0.1:" + port;
-            Lua("obj.loadWebText('" + url + "/page', 'page') obj.loadWebBytes('" + url + "/raw', 'raw') " +
-                "obj.loadWebText('" + url + "/missing', 'gone') obj.loadWebText('file://" + DataDir + "/local.txt', 'local')");
-            for (int i = 0; i < 500 && (LevelHandler.getStr("page") == "" || LevelHandler.getStr("raw") == ""); i++)
-            {
-                Thread.Sleep(10);
-                EngineLoop.RunFrames(1);
-            }
-            for (int i = 0; i < 20; i++) EngineLoop.RunFrames(1);
-            Assert.Equal("größe /page", LevelHandler.getStr("page"));
-            Assert.Equal("größe /raw", LevelHandler.getStr("raw"));
-            Assert.Equal("", LevelHandler.getStr("gone"));
-            Assert.Equal("", LevelHandler.getStr("local"));
-        }
-        finally
-        {
-            http.Stop();
-            http.Close();
-            serve.Wait(2000);
-        }
+        string url = Serve(path => (path == "/missing" ? 404 : 200, Encoding.UTF8.GetBytes("größe " + path)));
+        File.WriteAllText(Path.Combine(DataDir, "local.txt"), "local");
+        LevelHandler.storeString("gone", "old");
+        Lua("obj.loadWebText('" + url + "/page', 'page') obj.loadWebBytes('" + url + "/raw', 'raw') " +
+            "obj.loadWebText('" + url + "/missing', 'gone') obj.loadWebText('file://" + DataDir + "/local.txt', 'local')");
+        RunUntil(() => LevelHandler.getStr("page") != "" && LevelHandler.getStr("raw") != "");
+        EngineLoop.RunFrames(20);
+        Assert.Equal("größe /page", LevelHandler.getStr("page"));
+        Assert.Equal("größe /raw", LevelHandler.getStr("raw"));
+        Assert.Equal("", LevelHandler.getStr("gone"));
+        Assert.Equal("", LevelHandler.getStr("local"));
     }
 }

@@ -11,6 +11,13 @@ public class Lua2TextTests : Lua2bTest
         return cam.AddComponent<Camera>();
     }
 
+    static void Run(RunLUA lua, string script)
+    {
+        lua.script = script;
+        lua.RunScript = true;
+        EngineLoop.RunFrames(2);
+    }
+
     [Fact]
     public void ScriptStylesItsOwnTextAndAStoredObjectsText()
     {
@@ -28,7 +35,8 @@ public class Lua2TextTests : Lua2bTest
             e = obj.get3DTextEuler()
             local s = obj.tryStore('Finish')
             obj.set3DText('Shop', s)
-            shop = obj.get3DText(s)", pos: new Vector3(1, 0, 0), frames: 3);
+            obj.set3DTextOffset('0,1,0', s)
+            shop = obj.get3DText(s) .. '|' .. obj.get3DTextOffset(s)", pos: new Vector3(1, 0, 0), frames: 3);
         Assert.Equal("Hello", lua.CheckVariable("t"));
         Assert.Equal("0,3,0", lua.CheckVariable("off"));
         Assert.Equal(new[] { 0.0, 90.0, 0.0 }, System.Array.ConvertAll(lua.CheckVariable("e").Split(','), v => System.Math.Round(double.Parse(v), 3)));
@@ -37,13 +45,17 @@ public class Lua2TextTests : Lua2bTest
         Assert.Equal(Vector3.one * 2, lua.m_TextObj.transform.localScale);
         Assert.Equal(new Vector3(1, 3, 0), lua.m_TextObj.transform.position);
         Assert.Equal(90f, lua.m_TextObj.transform.eulerAngles.y, 3);
-        Assert.Equal("Shop", lua.CheckVariable("shop"));
-        Assert.Equal("Shop", sign.GetComponent<RunLUA>().m_Text.text);
+        Assert.Equal("Shop|0,1,0", lua.CheckVariable("shop"));
+        RunLUA signLua = sign.GetComponent<RunLUA>();
+        Assert.Equal("Shop", signLua.m_Text.text);
+        Assert.Equal(new Vector3(0, 1, 0), signLua.m_TextObj.transform.position);
 
-        lua.script = "obj.reset3DTextAngle()";
-        lua.RunScript = true;
-        EngineLoop.RunFrames(2);
+        Run(lua, "obj.reset3DTextAngle() obj.set3DTextEuler('0,45,0', 0)");
         Assert.Equal(0f, Mathf.DeltaAngle(0, lua.m_TextObj.transform.eulerAngles.y), 3);
+        Assert.Equal(45f, signLua.m_TextObj.transform.eulerAngles.y, 3);
+        Run(lua, "obj.reset3DTextAngle(0)");
+        Vector3 toCam = signLua.m_TextObj.transform.position - new Vector3(1, 3, -10);
+        Assert.Equal(Mathf.Atan2(toCam.x, toCam.z) * Mathf.Rad2Deg, Mathf.DeltaAngle(0, signLua.m_TextObj.transform.eulerAngles.y), 2);
     }
 
     [Fact]

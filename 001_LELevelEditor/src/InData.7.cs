@@ -434,13 +434,15 @@ partial class InData {
   }
 
   /// <summary>
-  /// Hand codes are 1 for left and 2 for right, and isGrabbed treats 0 as not held. This call only
-  /// ever sets a hand: the _tf argument is never read, and nothing here sets the code back to 0.
+  /// Hand codes are 1 for left and 2 for right, and isGrabbed treats 0 as not held. False lets go
+  /// (code 0), whatever the hand.
   /// </summary>
   public void setGrabbed(string hand, bool _tf){
     // Nothing happens unless the object has first been made grabbable through setGrabbable(true).
     if(myScript != null && myScript.m_VRGrab){
-      if(hand.ToLower().Contains("m")){
+      if(!_tf){
+        myScript.m_VRHand = 0;
+      }else if(hand.ToLower().Contains("m")){
         if(LevelHandler.flipVRHands){
           myScript.m_VRHand = 1;
         }else{

@@ -68,7 +68,7 @@ public class TagsDropdown : MonoBehaviour
                     lastInputText = "";
                     return;
                 }
-                for (int i = 1; i < (LevelHandler.validTags.Length - 1); i++)
+                for (int i = 1; i < LevelHandler.validTags.Length; i++)
                 {
                     if (LevelHandler.validTags[i] == m_Input.text)
                     {

@@ -126,7 +126,7 @@ public class UIObjectHierarchy : MonoBehaviour
 					HierarchyObj hob = new HierarchyObj();
 					hob.uid = g.GetInstanceID();
 					hob.obj = g;
-					if(g.transform.parent != null)
+					if(g.transform.parent != null && g.transform.parent.GetComponent<RunLUA>() != null)
 					{
 						hob.parent = g.transform.parent.gameObject.GetInstanceID();
 					}
@@ -379,7 +379,7 @@ public class UIObjectHierarchy : MonoBehaviour
 					{
 						string d1 = "";
 						string d2 = "";
-						string d3 = myHObj.name;
+						string d3 = myHObj.name = myHObj.obj.name.Substring(myHObj.obj.name.LastIndexOf('/') + 1);
 						
 						RunLUA luaObj = myHObj.obj.GetComponent<RunLUA>();
 						ObjUID uidObj = myHObj.obj.GetComponent<ObjUID>();

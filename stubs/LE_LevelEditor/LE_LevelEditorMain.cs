@@ -94,7 +94,11 @@ namespace LE_LevelEditor
         private void LateUpdate()
         {
             List<LE_LevelFormat.Obj> records;
-            LE_LevelFormat.Collect(out records);
+            // Level objects detached to the scene root (the hierarchy panel's unparent) go back under the level's root.
+            foreach (LE_Object o in LE_LevelFormat.Collect(out records))
+            {
+                if (o.transform.parent == null) o.transform.SetParent(LE_SaveLoad.GetRoot().transform, true);
+            }
             int signature = LE_LevelFormat.Signature(records);
             if (!m_rebase && signature != m_signature) LastChangeFrame = Time.frameCount;
             m_signature = signature;

@@ -107,7 +107,7 @@ namespace LE_LevelEditor.Example
 									{
 										if(m.Groups[i].Value != "" && m.Groups[i].Value.Contains("."))
 										{
-											theSkyboxfiles.Add(m.Groups[i].Value.Replace("\"", ""));
+											theSkyboxfiles.Add(m.Groups[i].Value.Replace("\"", "").Trim('\''));
 										}
 									}
 								}

@@ -38,8 +38,7 @@ namespace LE_LevelEditor.Example
 			}
 		}
 
-		// p_levelName "" loads the editor's current level. A missing or unreadable file gives null, except to RealEditor's
-		// reload paths (Start, TryLoadLevel, stackLevel), whose continuation reads the data without a check: they get no call.
+		// p_levelName "" loads the editor's current level. A missing or unreadable file calls back with null: nothing to load.
 		private static void Load(object p_sender, Action<byte[][]> p_onLoaded, bool p_isReload, string p_levelName)
 		{
 			string name = StripExtension(p_levelName);
@@ -52,10 +51,7 @@ namespace LE_LevelEditor.Example
 			byte[][] level = ReadLevel(LevelPath(name));
 			if (level == null)
 			{
-				if (!p_isReload || !(p_sender is RealEditor))
-				{
-					p_onLoaded(null);
-				}
+				p_onLoaded(null);
 				return;
 			}
 
