@@ -38,7 +38,8 @@ namespace LE_LevelEditor.Example
 			}
 		}
 
-		// p_levelName "" loads the editor's current level. A missing or unreadable file calls back with null: nothing to load.
+		// p_levelName "" loads the editor's current level. A missing or unreadable file calls back with null: nothing to load;
+		// RealEditor's reloads (Start, TryLoadLevel, stackLevel) read the data without a check, so they get no call.
 		private static void Load(object p_sender, Action<byte[][]> p_onLoaded, bool p_isReload, string p_levelName)
 		{
 			string name = StripExtension(p_levelName);
@@ -51,7 +52,10 @@ namespace LE_LevelEditor.Example
 			byte[][] level = ReadLevel(LevelPath(name));
 			if (level == null)
 			{
-				p_onLoaded(null);
+				if (!p_isReload || !(p_sender is RealEditor))
+				{
+					p_onLoaded(null);
+				}
 				return;
 			}
 
