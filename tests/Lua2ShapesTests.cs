@@ -19,11 +19,10 @@ public class Lua2ShapesTests : Lua2ABase
             + " obj.shapesArc('1,1,1', 2, 0.5, 0, 90, '1,0,0', '', true) obj.shapesTriangle('0,0,0', '1,0,0', '0,1,0', '1,0,0', '', '0,0,1')"
             + " obj.shapesQuad('0,0,0', '1,0,0', '1,1,0', '0,1,0', '0,1,0') end");
         lua.transform.rotation = Quaternion.Euler(0, 90, 0);
-        EngineLoop.RunFrames(2);
+        EngineLoop.RunFrames(1);
         string cams = lua.CheckVariable("cams");
-        Assert.Equal((4, 2), (cams.Split(';').Length - 1, cams.Split("Eye;").Length - 1));
-        Assert.Equal(2 * 8, Draw.Calls.Count);
-        Draw.Calls.RemoveRange(8, 8);
+        Assert.Equal((2, 1), (cams.Split(';').Length - 1, cams.Split("Eye;").Length - 1));
+        Assert.Equal(8, Draw.Calls.Count);
 
         DrawCall flat = Draw.Calls[0];
         Assert.Equal(("Disc", ShapesBlendMode.Opaque, Quaternion.identity, 1f, Color.white), (flat.shape, flat.blendMode, (Quaternion)flat.args[1], (float)flat.args[2], (Color)flat.args[3]));

@@ -110,17 +110,6 @@ public class XmlDatabaseTests : XmlTest
         }
     }
 
-    [Fact]
-    public void SaveKeepsAFileTheDatabaseWasNotLoadedFrom()
-    {
-        Directory.CreateDirectory(Path.GetDirectoryName(DbPath));
-        File.WriteAllText(DbPath, Sample);
-        LevelHandler.XMDB().users.Add(new XMUser { name = "bob" });
-        LevelHandler.SaveXMLDB();
-        Assert.Equal(Sample, File.ReadAllText(DbPath));
-        Assert.Contains("not overwritten", Log);
-    }
-
     static string Field(object o, string name) =>
         (string)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 }

@@ -13,8 +13,6 @@ public class FloatingText : MonoBehaviour
 
     // Types used by the project: 0 heal, 1 damage, 2 critical, 3 miss, 4 damage tick.
     [SerializeField] private ScriptableTextTypeList textTypeList;
-    // Optional label prefab. Without one, labels are built as Text + Outline + Image objects.
-    [SerializeField] private FloatingTextComponent textPrefab;
     // Labels are placed in screen pixels, so they live under a screen-space canvas. Without one
     // set here or above this object, a canvas is added to this object.
     [SerializeField] private Canvas canvas;
@@ -70,7 +68,7 @@ public class FloatingText : MonoBehaviour
         {
             if (!l.gameObject.activeSelf) { return l; }
         }
-        FloatingTextComponent label = textPrefab != null ? Instantiate(textPrefab, canvas.transform, false) : BuildLabel();
+        FloatingTextComponent label = BuildLabel();
         label.gameObject.SetActive(false);
         pool.Add(label);
         return label;

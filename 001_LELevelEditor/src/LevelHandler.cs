@@ -441,32 +441,17 @@ public static class LevelHandler
 		if (path == "")
 		{
 			path = Path.Combine(Application.streamingAssetsPath, "XML", "database.xml");
-			// A database that was never loaded from this file must not replace it.
-			if (File.Exists(path))
-			{
-				Debug.LogWarning("XML database was not loaded from " + path + ", so it is not overwritten.");
-				return;
-			}
 		}
 
 		try
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			string tempPath = path + ".tmp";
 			XmlWriterSettings settings = new XmlWriterSettings();
 			settings.Indent = true;
 			settings.Encoding = new UTF8Encoding(false);
-			using (XmlWriter writer = XmlWriter.Create(tempPath, settings))
+			using (XmlWriter writer = XmlWriter.Create(path, settings))
 			{
 				WriteDB(writer, database);
-			}
-			if (File.Exists(path))
-			{
-				File.Replace(tempPath, path, null);
-			}
-			else
-			{
-				File.Move(tempPath, path);
 			}
 			xmlFile = path;
 		}

@@ -5,8 +5,8 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic }
+    public enum RotateMode { Fast, LocalAxisAdd }
+    public enum Ease { Linear, OutQuad }
 
     public abstract class Tween
     {
@@ -64,22 +64,7 @@ namespace DG.Tweening
             apply(Evaluate(ease, (float)(local / duration)), loop);
         }
 
-        internal static float Evaluate(Ease e, float t)
-        {
-            switch (e)
-            {
-                case Ease.InSine: return 1 - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine: return -((float)Math.Cos(Math.PI * t) - 1) / 2;
-                case Ease.InQuad: return t * t;
-                case Ease.OutQuad: case Ease.Unset: return t * (2 - t);
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1 - (1 - t) * (1 - t) * (1 - t);
-                case Ease.InOutCubic: return t < 0.5f ? 4 * t * t * t : 1 - 4 * (1 - t) * (1 - t) * (1 - t);
-                default: return t;
-            }
-        }
+        internal static float Evaluate(Ease e, float t) => e == Ease.OutQuad ? t * (2 - t) : t;
     }
 
     public class Tweener : Tween
@@ -98,25 +83,18 @@ namespace DG.Tweening
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
             Quaternion start = target.rotation;
-            Vector3 startEuler = target.eulerAngles, added = Vector3.zero;
+            Vector3 added = Vector3.zero;
             return new Tweener(target, duration, (e, loop) =>
             {
-                switch (mode)
+                if (mode == RotateMode.Fast)
                 {
-                    case RotateMode.Fast:
-                        target.rotation = Quaternion.SlerpUnclamped(start, Quaternion.Euler(endValue), e);
-                        break;
-                    case RotateMode.FastBeyond360:
-                        target.rotation = Quaternion.Euler(startEuler + (endValue - startEuler) * e);
-                        break;
-                    default:
-                        // Additive modes keep adding on every loop: loop n ends at (n + 1) * endValue.
-                        Vector3 total = endValue * (loop + e), delta = total - added;
-                        added = total;
-                        if (mode == RotateMode.LocalAxisAdd) target.localRotation = target.localRotation * Quaternion.Euler(delta);
-                        else target.rotation = Quaternion.Euler(delta) * target.rotation;
-                        break;
+                    target.rotation = Quaternion.SlerpUnclamped(start, Quaternion.Euler(endValue), e);
+                    return;
                 }
+                // The additive mode keeps adding on every loop: loop n ends at (n + 1) * endValue.
+                Vector3 total = endValue * (loop + e), delta = total - added;
+                added = total;
+                target.localRotation = target.localRotation * Quaternion.Euler(delta);
             });
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Shapes immediate-mode renderer: nothing is drawn; the global draw state is kept and
-// each draw call is recorded with its arguments, so what a frame would draw can be read.
+// each draw call of the current frame is recorded with its arguments, so what a frame would draw can be read.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,9 +25,11 @@ namespace Shapes
         public static LineGeometry LineGeometry = LineGeometry.Flat2D;
         public static DiscGeometry DiscGeometry = DiscGeometry.Flat2D;
         public static readonly List<DrawCall> Calls = new List<DrawCall>();
+        static int frame = -1;
 
         static void Record(string shape, params object[] args)
         {
+            if (frame != Time.frameCount) { Calls.Clear(); frame = Time.frameCount; }
             Calls.Add(new DrawCall { shape = shape, args = args, blendMode = BlendMode, lineGeometry = LineGeometry, discGeometry = DiscGeometry });
         }
 

@@ -219,27 +219,7 @@ namespace LE_LevelEditor.SaveProcessor
         // Changes to any saved value change the signature (used to notice edits made outside the editor core).
         internal static int Signature(List<Obj> p_records)
         {
-            HashCode h = new HashCode();
-            foreach (Obj r in p_records)
-            {
-                h.Add(r.Resource); h.Add(r.Name); h.Add(r.Tag); h.Add(r.Layer); h.Add(r.Parent); h.Add(r.UID);
-                foreach (float f in r.Position) h.Add(f);
-                foreach (float f in r.Rotation) h.Add(f);
-                foreach (float f in r.Scale) h.Add(f);
-                if (r.Lua == null) continue;
-                Lua l = r.Lua;
-                h.Add(l.Script); h.Add(l.RunScript); h.Add(l.RunEveryInterval); h.Add(l.RunInterval);
-                h.Add(l.EditorName); h.Add(l.RunInEditor); h.Add(l.DataType);
-                h.Add(l.Follower.isActive); h.Add(l.Follower.pathNo); h.Add(l.Follower.currPoint); h.Add(l.Follower.waitTime);
-                h.Add(l.Follower.moveSpd); h.Add(l.Follower.forceAng); h.Add(l.Follower.moveForward); h.Add(l.Follower.moveRandom);
-                WaypointData w = l.Waypoint;
-                if (w == null) continue;
-                h.Add(w.pathNo); h.Add(w.pointNo); h.Add(w.isActive); h.Add(w.minWait); h.Add(w.maxWait); h.Add(w.isJunction); h.Add(w.arriveScript);
-                foreach (int n in w.endPathsFwd) h.Add(n);
-                h.Add(-2);
-                foreach (int n in w.endPathsBak) h.Add(n);
-            }
-            return h.ToHashCode();
+            return JsonConvert.SerializeObject(p_records, s_settings).GetHashCode();
         }
     }
 }
