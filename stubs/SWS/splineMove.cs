@@ -7,16 +7,11 @@ namespace SWS
 {
     public class PathManager : MonoBehaviour
     {
-        public Transform[] waypoints;
-
-        // The waypoints' world positions; without assigned waypoints the children are the path, in order.
+        // The waypoints' world positions: the children are the path, in order.
         public Vector3[] GetPathPoints()
         {
             var pts = new List<Vector3>();
-            if (waypoints != null && waypoints.Length > 0)
-                foreach (Transform w in waypoints) { if (w != null) pts.Add(w.position); }
-            else
-                for (int i = 0; i < transform.childCount; i++) pts.Add(transform.GetChild(i).position);
+            for (int i = 0; i < transform.childCount; i++) pts.Add(transform.GetChild(i).position);
             return pts.ToArray();
         }
     }

@@ -12,23 +12,12 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public override string name { get { return gameObject != null ? gameObject.name : base.name; } set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public bool CompareTag(string tag) => gameObject.tag == tag;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public Component GetComponent(string type) => gameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => gameObject.GetComponents(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => gameObject.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => gameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
-        public Component GetComponentInParent(Type type) => gameObject.GetComponentInParent(type);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.BroadcastMessage(methodName, parameter, options);
     }
 
     public class Behaviour : Component
@@ -55,8 +44,7 @@ namespace UnityEngine
     {
         internal bool awoken, isOn, started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
-        Coroutine Begin(IEnumerator routine, string method)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!gameObject.activeInHierarchy)
@@ -64,20 +52,8 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return EngineLoop.Start(this, routine, method);
+            return EngineLoop.Start(this, routine);
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = EngineLoop.FindMessage(GetType(), methodName, value);
-            return m == null ? null : Begin((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null), methodName);
-        }
-        public void StopCoroutine(Coroutine routine) => EngineLoop.Stop(this, c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.Stop(this, c => c.root == routine);
-        public void StopCoroutine(string methodName) => EngineLoop.Stop(this, c => c.method == methodName);
-        public void StopAllCoroutines() => EngineLoop.Stop(this, c => true);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

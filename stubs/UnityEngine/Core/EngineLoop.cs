@@ -92,7 +92,7 @@ namespace UnityEngine
 
         internal static void Sleep(MonoBehaviour mb, bool stopCoroutines)
         {
-            if (stopCoroutines) Stop(mb, c => true);
+            if (stopCoroutines) Stop(mb);
             if (!mb.isOn) return;
             mb.isOn = false;
             Call(mb, "OnDisable", null);
@@ -156,7 +156,7 @@ namespace UnityEngine
                 foreach (Component c in g.components)
                 {
                     c.destroyed = true;
-                    if (c is MonoBehaviour mb) Stop(mb, x => true);
+                    if (c is MonoBehaviour mb) Stop(mb);
                 }
                 g.destroyed = true;
             }
@@ -179,19 +179,19 @@ namespace UnityEngine
         }
 
         // ---- coroutines ----
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner, root = routine, method = method };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
             return co;
         }
 
-        internal static void Stop(MonoBehaviour owner, Func<Coroutine, bool> which)
+        internal static void Stop(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines.ToArray())
-                if (ReferenceEquals(c.owner, owner) && which(c)) Finish(c);
+                if (ReferenceEquals(c.owner, owner)) Finish(c);
         }
 
         static void Finish(Coroutine co)
@@ -233,7 +233,6 @@ namespace UnityEngine
                 {
                     case IEnumerator e: co.stack.Push(e); continue;
                     case Coroutine c: co.until = () => c.done; break;
-                    case AsyncOperation op: co.until = () => op.isDone; break;
                     case WaitForSeconds w:
                         double end = Time.timeD + w.seconds;
                         co.until = () => Time.timeD + 1e-6 >= end;
@@ -282,20 +281,10 @@ namespace UnityEngine
             try
             {
                 object r = m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
-                if (r is IEnumerator e && target is MonoBehaviour mb && mb.gameObject.activeInHierarchy) Start(mb, e, name);
+                if (r is IEnumerator e && target is MonoBehaviour mb && mb.gameObject.activeInHierarchy) Start(mb, e);
             }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
             return true;
-        }
-
-        // Calls a message on every enabled MonoBehaviour of go; true if any had it.
-        internal static bool SendMessageTo(GameObject go, string name, object arg)
-        {
-            bool any = false;
-            if (go == null) return false;
-            foreach (Component c in go.components.ToArray())
-                if (c is MonoBehaviour mb && mb.enabledRaw && !mb.destroyed) any |= Call(mb, name, arg);
-            return any;
         }
 
         public static void Reset()
@@ -322,21 +311,15 @@ namespace UnityEngine
     public static class Time
     {
         const double Step = 0.02;
-        internal static double timeD, unscaledTimeD, fixedTimeD, levelLoadD;
+        internal static double timeD, unscaledTimeD, fixedTimeD;
         internal static bool inFixed;
         static float m_Delta = (float)Step;
 
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float deltaTime => inFixed ? fixedDeltaTime : m_Delta;
-        public static float smoothDeltaTime => m_Delta;
-        public static float unscaledDeltaTime => (float)Step;
         public static float time => inFixed ? (float)fixedTimeD : (float)timeD;
-        public static float fixedTime => (float)fixedTimeD;
-        public static float unscaledTime => (float)unscaledTimeD;
         public static float realtimeSinceStartup => (float)unscaledTimeD;
-        public static float timeSinceLevelLoad => (float)(timeD - levelLoadD);
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame()
@@ -349,7 +332,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            timeD = unscaledTimeD = fixedTimeD = levelLoadD = 0;
+            timeD = unscaledTimeD = fixedTimeD = 0;
             frameCount = 0;
             inFixed = false;
             timeScale = 1f;

@@ -5,8 +5,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed class GameObject : Object
     {
         internal static List<GameObject> All = new List<GameObject>();
@@ -51,15 +49,11 @@ namespace UnityEngine
         }
 
         public Transform transform => m_Transform;
-        public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string tag) => this.tag == tag;
-        public Scene scene => new Scene(m_Transform.root.gameObject.sceneHandle);
 
         public bool activeSelf => activeSelfRaw;
         public bool activeInHierarchy => activeSelfRaw && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public void SetActive(bool value)
         {
             if (activeSelfRaw == value) return;
@@ -81,8 +75,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (r != null && GetComponent(r) == null) AddComponent(r);
+                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
             Component c = CreateRaw(type);
             Object.FillSerialized(c);
@@ -112,33 +105,17 @@ namespace UnityEngine
             foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T[] GetComponents<T>() => Gather<T>(new[] { this });
-        public Component[] GetComponents(Type type) => Gather(type, new[] { this });
         public T GetComponentInChildren<T>(bool includeInactive = false) => First(GetComponentsInChildren<T>(includeInactive));
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => First(GetComponentsInChildren(type, includeInactive));
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Gather<T>(Subtree(includeInactive));
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Gather(type, Subtree(includeInactive));
         public T GetComponentInParent<T>() => First(GetComponentsInParent<T>());
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => Gather<T>(Ancestors(includeInactive));
-        public Component GetComponentInParent(Type type) => First(Gather(type, Ancestors(false)));
 
         static T First<T>(T[] items) => items.Length > 0 ? items[0] : default(T);
         static T[] Gather<T>(IEnumerable<GameObject> gos)
         {
             var list = new List<T>();
             foreach (GameObject g in gos) foreach (Component c in g.components) if (c is T t) list.Add(t);
-            return list.ToArray();
-        }
-        static Component[] Gather(Type type, IEnumerable<GameObject> gos)
-        {
-            var list = new List<Component>();
-            foreach (GameObject g in gos) foreach (Component c in g.components) if (type.IsInstanceOfType(c)) list.Add(c);
             return list.ToArray();
         }
 
@@ -161,21 +138,6 @@ namespace UnityEngine
             for (Transform t = m_Transform; t != null; t = t.parent)
                 if (includeInactive || t.gameObject.activeInHierarchy) list.Add(t.gameObject);
             return list;
-        }
-
-        // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!EngineLoop.SendMessageTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (GameObject g in Subtree(false)) any |= EngineLoop.SendMessageTo(g, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
         // ---- static finds (active objects only) ----

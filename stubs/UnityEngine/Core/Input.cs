@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum CursorLockMode { None = 0, Locked = 1 }
 
     public static class Cursor
     {
@@ -15,7 +15,7 @@ namespace UnityEngine
     public static class Input
     {
         static HashSet<KeyCode> live = new HashSet<KeyCode>(), now = new HashSet<KeyCode>(), prev = new HashSet<KeyCode>();
-        static Dictionary<string, float> axes = new Dictionary<string, float>(), axesNow = new Dictionary<string, float>(), axesPrev = new Dictionary<string, float>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static string pendingString = "", frameString = "";
 
         static readonly Dictionary<string, KeyCode[]> buttons = new Dictionary<string, KeyCode[]>
@@ -82,26 +82,19 @@ namespace UnityEngine
         public static void SetAxis(string name, float value) => axes[name] = value;
         public static void SetString(string typed) => pendingString += typed;
         public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta { get; set; }
 
         // ---- read by the game ----
         public static string inputString => frameString;
-        public static bool anyKey => live.Count > 0;
-        public static bool anyKeyDown { get { foreach (KeyCode k in now) if (!prev.Contains(k)) return true; return false; } }
         public static bool GetKey(KeyCode key) => Held(live, key);
         public static bool GetKeyDown(KeyCode key) => Held(now, key) && !Held(prev, key);
         public static bool GetKeyUp(KeyCode key) => !Held(now, key) && Held(prev, key);
         public static bool GetKey(string name) => GetKey(Key(name));
         public static bool GetKeyDown(string name) => GetKeyDown(Key(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Key(name));
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => Axis(axisName, live, axes);
-        public static float GetAxisRaw(string axisName) => Axis(axisName, live, axes);
-        public static bool GetButton(string buttonName) => Button(buttonName, live, axes);
-        public static bool GetButtonDown(string buttonName) => Button(buttonName, now, axesNow) && !Button(buttonName, prev, axesPrev);
-        public static bool GetButtonUp(string buttonName) => !Button(buttonName, now, axesNow) && Button(buttonName, prev, axesPrev);
+        public static bool GetButton(string buttonName) => Button(buttonName);
 
         static bool Any(KeyCode[] keys, HashSet<KeyCode> state) { foreach (KeyCode k in keys) if (Held(state, k)) return true; return false; }
 
@@ -121,24 +114,22 @@ namespace UnityEngine
             if (values.TryGetValue(name, out float v) && v != 0f) return v;
             if (keyAxes.TryGetValue(name, out KeyCode[][] pn)) return (Any(pn[1], keys) ? 1f : 0f) - (Any(pn[0], keys) ? 1f : 0f);
             if (buttons.TryGetValue(name, out KeyCode[] b)) return Any(b, keys) ? 1f : 0f;
-            return name == "Mouse ScrollWheel" ? mouseScrollDelta.y : 0f;
+            return 0f;
         }
 
-        static bool Button(string name, HashSet<KeyCode> keys, Dictionary<string, float> values)
+        static bool Button(string name)
         {
             if (name == null || (!knownAxes.Contains(name) && !axes.ContainsKey(name)))
                 throw new ArgumentException("Input Button " + name + " is not setup.\n To change the input settings use: Edit -> Settings -> Input");
-            if (values.TryGetValue(name, out float v) && v != 0f) return true;
-            if (buttons.TryGetValue(name, out KeyCode[] b) && Any(b, keys)) return true;
-            return keyAxes.TryGetValue(name, out KeyCode[][] pn) && (Any(pn[0], keys) || Any(pn[1], keys));
+            if (axes.TryGetValue(name, out float v) && v != 0f) return true;
+            if (buttons.TryGetValue(name, out KeyCode[] b) && Any(b, live)) return true;
+            return keyAxes.TryGetValue(name, out KeyCode[][] pn) && (Any(pn[0], live) || Any(pn[1], live));
         }
 
         internal static void BeginFrame()
         {
             prev = now;
             now = new HashSet<KeyCode>(live);
-            axesPrev = axesNow;
-            axesNow = new Dictionary<string, float>(axes);
             frameString = pendingString;
             pendingString = "";
         }
@@ -146,10 +137,9 @@ namespace UnityEngine
         internal static void Reset()
         {
             live.Clear(); now.Clear(); prev.Clear();
-            axes.Clear(); axesNow.Clear(); axesPrev.Clear();
+            axes.Clear();
             pendingString = frameString = "";
             mousePosition = Vector3.zero;
-            mouseScrollDelta = Vector2.zero;
         }
     }
 }

@@ -1,11 +1,9 @@
-// Stand-in for Unity's AnimationCurve, Keyframe and WrapMode: keys evaluated with Hermite interpolation.
+// Stand-in for Unity's AnimationCurve and Keyframe: keys evaluated with Hermite interpolation.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
     [Serializable]
     public struct Keyframe
     {
@@ -21,13 +19,9 @@ namespace UnityEngine
     public sealed class AnimationCurve
     {
         readonly List<Keyframe> m_Keys = new List<Keyframe>();
-        readonly List<bool> m_Auto = new List<bool>();
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public WrapMode preWrapMode { get; set; } = WrapMode.Clamp;
-        public WrapMode postWrapMode { get; set; } = WrapMode.Clamp;
 
         public Keyframe[] keys
         {
@@ -37,74 +31,21 @@ namespace UnityEngine
                 m_Keys.Clear();
                 if (value != null) m_Keys.AddRange(value);
                 m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
-                m_Auto.Clear();
-                m_Auto.AddRange(new bool[m_Keys.Count]);
             }
         }
         public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(float time, float value)
-        {
-            int i = AddKey(new Keyframe(time, value));
-            if (i >= 0) { m_Auto[i] = true; SmoothAutoKeys(); }
-            return i;
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-            if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-            m_Keys.Insert(i, key);
-            m_Auto.Insert(i, false);
-            return i;
-        }
-
-        void SmoothAutoKeys()
-        {
-            int n = m_Keys.Count;
-            for (int i = 0; i < n; i++)
-            {
-                if (!m_Auto[i]) continue;
-                int a = Math.Max(i - 1, 0), b = Math.Min(i + 1, n - 1);
-                var k = m_Keys[i];
-                k.inTangent = k.outTangent = a == b ? 0f : (m_Keys[b].value - m_Keys[a].value) / (m_Keys[b].time - m_Keys[a].time);
-                m_Keys[i] = k;
-            }
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            RemoveKey(index);
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); m_Auto.RemoveAt(index); }
 
         public float Evaluate(float time)
         {
             int n = m_Keys.Count;
             if (n == 0) return 0f;
             if (n == 1) return m_Keys[0].value;
-            float t0 = m_Keys[0].time, t1 = m_Keys[n - 1].time, len = t1 - t0;
-            if (len > 0f)
-            {
-                if (time < t0) time = Wrap(time, t0, len, preWrapMode);
-                else if (time > t1) time = Wrap(time, t0, len, postWrapMode);
-            }
+            float t0 = m_Keys[0].time, t1 = m_Keys[n - 1].time;
             if (time <= t0) return m_Keys[0].value;
             if (time >= t1) return m_Keys[n - 1].value;
             int k = 0;
             while (k < n - 2 && time >= m_Keys[k + 1].time) k++;
             return Hermite(m_Keys[k], m_Keys[k + 1], time);
-        }
-
-        static float Wrap(float time, float start, float len, WrapMode mode)
-        {
-            if (mode == WrapMode.Loop) return start + Mathf.Repeat(time - start, len);
-            if (mode == WrapMode.PingPong) return start + Mathf.PingPong(time - start, len);
-            return time;
         }
 
         static float Hermite(Keyframe a, Keyframe b, float time)
@@ -129,6 +70,5 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
     }
 }

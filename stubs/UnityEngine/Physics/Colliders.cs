@@ -23,8 +23,6 @@ namespace UnityEngine
 
         public Bounds bounds => WorldBounds();
 
-        public Vector3 ClosestPoint(Vector3 position) => Physics.ClosestOnBox(bounds, position);
-
         internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
 
         // World AABB of a local box: its 8 corners through the transform.
@@ -57,33 +55,28 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
 
         internal override Bounds WorldBounds()
         {
             Vector3 s = AbsScale();
             float r = Math.Abs(radius) * Math.Max(s.x, Math.Max(s.y, s.z));
-            return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r));
+            return new Bounds(transform.position, Vector3.one * (2f * r));
         }
     }
 
     public class CapsuleCollider : Collider
     {
+        // The engine's default shape (radius 0.5, height 2, along the local Y axis); nothing changes it here.
+        const float radius = 0.5f, height = 2f;
         public Vector3 center { get; set; } = Vector3.zero;
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
 
         internal override Bounds WorldBounds()
         {
-            int d = Math.Clamp(direction, 0, 2);
             Vector3 s = AbsScale();
-            float r = Math.Abs(radius) * Math.Max(s[(d + 1) % 3], s[(d + 2) % 3]);
-            Vector3 axis = Vector3.zero;
-            axis[d] = 1f;
-            float half = Math.Max(Math.Abs(height) * s[d] * 0.5f - r, 0f);
-            Vector3 c = transform.TransformPoint(center), a = transform.rotation * axis * half;
+            float r = radius * Math.Max(s.x, s.z);
+            float half = Math.Max(height * s.y * 0.5f - r, 0f);
+            Vector3 c = transform.TransformPoint(center), a = transform.rotation * Vector3.up * half;
             Vector3 ext = new Vector3(Math.Abs(a.x) + r, Math.Abs(a.y) + r, Math.Abs(a.z) + r);
             return new Bounds(c, ext * 2f);
         }
@@ -91,23 +84,11 @@ namespace UnityEngine
 
     public class MeshCollider : Collider
     {
-        Mesh mesh;
-        bool meshSet;
-
-        public Mesh sharedMesh
-        {
-            get
-            {
-                if (meshSet) return mesh;
-                MeshFilter mf = GetComponent<MeshFilter>();
-                return mf != null ? mf.sharedMesh : null;
-            }
-            set { mesh = value; meshSet = true; }
-        }
-
+        // The mesh is the MeshFilter's (the engine's default); without one the box is a unit cube.
         internal override Bounds WorldBounds()
         {
-            Mesh m = sharedMesh;
+            MeshFilter mf = GetComponent<MeshFilter>();
+            Mesh m = mf != null ? mf.sharedMesh : null;
             if (m == null) return BoxToWorld(Vector3.zero, Vector3.one);
             Bounds local = m.bounds;
             return BoxToWorld(local.center, local.size);

@@ -12,7 +12,6 @@ namespace UnityEngine
         const float ContactOffset = 0.01f;
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers { get; set; } = true;
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -48,10 +47,9 @@ namespace UnityEngine
             Vector3 dir = direction.normalized;
             foreach (Collider c in Live())
             {
-                if (!Accepts(c, layerMask, q) || !RayBox(origin, dir, c.bounds, out float t, out Vector3 n) || t > maxDistance) continue;
+                if (!Accepts(c, layerMask, q) || !RayBox(origin, dir, c.bounds, out float t) || t > maxDistance) continue;
                 RaycastHit h = new RaycastHit();
                 h.point = origin + dir * t;
-                h.normal = n;
                 h.distance = t;
                 h.collider = c;
                 hits.Add(h);
@@ -63,7 +61,7 @@ namespace UnityEngine
         static bool Accepts(Collider c, int layerMask, QueryTriggerInteraction q)
         {
             if (((1 << c.gameObject.layer) & layerMask) == 0) return false;
-            return !c.isTrigger || q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            return !c.isTrigger || q != QueryTriggerInteraction.Ignore;
         }
 
         static List<Collider> Live()
@@ -74,12 +72,11 @@ namespace UnityEngine
             return list;
         }
 
-        // Slab test; t is the entry distance and n the normal of the face entered.
-        static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float t, out Vector3 n)
+        // Slab test; t is the entry distance.
+        static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float t)
         {
             float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
             Vector3 min = b.min, max = b.max;
-            n = Vector3.zero;
             t = 0f;
             for (int i = 0; i < 3; i++)
             {
@@ -89,19 +86,14 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
-                if (Math.Min(t1, t2) > tMin)
-                {
-                    tMin = Math.Min(t1, t2);
-                    n = Vector3.zero;
-                    n[i] = d[i] > 0f ? -1f : 1f;
-                }
+                tMin = Math.Max(tMin, Math.Min(t1, t2));
                 tMax = Math.Min(tMax, Math.Max(t1, t2));
             }
             t = tMin;
             return tMin >= 0f && tMin <= tMax;
         }
 
-        internal static Vector3 ClosestOnBox(Bounds b, Vector3 p) => Vector3.Min(Vector3.Max(p, b.min), b.max);
+        static Vector3 ClosestOnBox(Bounds b, Vector3 p) => Vector3.Min(Vector3.Max(p, b.min), b.max);
 
         // ---- fixed step ----
 
@@ -118,7 +110,6 @@ namespace UnityEngine
         {
             previous.Clear();
             gravity = new Vector3(0f, -9.81f, 0f);
-            queriesHitTriggers = true;
         }
 
         internal static void Step(float dt)
@@ -159,13 +150,7 @@ namespace UnityEngine
                 Contact c = pair.Value;
                 // As in Unity, a collider destroyed, disabled or deactivated while touching gets no Exit.
                 if (now.ContainsKey(pair.Key) || !Alive(c.a) || !Alive(c.b)) continue;
-                if (c.trigger) Notify(c, "OnTriggerExit");
-                else
-                {
-                    c.ab = new Collision(c.b, c.ab.relativeVelocity, new ContactPoint[0]);
-                    c.ba = new Collision(c.a, c.ba.relativeVelocity, new ContactPoint[0]);
-                    Notify(c, "OnCollisionExit");
-                }
+                Notify(c, c.trigger ? "OnTriggerExit" : "OnCollisionExit");
             }
             foreach (var pair in now)
                 Notify(pair.Value, (pair.Value.trigger ? "OnTrigger" : "OnCollision") + (previous.ContainsKey(pair.Key) ? "Stay" : "Enter"));
@@ -189,7 +174,6 @@ namespace UnityEngine
         {
             Bounds ba = boxes[x], bb = boxes[y];
             Rigidbody ra = bodies[x], rb = bodies[y];
-            Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
             int axis = 0;
             float depth = float.PositiveInfinity;
             Vector3 lo = Vector3.Max(ba.min, bb.min), hi = Vector3.Min(ba.max, bb.max);
@@ -198,10 +182,8 @@ namespace UnityEngine
             Vector3 n = Vector3.zero;
             n[axis] = ba.center[axis] >= bb.center[axis] ? 1f : -1f;
 
-            ContactPoint Point(Collider self, Collider other, Vector3 normal) => new ContactPoint
-            { point = (lo + hi) * 0.5f, normal = normal, thisCollider = self, otherCollider = other, separation = -depth };
-            c.ab = new Collision(c.b, vb - va, new[] { Point(c.a, c.b, n) });
-            c.ba = new Collision(c.a, va - vb, new[] { Point(c.b, c.a, -n) });
+            c.ab = new Collision(c.b);
+            c.ba = new Collision(c.a);
 
             if (depth <= 0f) return;
             bool da = Dynamic(ra), db = Dynamic(rb);

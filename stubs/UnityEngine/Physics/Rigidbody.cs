@@ -8,9 +8,7 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
     }
 
     public class Rigidbody : Component
@@ -29,7 +27,6 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -80,9 +77,9 @@ namespace UnityEngine
             {
                 Vector3 v = velocity + accel * dt + deltaV;
                 if (useGravity) v += Physics.gravity * dt;
-                v = Freeze(v * (1f / (1f + drag * dt)), 1);
+                v *= 1f / (1f + drag * dt);
                 Vector3 w = angularVelocity + angAccel * dt + angDeltaV;
-                w = Vector3.ClampMagnitude(Freeze(w * (1f / (1f + angularDrag * dt)), 8), MaxAngularVelocity);
+                w = Vector3.ClampMagnitude(Freeze(w * (1f / (1f + angularDrag * dt))), MaxAngularVelocity);
                 velocity = v;
                 angularVelocity = w;
                 transform.position = (movePosition ?? transform.position) + v * dt;
@@ -97,14 +94,13 @@ namespace UnityEngine
             accel = deltaV = angAccel = angDeltaV = Vector3.zero;
         }
 
-        // Zeroes the axes frozen by constraints (shift 1: position bits, 8: rotation bits).
-        Vector3 Freeze(Vector3 v, int shift)
+        // Zeroes the rotation axes frozen by constraints.
+        Vector3 Freeze(Vector3 w)
         {
-            int c = (int)constraints;
-            if ((c & (shift << 1)) != 0) v.x = 0f;
-            if ((c & (shift << 2)) != 0) v.y = 0f;
-            if ((c & (shift << 3)) != 0) v.z = 0f;
-            return v;
+            if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0f;
+            if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0f;
+            if ((constraints & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0f;
+            return w;
         }
     }
 }

@@ -41,18 +41,6 @@ namespace UnityEngine
 
         public bool legacy { get; set; }
 
-        // Ends at the last key of its curves.
-        public float length
-        {
-            get
-            {
-                float end = 0f;
-                foreach (var c in curves)
-                    foreach (Keyframe k in c.curve.keys) end = Math.Max(end, k.time);
-                return end;
-            }
-        }
-
         // Replaces the curve animating that property of that object; a null curve removes it.
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
         {
@@ -69,11 +57,6 @@ namespace UnityEngine
         List<string> clipNames = new List<string>();
         List<AnimationClip> clips = new List<AnimationClip>();
         public AnimationClip clip { get; set; }
-        [NonSerialized] bool playing;
-        [NonSerialized] float startTime;
-
-        // Plays through the default clip once, in game time (the transforms are not moved).
-        public bool isPlaying => playing && clip != null && Time.time - startTime < clip.length;
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -85,11 +68,6 @@ namespace UnityEngine
         public AnimationClip GetClip(string name) { int i = clipNames.IndexOf(name); return i >= 0 ? clips[i] : null; }
 
         // Plays the default clip; there is nothing to play without one.
-        public bool Play()
-        {
-            playing = clip != null;
-            startTime = Time.time;
-            return playing;
-        }
+        public bool Play() => clip != null;
     }
 }

@@ -6,9 +6,7 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
+        int samples, frequency;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
         AudioClip() { }
@@ -26,7 +24,6 @@ namespace UnityEngine
                 if (size < 0) break;
                 if (id == "fmt " && at + 24 <= data.Length)
                 {
-                    clip.channels = BitConverter.ToUInt16(data, at + 10);
                     clip.frequency = BitConverter.ToInt32(data, at + 12);
                     blockAlign = BitConverter.ToUInt16(data, at + 20);
                 }

@@ -1,21 +1,18 @@
-// Stand-in for Unity's Camera: view settings and real perspective/orthographic projection from the transform and screen size; nothing is drawn.
+// Stand-in for Unity's Camera: view settings and real perspective projection from the transform and screen size; nothing is drawn.
 using System;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum CameraClearFlags { Skybox = 1, Nothing = 4 }
+    public enum DepthTextureMode { Depth = 1 }
 
     public sealed class Camera : Behaviour
     {
         public delegate void CameraCallback(Camera cam);
         public static CameraCallback onPostRender;
 
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
+        // The engine's default view; nothing changes it here.
+        const float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
         public RenderTexture targetTexture { get; set; }
         public int cullingMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
@@ -39,10 +36,9 @@ namespace UnityEngine
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
 
-        // Half extents of the view at distance 1 (perspective) or of the whole view (orthographic).
+        // Half extents of the view at distance 1.
         Vector2 HalfView()
         {
-            if (orthographic) return new Vector2(orthographicSize * aspect, orthographicSize);
             float t = (float)Math.Tan(fieldOfView * 0.5f * Math.PI / 180.0);
             return new Vector2(t * aspect, t);
         }
@@ -54,8 +50,7 @@ namespace UnityEngine
         {
             Vector3 l = ToLocal(position);
             Vector2 h = HalfView();
-            float sx = orthographic ? h.x : h.x * l.z, sy = orthographic ? h.y : h.y * l.z;
-            return new Vector3((l.x / sx + 1f) * 0.5f, (l.y / sy + 1f) * 0.5f, l.z);
+            return new Vector3((l.x / (h.x * l.z) + 1f) * 0.5f, (l.y / (h.y * l.z) + 1f) * 0.5f, l.z);
         }
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
@@ -67,7 +62,7 @@ namespace UnityEngine
         {
             Vector2 h = HalfView();
             float nx = position.x / pixelWidth * 2f - 1f, ny = position.y / pixelHeight * 2f - 1f, z = position.z;
-            return orthographic ? ToWorld(new Vector3(nx * h.x, ny * h.y, z)) : ToWorld(new Vector3(nx * h.x * z, ny * h.y * z, z));
+            return ToWorld(new Vector3(nx * h.x * z, ny * h.y * z, z));
         }
 
         // Starts on the near plane and goes through the screen point.
@@ -75,7 +70,6 @@ namespace UnityEngine
         {
             Vector2 h = HalfView();
             float nx = position.x / pixelWidth * 2f - 1f, ny = position.y / pixelHeight * 2f - 1f;
-            if (orthographic) return new Ray(ToWorld(new Vector3(nx * h.x, ny * h.y, nearClipPlane)), transform.forward);
             var dir = new Vector3(nx * h.x, ny * h.y, 1f);
             return new Ray(ToWorld(dir * nearClipPlane), transform.rotation * dir);
         }
@@ -102,7 +96,7 @@ namespace UnityEngine
                 bool allOut = true;
                 foreach (Vector3 p in c)
                 {
-                    float sx = orthographic ? h.x : h.x * p.z, sy = orthographic ? h.y : h.y * p.z;
+                    float sx = h.x * p.z, sy = h.y * p.z;
                     bool inside = side switch
                     {
                         0 => p.z >= nearClipPlane,

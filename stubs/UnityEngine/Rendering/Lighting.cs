@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     public enum LightShadows { None, Hard, Soft }
-    public enum ShadowQuality { Disable, HardOnly, All }
+    public enum ShadowQuality { Disable = 0, All = 2 }
 
     public sealed class Light : Behaviour
     {
@@ -57,7 +57,6 @@ namespace UnityEngine
 
         public int heightmapResolution
         {
-            get => heights.GetLength(0);
             set { int r = (1 << (int)Math.Round(Math.Log2(Math.Clamp(value, 33, 4097) - 1))) + 1; heights = new float[r, r]; }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Mesh and MeshFilter: vertex/normal/uv/colour arrays, sub-mesh triangle lists, real normals and bounds.
+// Stand-in for Unity's Mesh and MeshFilter: vertex/normal/uv arrays, sub-mesh triangle lists, real normals and bounds.
 using System;
 
 namespace UnityEngine
@@ -9,7 +9,6 @@ namespace UnityEngine
         Vector3[] m_Vertices = new Vector3[0];
         Vector3[] m_Normals = new Vector3[0];
         Vector2[] m_Uv = new Vector2[0];
-        Color[] m_Colors = new Color[0];
         int[][] m_SubMeshes = { new int[0] };
         Bounds m_Bounds;
 
@@ -17,12 +16,12 @@ namespace UnityEngine
         internal Mesh(Mesh source)
         {
             m_Vertices = source.m_Vertices; m_Normals = source.m_Normals; m_Uv = source.m_Uv;
-            m_Colors = source.m_Colors; m_SubMeshes = source.m_SubMeshes; m_Bounds = source.m_Bounds;
+            m_SubMeshes = source.m_SubMeshes; m_Bounds = source.m_Bounds;
             name = source.name + " Instance";
         }
 
         public int vertexCount => m_Vertices.Length;
-        public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
+        public Bounds bounds => m_Bounds;
 
         public Vector3[] vertices
         {
@@ -31,7 +30,6 @@ namespace UnityEngine
         }
         public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = PerVertex(value, m_Normals, "normals"); }
         public Vector2[] uv { get => (Vector2[])m_Uv.Clone(); set => m_Uv = PerVertex(value, m_Uv, "uv"); }
-        public Color[] colors { get => (Color[])m_Colors.Clone(); set => m_Colors = PerVertex(value, m_Colors, "colors"); }
 
         // Per-vertex data must match the vertex count (or be empty); a mismatch is refused with an error, as the engine does.
         T[] PerVertex<T>(T[] value, T[] current, string what)
@@ -44,15 +42,6 @@ namespace UnityEngine
 
         public int[] triangles
         {
-            get
-            {
-                int total = 0;
-                foreach (int[] s in m_SubMeshes) total += s.Length;
-                var all = new int[total];
-                int at = 0;
-                foreach (int[] s in m_SubMeshes) { Array.Copy(s, 0, all, at, s.Length); at += s.Length; }
-                return all;
-            }
             set { CheckIndices(value); m_SubMeshes = new[] { (int[])value.Clone() }; RecalculateBounds(); }
         }
 
@@ -90,12 +79,6 @@ namespace UnityEngine
             if (tris.Length % 3 != 0) throw new ArgumentException("Failed setting triangles. The number of supplied triangle indices must be a multiple of 3.");
             foreach (int i in tris)
                 if (i < 0 || i >= m_Vertices.Length) throw new ArgumentException("Failed setting triangles. Some indices are referencing out of bounds vertices.");
-        }
-
-        public void Clear()
-        {
-            m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Uv = new Vector2[0]; m_Colors = new Color[0];
-            m_SubMeshes = new[] { new int[0] }; m_Bounds = new Bounds();
         }
 
         public void RecalculateBounds()

@@ -5,12 +5,12 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine
 {
-    public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
+    public enum LineTextureMode { Stretch, Tile }
 
     public class Renderer : Component
     {
@@ -106,7 +106,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] m_Positions = { Vector3.zero, new Vector3(0f, 0f, 1f) };
-        public bool useWorldSpace { get; set; } = true;
 
         public int positionCount
         {
@@ -136,16 +135,8 @@ namespace UnityEngine
             m_Positions = next;
         }
 
-        public override Bounds bounds
-        {
-            get
-            {
-                if (m_Positions.Length == 0) return new Bounds(transform.position, Vector3.zero);
-                var points = new Vector3[m_Positions.Length];
-                for (int i = 0; i < points.Length; i++) points[i] = useWorldSpace ? m_Positions[i] : transform.TransformPoint(m_Positions[i]);
-                return Enclose(points);
-            }
-        }
+        // The points are in world space (the engine's default).
+        public override Bounds bounds => m_Positions.Length == 0 ? new Bounds(transform.position, Vector3.zero) : Enclose(m_Positions);
     }
 
     public class TrailRenderer : Renderer

@@ -4,8 +4,8 @@ using StbImageSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, DXT1 = 10, DXT5 = 12 }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5, DXT5 = 12 }
+    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
@@ -19,13 +19,12 @@ namespace UnityEngine
     {
         // Row-major, row 0 at the bottom (Unity's convention).
         Color[] pixels;
-        public TextureFormat format { get; private set; }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             if (width <= 0 || height <= 0) throw new ArgumentException("Texture dimensions must be positive: " + width + "x" + height);
-            m_Width = width; m_Height = height; format = textureFormat;
+            m_Width = width; m_Height = height;
             pixels = new Color[width * height];
         }
 
@@ -66,10 +65,9 @@ namespace UnityEngine
 
         // Nothing is uploaded anywhere: the pixels kept here are already what a reader gets.
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
-        // Decodes PNG/JPG; the size follows the image. PNG becomes ARGB32, JPG RGB24, DXT targets stay DXT.
-        public bool LoadImage(byte[] data, bool markNonReadable = false)
+        // Decodes PNG/JPG; the size follows the image.
+        public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length == 0) return false;
             ImageResult img;
@@ -85,8 +83,6 @@ namespace UnityEngine
                     result[y * w + x] = new Color32(img.Data[src], img.Data[src + 1], img.Data[src + 2], img.Data[src + 3]);
             }
             m_Width = w; m_Height = h; pixels = result;
-            if (format != TextureFormat.DXT1 && format != TextureFormat.DXT5)
-                format = data[0] == 0x89 ? TextureFormat.ARGB32 : TextureFormat.RGB24;
             return true;
         }
     }
@@ -102,15 +98,13 @@ namespace UnityEngine
         }
 
         public bool Create() { created = true; return true; }
-        public void Release() { created = false; }
         public bool IsCreated() => created;
     }
 
     // No camera device exists on this machine: Play() finds none, so the texture never starts.
     public class WebCamTexture : Texture
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = false; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 }

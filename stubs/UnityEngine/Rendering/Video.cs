@@ -1,9 +1,9 @@
 // Stand-in for Unity's VideoPlayer: routing settings and play state; Prepare() checks that the url can be reached, no frame is decoded.
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip, Url }
-    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
-    public enum VideoAudioOutputMode { None, AudioSource, Direct, APIOnly }
+    public enum VideoSource { Url = 1 }
+    public enum VideoRenderMode { MaterialOverride = 3 }
+    public enum VideoAudioOutputMode { AudioSource = 1 }
 
     public sealed class VideoPlayer : Behaviour
     {
@@ -37,7 +37,6 @@ namespace UnityEngine.Video
 
         public void EnableAudioTrack(ushort trackIndex, bool enabled) { Grow(trackIndex); trackEnabled[trackIndex] = enabled; }
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { Grow(trackIndex); trackTargets[trackIndex] = source; }
-        public bool IsAudioTrackEnabled(ushort trackIndex) => trackIndex < trackEnabled.Length && trackEnabled[trackIndex];
         public AudioSource GetTargetAudioSource(ushort trackIndex) => trackIndex < trackTargets.Length ? trackTargets[trackIndex] : null;
         void Grow(int index)
         {

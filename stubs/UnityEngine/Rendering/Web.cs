@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW, UnityWebRequest (+download handlers) and AssetBundle: plain paths and file:// read from disk, http(s) through HttpClient; engine bundles can't be read here.
+// Stand-in for Unity's WWW and AssetBundle: plain paths and file:// read from disk, http(s) through HttpClient; engine bundles can't be read here.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -23,32 +23,27 @@ namespace UnityEngine
             return p;
         }
 
-        // code: the HTTP status for a web answer, 0 for a file; -1 when nothing answered.
-        internal static (byte[] data, string error, long code) ReadLocal(string url)
+        internal static (byte[] data, string error) ReadLocal(string url)
         {
             string path = LocalPath(url);
-            try { return (File.ReadAllBytes(path), null, 0); }
+            try { return (File.ReadAllBytes(path), null); }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException)
             {
-                return (new byte[0], "Cannot read " + path + ": " + e.Message, -1);
+                return (new byte[0], "Cannot read " + path + ": " + e.Message);
             }
         }
 
-        internal static async Task<(byte[] data, string error, long code)> Fetch(string url, int timeoutSeconds = 0)
+        internal static async Task<(byte[] data, string error)> Fetch(string url)
         {
-            if (url == null) return (new byte[0], "No url given", -1);
-            if (!IsHttp(url)) return ReadLocal(url);
             try
             {
-                using var cts = new System.Threading.CancellationTokenSource();
-                if (timeoutSeconds > 0) cts.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
-                using HttpResponseMessage r = await http.GetAsync(url, cts.Token);
-                if (!r.IsSuccessStatusCode) return (new byte[0], "HTTP/1.1 " + (int)r.StatusCode + " " + r.ReasonPhrase, (long)r.StatusCode);
-                return (await r.Content.ReadAsByteArrayAsync(), null, (long)r.StatusCode);
+                using HttpResponseMessage r = await http.GetAsync(url);
+                if (!r.IsSuccessStatusCode) return (new byte[0], "HTTP/1.1 " + (int)r.StatusCode + " " + r.ReasonPhrase);
+                return (await r.Content.ReadAsByteArrayAsync(), null);
             }
             catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException || e is InvalidOperationException)
             {
-                return (new byte[0], e is TaskCanceledException ? "Request timeout" : e.Message, -1);
+                return (new byte[0], e.Message);
             }
         }
 
@@ -85,15 +80,14 @@ namespace UnityEngine
             else Task.Run(async () => Finish(await WebLoader.Fetch(url)));
         }
 
-        void Finish((byte[] data, string error, long code) result)
+        void Finish((byte[] data, string error) result)
         {
             data = result.data;
             failure = result.error;
             done = true;
         }
 
-        public string url { get; }
-        public bool isDone => done;
+        readonly string url;
         public override bool keepWaiting => !done;
         public string error => done ? failure : null;
         public byte[] bytes => done ? data : new byte[0];
@@ -140,102 +134,5 @@ namespace UnityEngine
         public string[] GetAllScenePaths() => new string[0];
         public T LoadAsset<T>(string name) where T : Object => null;
         public void Unload(bool unloadAllLoadedObjects) { }
-    }
-}
-
-namespace UnityEngine.Networking
-{
-    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
-
-    // The download runs on a task from SendWebRequest(); the returned operation is done when it has finished.
-    public class UnityWebRequest : IDisposable
-    {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-
-        volatile bool done;
-        string failure;
-
-        public UnityWebRequest(string url) { this.url = url; method = "GET"; }
-
-        public string url { get; set; }
-        public string method { get; set; }
-        public int timeout { get; set; }
-        public DownloadHandler downloadHandler { get; set; }
-        public bool isDone => done;
-        public string error => done ? failure : null;
-        public long responseCode { get; private set; }
-        public Result result { get; private set; }
-
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() };
-
-        public UnityWebRequestAsyncOperation SendWebRequest()
-        {
-            var op = new UnityWebRequestAsyncOperation(this);
-            Task.Run(async () =>
-            {
-                var (data, error, code) = await WebLoader.Fetch(url, timeout);
-                responseCode = Math.Max(code, 0);
-                result = error == null ? Result.Success : code > 0 ? Result.ProtocolError : Result.ConnectionError;
-                failure = error;
-                downloadHandler?.Receive(data);
-                done = true;
-            });
-            return op;
-        }
-
-        public void Dispose() { }
-    }
-
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
-        public UnityWebRequest webRequest { get; }
-        public override bool isDone => webRequest.isDone;
-    }
-
-    public abstract class DownloadHandler : IDisposable
-    {
-        byte[] received = new byte[0];
-        public byte[] data => received;
-        public string text => Encoding.UTF8.GetString(received);
-        internal void Receive(byte[] bytes) { received = bytes; }
-        public void Dispose() { }
-    }
-
-    public sealed class DownloadHandlerBuffer : DownloadHandler { }
-
-    // Texture and clip objects are made on first read (the caller's thread), not on the download task.
-    public sealed class DownloadHandlerTexture : DownloadHandler
-    {
-        Texture2D made;
-        public Texture2D texture
-        {
-            get
-            {
-                if (made != null || data.Length == 0) return made;
-                var tex = new Texture2D(2, 2);
-                return made = tex.LoadImage(data) ? tex : null;
-            }
-        }
-        public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
-    }
-
-    public sealed class DownloadHandlerAudioClip : DownloadHandler
-    {
-        readonly string clipName;
-        AudioClip made;
-        public DownloadHandlerAudioClip(string url, AudioType audioType) { clipName = Path.GetFileNameWithoutExtension(url ?? ""); }
-        public AudioClip audioClip => made != null || data.Length == 0 ? made : made = AudioClip.FromFile(data, clipName);
-        public static AudioClip GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAudioClip)?.audioClip;
-    }
-
-    public static class UnityWebRequestTexture
-    {
-        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerTexture() };
-    }
-
-    public static class UnityWebRequestMultimedia
-    {
-        public static UnityWebRequest GetAudioClip(string uri, AudioType audioType) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerAudioClip(uri, audioType) };
     }
 }

@@ -3,16 +3,12 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum TextAlignment { Left, Center, Right }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAnchor { UpperLeft, MiddleCenter }
+    public enum TextAlignment { Left, Center }
 
     public class Font : Object
     {
         public Material material;
-        public string[] fontNames = new string[0];
-        public int fontSize;
-        public bool dynamic = true;
 
         public Font() { }
         public Font(string name) { this.name = name; }
@@ -25,12 +21,7 @@ namespace UnityEngine
         private Font m_Font;
         public Color color = Color.white;
         public int fontSize;
-        public FontStyle fontStyle = FontStyle.Normal;
         public float characterSize = 1f;
-        public float lineSpacing = 1f;
-        public float offsetZ;
-        public float tabSize = 4f;
-        public bool richText = true;
         public TextAnchor anchor = TextAnchor.UpperLeft;
         public TextAlignment alignment = TextAlignment.Left;
 
@@ -61,11 +52,7 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
-        // pivot is given normalized (0..1 of the rect) and kept in pixels, as Unity reports it.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
             if (texture == null) throw new ArgumentNullException(nameof(texture));
@@ -74,13 +61,7 @@ namespace UnityEngine
                 Debug.LogError("Could not create a sprite: the rectangle is outside the texture.");
                 return null;
             }
-            return new Sprite
-            {
-                texture = texture,
-                rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit,
-            };
+            return new Sprite { texture = texture, rect = rect };
         }
     }
 }
