@@ -111,7 +111,7 @@ public class GameStartTests : GameSceneTest
     {
         string bin = Path.Combine(DataDir, "bin");
         Directory.CreateDirectory(bin);
-        foreach (string f in new[] { "Host.dll", "Host.runtimeconfig.json", "Game.dll", "Stubs.dll", "MoonSharp.Interpreter.dll", "Newtonsoft.Json.dll", "SharpGLTF.Core.dll", "StbImageSharp.dll" })
+        foreach (string f in new[] { "Host.dll", "Host.runtimeconfig.json", "Game.dll", "UnityEngine.dll", "MoonSharp.Interpreter.dll", "Newtonsoft.Json.dll", "SharpGLTF.Core.dll", "StbImageSharp.dll" })
             File.Copy(Path.Combine(AppContext.BaseDirectory, f), Path.Combine(bin, f));
         var info = new ProcessStartInfo("dotnet") { WorkingDirectory = bin, RedirectStandardOutput = true, UseShellExecute = false };
         info.ArgumentList.Add(Path.Combine(bin, "Host.dll"));

@@ -50,7 +50,7 @@ public class StartTests : GameTest
         Directory.CreateDirectory(bin);
         Directory.CreateDirectory(Path.Combine(run, "StreamingAssets"));
         File.Copy(Path.Combine(DataDir, "demo.txt"), Path.Combine(run, "StreamingAssets", "demo.txt"));
-        foreach (string f in new[] { "Host.dll", "Host.runtimeconfig.json", "Game.dll", "Stubs.dll", "MoonSharp.Interpreter.dll", "Newtonsoft.Json.dll", "SharpGLTF.Core.dll", "StbImageSharp.dll" })
+        foreach (string f in new[] { "Host.dll", "Host.runtimeconfig.json", "Game.dll", "UnityEngine.dll", "MoonSharp.Interpreter.dll", "Newtonsoft.Json.dll", "SharpGLTF.Core.dll", "StbImageSharp.dll" })
             File.Copy(Path.Combine(AppContext.BaseDirectory, f), Path.Combine(bin, f));
         try
         {

@@ -30,6 +30,12 @@ namespace UnityEngine
         }
     }
 
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+    }
+
     public static class Resources
     {
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
@@ -45,6 +51,15 @@ namespace UnityEngine
         }
 
         public static Object Load(string path) => path != null && assets.TryGetValue(path, out Object o) && o != null ? o : null;
+
+        // MoonSharp's script loader asks for the text assets under its scripts folder.
+        public static Object[] LoadAll(string path, Type type)
+        {
+            var found = new List<Object>();
+            foreach (KeyValuePair<string, Object> a in assets)
+                if (a.Key.StartsWith(path.TrimEnd('/') + "/", StringComparison.OrdinalIgnoreCase) && type.IsInstanceOfType(a.Value)) found.Add(a.Value);
+            return found.ToArray();
+        }
 
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Array.ConvertAll(FindObjectsOfTypeAll(typeof(T)), o => (T)o);
         public static Object[] FindObjectsOfTypeAll(Type type)
