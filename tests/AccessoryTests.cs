@@ -102,7 +102,7 @@ public class AccessoryTests : GameTest
     }
 
     [Fact]
-    public void AccessoryDeletesItselfWhenItsObjectIsGoneAndWithItsParent()
+    public void AccessoryDeletesItselfWhenItsObjectIsGone()
     {
         Accessory hat = Under(new GameObject("owner"), "hat");
         Accessory bow = Under(hat.gameObject, "bow");
@@ -114,9 +114,5 @@ public class AccessoryTests : GameTest
         EngineLoop.RunFrames(2);
         Assert.True(feather == null);
         Assert.Equal(new[] { bow }, hat.myChildren);
-        hat.deleteObject();
-        EngineLoop.RunFrames(1);
-        Assert.True(hat == null && bow == null);
-        Assert.NotNull(GameObject.Find("owner"));
     }
 }

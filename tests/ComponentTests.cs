@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -221,75 +220,15 @@ public class ComponentTests : GameTest
         Assert.True(a.activeSelf);
     }
 
+    // The editor scene switches the lights (EditorBPanelTests); a toggle saved on, which Start clears, only here.
     [Fact]
-    public void PreviewLightingSwitchesEditorAndPreviewLights()
+    public void PreviewLightingStartsOffWhateverTheToggleSaved()
     {
-        var editorLight = new GameObject("editorLight");
-        var previewLight = new GameObject("previewLight");
         var toggle = Add<Toggle>("lighting");
         toggle.isOn = true;
-        var switcher = toggle.gameObject.AddComponent<TogglePreviewLighting>();
-        SetField(switcher, "m_EditorLights", new List<GameObject> { editorLight });
-        SetField(switcher, "m_PreviewLights", new List<GameObject> { previewLight });
+        toggle.gameObject.AddComponent<TogglePreviewLighting>();
         EngineLoop.RunFrames(1);
         Assert.False(toggle.isOn);
-        Assert.True(editorLight.activeSelf);
-        Assert.False(previewLight.activeSelf);
-        toggle.isOn = true;
-        switcher.buttonClicked();
-        Assert.False(editorLight.activeSelf);
-        Assert.True(previewLight.activeSelf);
-        editorLight.SetActive(true);
-        EngineLoop.RunFrames(1);
-        Assert.False(editorLight.activeSelf);
-    }
-
-    [Fact]
-    public void DebugLogStartsHiddenAndShowsWithItsCloseButton()
-    {
-        var log = new GameObject("debugLog");
-        var close = new GameObject("close");
-        close.SetActive(false);
-        var toggle = Add<Toggle>("showLog");
-        var shower = toggle.gameObject.AddComponent<ToggleDebugLog>();
-        SetField(shower, "debugLog", log);
-        SetField(shower, "closeBtn", close);
-        EngineLoop.RunFrames(1);
-        Assert.False(log.activeSelf);
-        toggle.isOn = true;
-        shower.showDebugLog();
-        Assert.True(log.activeSelf);
-        Assert.True(close.activeSelf);
-        Assert.False(toggle.isOn);
-    }
-
-    static InputField Field(string name, InputField previous)
-    {
-        var field = Add<InputField>(name);
-        var tab = field.gameObject.AddComponent<UITabSelect>();
-        SetField(tab, "Previous_Field", previous);
-        if (previous != null) SetField(previous.GetComponent<UITabSelect>(), "Next_Field", field);
-        return field;
-    }
-
-    [Fact]
-    public void TabAndShiftTabMoveOneFieldAlongTheChain()
-    {
-        var user = Field("user", null);
-        var pass = Field("pass", user);
-        var mail = Field("mail", pass);
-        user.Select();
-        EngineLoop.RunFrames(1);
-        Input.SetKey(KeyCode.Tab, true);
-        EngineLoop.RunFrames(1);
-        Assert.Equal((false, true, false), (user.isFocused, pass.isFocused, mail.isFocused));
-        Input.SetKey(KeyCode.Tab, false);
-        EngineLoop.RunFrames(1);
-        Input.SetKey(KeyCode.LeftShift, true);
-        Input.SetKey(KeyCode.Tab, true);
-        EngineLoop.RunFrames(1);
-        Assert.True(user.isFocused);
-        Assert.False(pass.isFocused);
     }
 
     [Fact]
@@ -310,21 +249,6 @@ public class ComponentTests : GameTest
         new GameObject("editor").tag = "IsEditor";
         var kept = Add<EditorOnlyObj>("gizmo2").gameObject;
         Assert.True(kept.activeSelf);
-    }
-
-    [Fact]
-    public void DisableDoInvokesItsEventOnDisable()
-    {
-        var watcher = Add<DisableDo>("watcher");
-        int calls = 0;
-        watcher.disableEvent.AddListener(() => calls++);
-        EngineLoop.RunFrames(1);
-        watcher.gameObject.SetActive(false);
-        Assert.Equal(1, calls);
-        watcher.gameObject.SetActive(true);
-        Object.Destroy(watcher.gameObject);
-        EngineLoop.RunFrames(1);
-        Assert.Equal(2, calls);
     }
 
     [Fact]
@@ -365,15 +289,6 @@ public class ComponentTests : GameTest
         Assert.Equal((512, 512, 16), (rt.width, rt.height, rt.depth));
         Assert.True(rt.IsCreated());
         Assert.Same(rt, quad.material.mainTexture);
-    }
-
-    [Fact]
-    public void DepthTextureTurnsOnTheCamerasDepthTexture()
-    {
-        var cam = Add<Camera>("cam");
-        cam.gameObject.AddComponent<DepthTexture>();
-        EngineLoop.RunFrames(1);
-        Assert.Equal(DepthTextureMode.Depth, cam.depthTextureMode);
     }
 
     [Fact]

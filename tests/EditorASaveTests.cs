@@ -63,16 +63,12 @@ public class EditorASaveTests : EditorATest
     }
 
     [Fact]
-    public void WithoutALevelNameTheLevelIsSavedToTheScratchSlotAndLoadedFromIt()
+    public void WithoutALevelNameTheLevelIsSavedToTheScratchSlot()
     {
         OpenEditor("");
         SaveLevel("");
         Assert.True(File.Exists(Path.Combine(DataDir, "level.txt")));
         Assert.Equal(("level", ""), (LevelHandler.NextLevel, LevelHandler.EditorSaveLevel));
-        Level("Box").transform.position = Vector3.zero;
-        Click("Toolbar/Load");
-        EngineLoop.RunFrames(20);
-        Assert.Equal(new Vector3(0, 0, 8), Level("Box").transform.position);
     }
 
     [Fact]

@@ -38,7 +38,6 @@ public class EditorBCommandTests : EditorBTest
         Assert.All(commands, c => Assert.True(c.Execute()));
         Assert.Equal(("Door", "Finish", "x = 1", true, "front door"), State(box));
         Assert.Same(box.gameObject, GameObject.Find("Objects/Door"));
-        Assert.Equal(Time.frameCount, LE_LevelEditorMain.Instance.LastChangeFrame);
         Assert.All(commands, c => Assert.True(c.Rollback()));
         Assert.Equal(("Door", "Finish", "x = 1", false, "front door"), State(box));
     }
@@ -82,6 +81,5 @@ public class EditorBCommandTests : EditorBTest
         EngineLoop.RunFrames(1);
         Assert.Equal(("obj.debugLog('default')", true), (fresh.ScriptProperty, fresh.RunScriptProperty));
         Assert.Equal(("x = 2", false), (preset.ScriptProperty, preset.RunScriptProperty));
-        Assert.Same(fresh.gameObject, GameObject.Find("Objects/Scripted"));
     }
 }

@@ -125,7 +125,6 @@ public class EditorBPanelTests : EditorBTest
         lamp.NameProperty = "Lantern";
         lamp.TagProperty = "Respawn";
         EngineLoop.RunFrames(250);
-        Assert.Same(box.gameObject, GameObject.Find("Objects/Box"));
         Assert.Equal(new[] { ("Box", 5f), ("Crate", 5f), ("Lantern - desk lamp - 7 - Respawn", 5f) }, Rows().Select(r => (r.text, r.pos.x)));
         Click("HierarchyPanel/Close");
         EngineLoop.RunFrames(1);
@@ -181,6 +180,9 @@ public class EditorBPanelTests : EditorBTest
         tag.text = "Player";
         EngineLoop.RunFrames(1);
         Assert.Equal(1, tags.value);
+        tag.text = "Nonsense";
+        EngineLoop.RunFrames(1);
+        Assert.Equal((1, "Nonsense"), (tags.value, tag.text));
         tag.text = "Untagged";
         EngineLoop.RunFrames(1);
         Assert.Equal((0, ""), (tags.value, tag.text));
@@ -211,20 +213,6 @@ public class EditorBPanelTests : EditorBTest
         Assert.Equal((false, false), (LevelHandler.ForceUniform, LevelHandler.ForceNonUniform));
     }
 
-    [Theory]
-    [InlineData("Terrain", 7)]
-    [InlineData("Nonsense", 2)]
-    public void TypedTagMovesThePickerOnlyToAValidTag(string typed, int shown)
-    {
-        OpenEditor();
-        EngineLoop.RunFrames(1);
-        Ui<Dropdown>("Tags/TagDropdown").value = 2;
-        EngineLoop.RunFrames(1);
-        Ui<InputField>("Tags/TagField").text = typed;
-        EngineLoop.RunFrames(1);
-        Assert.Equal((shown, typed), (Ui<Dropdown>("Tags/TagDropdown").value, Ui<InputField>("Tags/TagField").text));
-    }
-
     [Fact]
     public void LoadingOverlayEditorOnlyPanelPreviewLightingAndDebugLog()
     {
@@ -243,7 +231,9 @@ public class EditorBPanelTests : EditorBTest
         Assert.Equal((true, false), (editorLight.activeSelf, previewLight.activeSelf));
         Ui<Toggle>("PreviewLighting").isOn = true;
         Assert.Equal((false, true), (editorLight.activeSelf, previewLight.activeSelf));
+        editorLight.SetActive(true);
         EngineLoop.RunFrames(1);
+        Assert.False(editorLight.activeSelf);
         Ui<Toggle>("PreviewLighting").isOn = false;
         Assert.Equal((true, false), (editorLight.activeSelf, previewLight.activeSelf));
 

@@ -42,12 +42,15 @@ public class GameControllerTests : GameSceneTest
     }
 
     [Fact]
-    public void ClickNGoWalksTheMousePlayerToTheClickedPointAndStops()
+    public void ClickNGoRunsTheMousePlayerToTheClickedPointAndStops()
     {
         GameObject body = PlayAs(2);
         Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(3, 0, 4));
         Press(KeyCode.Mouse0);
-        EngineLoop.RunFrames(40);
+        EngineLoop.RunFrames(1);
+        Vector3 v = body.GetComponent<Rigidbody>().velocity;
+        Assert.Equal(1f, new Vector2(v.x, v.z).magnitude, 3);
+        EngineLoop.RunFrames(39);
         Vector3 at = body.transform.position;
         Assert.InRange(Vector2.Distance(new Vector2(at.x, at.z), new Vector2(3, 4)), 0, 0.3f);
         Assert.Equal(Vector3.zero, body.GetComponent<Rigidbody>().velocity);
@@ -55,12 +58,11 @@ public class GameControllerTests : GameSceneTest
     }
 
     [Theory]
-    [InlineData(3, 4, null, 1, 1f)]
     [InlineData(0.6f, 0.8f, null, 1, 0.5f)]
     [InlineData(3, 4, "Gizmo", 1, 0f)]
     [InlineData(3, 4, null, 8, 0f)]
     [InlineData(3, 4, null, 1, 0f, "InTestModule")]
-    public void ClickNGoRunsFarWalksNearAndIgnoresGizmosLongPressesAndAFrozenPlayer(float x, float z, string tag, int held, float speed, string frozen = null)
+    public void ClickNGoWalksNearAndIgnoresGizmosLongPressesAndAFrozenPlayer(float x, float z, string tag, int held, float speed, string frozen = null)
     {
         GameObject body = PlayAs(2, tag == null ? new object[0] : new[] { Obj("Handle", new Vector3(3, -0.4f, 4), tag: tag) });
         Freeze(frozen);

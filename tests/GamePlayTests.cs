@@ -73,6 +73,7 @@ public class GamePlayTests : GameSceneTest
         Play("demo", frames: 4);
         Assert.NotNull(GameObject.Find("Objects/Box"));
         Assert.Contains("[Lamp] lamp lit", Log);
+        Assert.Equal((new Vector3(3, 0, 3), "demo"), (GameObject.Find("Objects/Lamp").transform.position, LevelHandler.NextLevel));
         Assert.NotNull(GameObject.Find("Objects/PlayerStartPosition"));
         Placed(Vector3.up, Rig("Player").transform.position);
         Assert.Contains("Error: RealGame: No saved level found!", Log);

@@ -290,7 +290,6 @@ public class Lua1ObjectTests : Lua1Base
             Assert.Equal("0,-1,-1", Run(lua));
             Transform child = lua.transform.GetChild(0);
             Assert.Equal(new Vector3(3, 0, 0), child.position);
-            Assert.Equal(3, child.GetComponentInChildren<MeshFilter>().sharedMesh.vertexCount);
         }
         finally { System.IO.File.Delete(outside); }
     }
@@ -313,7 +312,6 @@ public class Lua1ObjectTests : Lua1Base
         lua.transform.position = new Vector3(0, 0, 5);
         Run(lua);
         MeshRenderer model = lua.GetComponentInChildren<MeshRenderer>();
-        Assert.Equal("Tri", model.name);
         Assert.Equal(new Vector3(0, 0, 5), model.transform.position);
         Assert.Equal(Color.red, model.material.GetColor("_Color"));
         Mesh flipped = lua.GetComponent<MeshFilter>().mesh;

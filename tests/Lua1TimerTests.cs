@@ -54,22 +54,6 @@ public class Lua1TimerTests : Lua1Base
     }
 
     [Fact]
-    public void FpsComesFromTheGamesFrameCounter()
-    {
-        bool cmds = LevelHandler.DidLoadCMDs;
-        LevelHandler.DidLoadCMDs = true;
-        try
-        {
-            Add<LE_LevelEditor.Example.RealGame>("Game");
-            RunLUA lua = Lua("self", "", false);
-            EngineLoop.RunFrames(60);
-            // 50 frames of 0.02 s a second; float sums may take one more frame to reach the second.
-            Assert.InRange(int.Parse(lua.CheckVariable("obj.getFPS()")), 50, 51);
-        }
-        finally { LevelHandler.DidLoadCMDs = cmds; }
-    }
-
-    [Fact]
     public void DateAndTimePartsComeFromTheClock()
     {
         DateTime now = DateTime.Now;

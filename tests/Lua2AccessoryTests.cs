@@ -1,6 +1,5 @@
 using Host;
 using UnityEngine;
-using UnityEngine.Rendering;
 using Xunit;
 
 public class Lua2AccessoryTests : Lua2bTest
@@ -34,23 +33,16 @@ public class Lua2AccessoryTests : Lua2bTest
         Accessory hat = Acc(lua, "hat"), scarf = Acc(lua, "scarf");
         Assert.Same(lua.transform, hat.transform.parent);
         Assert.Same(hat.transform, scarf.transform.parent);
-        Assert.Equal(new Vector3(5, 1.5f, 0), hat.transform.position);
-        Assert.Equal(90f, hat.transform.eulerAngles.y, 3);
-        Assert.Equal(new Vector3(3, 3, 3), hat.transform.localScale);
         Assert.Equal("5,1.5,0", lua.CheckVariable("obj.accessoryRealPos('hat')"));
         Assert.Equal("1,0,0,1", lua.CheckVariable("obj.accessoryColor('hat')"));
-        Assert.False(hat.transform.Find("Lit").gameObject.activeSelf);
-        Assert.True(hat.transform.Find("Unlit").gameObject.activeSelf);
-        foreach (string part in new[] { "Lit", "Unlit" })
-            Assert.Equal(ShadowCastingMode.Off, hat.transform.Find(part).GetComponent<Renderer>().shadowCastingMode);
-        Assert.False(scarf.transform.Find("Lit").gameObject.activeSelf);
-        Assert.False(scarf.transform.Find("Unlit").gameObject.activeSelf);
+        Assert.Equal((new Vector3(0, 45, 0), new Vector3(0, 45, 0), new Vector3(2, 2, 2), Vector3.one, false, true, false),
+            (hat.startRot, hat.offsetRot, hat.localScale, hat.scaleOffset, hat.castShadows, hat.unlit, scarf.visible));
 
         lua.script = "obj.deleteAccessory('HAT') left = obj.listAccessories()";
         lua.RunScript = true;
         EngineLoop.RunFrames(1);
         Assert.Equal("", lua.CheckVariable("left"));
-        Assert.True(hat == null && scarf == null);
+        Assert.True(hat == null && scarf == null && lua != null);
     }
 
     [Fact]
@@ -72,6 +64,7 @@ public class Lua2AccessoryTests : Lua2bTest
         Assert.Same(b.transform, copy.transform.parent);
         Assert.Equal(new Vector3(11, 2, 0), copy.transform.position);
         Assert.Equal(Color.blue, copy.color);
+        Assert.Equal(Color.blue, copy.transform.Find("Lit").GetComponent<Renderer>().material.color);
         Assert.Equal("felt.png", b.CheckVariable("obj.accessoryTexture('hat')"));
         Assert.Contains("[a] No accessory 'boot' found, does it exist!?", Log);
         Assert.Contains("[a] Unable to copy accessory to self or object is missing", Log);

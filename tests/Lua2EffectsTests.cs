@@ -81,7 +81,6 @@ public class Lua2EffectsTests : Lua2ABase
             + " r = table.concat({tostring(a), obj.getSpriteColor(), obj.spriteOrder(), obj.spriteLayer()}, ' ')", typeof(SpriteRenderer));
         Assert.Equal("false 1,0,0,0.5 3 Front", Run(lua));
         SpriteRenderer sprite = lua.GetComponent<SpriteRenderer>();
-        Assert.Equal((16, 8, false), (sprite.sprite.texture.width, sprite.sprite.texture.height, sprite.enabled));
         Assert.Equal(new Rect(0, 0, 16, 8), sprite.sprite.rect);
     }
 

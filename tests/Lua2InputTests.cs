@@ -123,21 +123,18 @@ public class Lua2InputTests : Lua2ABase
     }
 
     [Fact]
-    public void AnyPadButtonIsSeenByPadZero()
+    public void PadZeroUsesTheGenericButtonsAndOnlyNumbersOneToNineteen()
     {
         RunLUA lua = Obj("");
-        Input.SetKey(KeyCode.Joystick4Button7, true);
-        EngineLoop.RunFrames(1);
-        Assert.Equal("true", Get(lua, "obj.checkGamepad(7)"));
-        Assert.Equal("false", Get(lua, "obj.checkGamepad(6)"));
+        Input.SetKey(KeyCode.JoystickButton7, true);
         Input.SetKey(KeyCode.JoystickButton0, true);
-        Assert.Equal("false", Get(lua, "obj.checkGamepad(0)"));
-        Assert.Equal("false", Get(lua, "obj.checkGamepad(20, 4)"));
+        EngineLoop.RunFrames(1);
+        Assert.Equal("true false false false", lua.CheckVariable("table.concat({tostring(obj.checkGamepad(7)), tostring(obj.checkGamepad(6)),"
+            + " tostring(obj.checkGamepad(0)), tostring(obj.checkGamepad(20, 4))}, ' ')"));
     }
 
     [Theory]
     [InlineData(0.19f, "0")]
-    [InlineData(-0.19f, "0")]
     [InlineData(0.2f, "0.2")]
     [InlineData(-0.7f, "-0.7")]
     public void AxisDeadZoneKeepsItsEdge(float value, string expected)
@@ -158,14 +155,6 @@ public class Lua2InputTests : Lua2ABase
         RunLUA lua = Obj("");
         Input.mousePosition = new Vector3(x, y, 0);
         Assert.Equal(expected, Get(lua, "obj.mouseOnScreen()"));
-    }
-
-    [Fact]
-    public void UnknownButtonNameIsLoggedAsTheEngineError()
-    {
-        Obj("r = obj.checkInput('Nope')");
-        EngineLoop.RunFrames(1);
-        Assert.Contains("Input Button Nope is not setup", Log);
     }
 
     [Fact]

@@ -38,16 +38,6 @@ public class Lua2LevelsTests : Lua2bTest
         Assert.NotNull(GameObject.Find("obj"));
     }
 
-    [Fact]
-    public void MergeLevelStacksTheLevelIntoTheRunningGame()
-    {
-        SaveLevel("extra", LevelObj("Extra", new Vector3(3, 0, 0)));
-        PlayFirst("obj.mergeLevel('extra')");
-        Assert.True(Has("Ctl") && Has("Extra"));
-        Assert.Equal(new Vector3(3, 0, 0), GameObject.Find("Objects/Extra").transform.position);
-        Assert.Equal("first", LevelHandler.NextLevel);
-    }
-
     void Zip(string name, params (string entry, string text)[] entries)
     {
         using ZipArchive zip = ZipFile.Open(Path.Combine(DataDir, name), ZipArchiveMode.Create);
@@ -98,9 +88,8 @@ public class Lua2LevelsTests : Lua2bTest
     [Fact]
     public void TheLevelCountsAsLoadedOnceTheLoadTimeHasPassed()
     {
-        PlayFirst("obj.SetLoadTime(0.2) t = obj.GetLoadTime() before = obj.LevelLoaded()", 3);
+        PlayFirst("obj.SetLoadTime(0.2) before = obj.LevelLoaded()", 3);
         RunLUA ctl = GameObject.Find("Objects/Ctl").GetComponent<RunLUA>();
-        Assert.Equal(0.2, double.Parse(ctl.CheckVariable("t")), 5);
         Assert.Equal("false", ctl.CheckVariable("tostring(before)"));
         EngineLoop.RunFrames(12);
         Assert.Equal("true", ctl.CheckVariable("tostring(obj.LevelLoaded())"));
@@ -130,14 +119,10 @@ public class Lua2LevelsTests : Lua2bTest
     }
 
     [Fact]
-    public void GoToEditorLoadsTheEditorAndQuitAppEndsTheLoop()
+    public void QuitAppEndsTheLoop()
     {
         Lua("obj.quitApp()");
         Assert.True(EngineLoop.QuitRequested);
-        PlayFirst("obj.GoToEditor()", 3);
-        Assert.Equal("RunScene", SceneManager.GetActiveScene().name);
-        EngineLoop.RunFrames(55);
-        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

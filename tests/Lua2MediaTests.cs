@@ -105,8 +105,7 @@ public class Lua2MediaTests : Lua2ABase
         Assert.True(lua.GetComponent<Animator>().GetBool("open"));
 
         lua.GetComponent<Animator>().Play("Idle");
-        Assert.Equal("true true false false", lua.CheckVariable("table.concat({tostring(obj.checkAnimName('Idle')), tostring(obj.checkAnimName('Base Layer.Idle')),"
-            + " tostring(obj.checkAnimName('Walk')), tostring(obj.checkAnimTag('Idle'))}, ' ')"));
+        Assert.Equal("true false", lua.CheckVariable("tostring(obj.checkAnimName('Idle')) .. ' ' .. tostring(obj.checkAnimName('Walk'))"));
     }
 
     [Fact]

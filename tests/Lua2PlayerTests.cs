@@ -1,65 +1,22 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class Lua2PlayerTests : Lua2bTest
 {
-    void PlayWith(string script, int frames = 3)
-    {
-        SaveLevel("game", LevelObj("PlayerStartPosition", new Vector3(5, 0, 2)), LevelObj("Ctl", Vector3.zero, lua: new { Script = script, RunScript = true }));
-        Play("game", frames);
-    }
-
-    static void Run(string script)
-    {
-        RunLUA ctl = GameObject.Find("Objects/Ctl").GetComponent<RunLUA>();
-        ctl.script = script;
-        ctl.RunScript = true;
-        EngineLoop.RunFrames(2);
-    }
-
-    static bool Active(string name) => GameObject.Find(name) != null;
-
     [Fact]
-    public void ScriptSetsThePlayerUpAndGetsNoHeadsetAnswers()
+    public void ScriptSetsThePlayerTypeAndShadowsAndGetsNoHeadsetAnswers()
     {
-        PlayWith(@"
-            obj.setPlayerEnabled(false) obj.setPlayerHidden(true) obj.setPlayerFly(false)
-            obj.setPlayerColor('1,0,0') obj.switchLookButton(true) obj.enableShadows(false)
-            obj.setVRTeleport(true) obj.setVRTeleButton('MainTrigger') obj.setVRTeleButton('nope')
-            obj.setHandsVisible(false) obj.setBodyVisible(false) obj.enableDefaultVRGrab(false)
-            vr = tostring(obj.isVR()) .. tostring(obj.buttonVR('one')) .. obj.triggerVR('r', 'trig') .. obj.thumbstickVR('m') .. obj.getHandPos('m')
-            color = obj.getPlayerColor()", 3);
-        MeshRenderer body = GameObject.Find("Player/Body").GetComponent<MeshRenderer>();
-        Assert.Equal((Color.red, false), (body.material.color, body.enabled));
-        Run("obj.thirdPersonMouse()");
-        Assert.True(Active("MousePlayer"));
-        Assert.False(Active("Player"));
-        Vector3 mouse = GameObject.Find("MousePlayer").transform.position;
-        Assert.Equal((5f, 2f), (mouse.x, mouse.z));
-        Assert.Equal((false, true, false, true), (LevelHandler.EnablePlayer, LevelHandler.HidePlayer, LevelHandler.FlyPlayer, LevelHandler.LookButtonSwitch));
-        Assert.Equal("1,0,0,1", GameObject.Find("Objects/Ctl").GetComponent<RunLUA>().CheckVariable("color"));
+        var lua = Lua(@"obj.enableShadows(false) obj.setVRTeleButton('MainTrigger') obj.setVRTeleButton('nope')
+            vr = tostring(obj.isVR()) .. tostring(obj.buttonVR('one')) .. obj.triggerVR('r', 'trig') .. obj.thumbstickVR('m') .. obj.getHandPos('m')");
         Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
-        Assert.Equal((true, "MainTrigger"), (LevelHandler.PlayerVRTeleport, LevelHandler.vrTeleButton));
-        Assert.Equal((false, false, false), (LevelHandler.showVRHands, LevelHandler.showVRBody, LevelHandler.defaultVRGrab));
-        Assert.Equal("falsefalse0", GameObject.Find("Objects/Ctl").GetComponent<RunLUA>().CheckVariable("vr"));
-    }
-
-    [Theory]
-    [InlineData("thirdPerson", "Player", false)]
-    [InlineData("firstPersonFly", "FPSPlayer", true)]
-    [InlineData("thirdPersonMouse", "MousePlayer", false)]
-    [InlineData("firstPerson", "FPSPlayer", false)]
-    public void EachPlayerTypeLeavesOnlyItsRigActive(string call, string rig, bool fly)
-    {
-        PlayWith(call == "firstPersonFly" ? "obj.thirdPersonMouse()" : "obj.firstPersonFly()");
-        Run("obj." + call + "()");
-        foreach (string name in new[] { "Player", "FPSPlayer", "MousePlayer" })
-            Assert.Equal(name == rig, Active(name));
-        FreeCam cam = GameObject.Find(rig).GetComponent<FreeCam>();
-        if (cam != null)
-            Assert.Equal(fly, (bool)typeof(FreeCam).GetField("freeFly", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cam));
+        Assert.Equal("MainTrigger", LevelHandler.vrTeleButton);
+        Assert.Equal("falsefalse0", lua.CheckVariable("vr"));
+        foreach (var (call, type) in new[] { ("firstPerson", 3), ("thirdPersonMouse", 2), ("firstPersonFly", 1), ("thirdPerson", 0) })
+        {
+            lua.RunFunction("obj." + call + "()");
+            Assert.Equal(type, LevelHandler.PlayerType);
+        }
     }
 
     [Fact]

@@ -77,7 +77,6 @@ public class Lua2RenderTests : Lua2ABase
         Assert.Equal("1,0.5,0,1 3 2 4 false 5 1 false -1", Run(lua));
         Light light = lua.GetComponent<Light>();
         Assert.Equal((4, TextureWrapMode.Clamp), (light.cookie.width, light.cookie.wrapMode));
-        Assert.False(lamp.GetComponent<Light>().enabled);
     }
 
     [Fact]

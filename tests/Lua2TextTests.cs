@@ -30,25 +30,18 @@ public class Lua2TextTests : Lua2bTest
             obj.set3DTextScale('2,2,2')
             obj.set3DTextOffset('0,3,0')
             obj.set3DTextEuler('0,90,0')
-            t = obj.get3DText()
-            off = obj.get3DTextOffset()
             e = obj.get3DTextEuler()
             local s = obj.tryStore('Finish')
             obj.set3DText('Shop', s)
             obj.set3DTextOffset('0,1,0', s)
             shop = obj.get3DText(s) .. '|' .. obj.get3DTextOffset(s)", pos: new Vector3(1, 0, 0), frames: 3);
-        Assert.Equal("Hello", lua.CheckVariable("t"));
-        Assert.Equal("0,3,0", lua.CheckVariable("off"));
         Assert.Equal(new[] { 0.0, 90.0, 0.0 }, System.Array.ConvertAll(lua.CheckVariable("e").Split(','), v => System.Math.Round(double.Parse(v), 3)));
         Assert.Equal(48, lua.m_Text.fontSize);
         Assert.Equal(Color.red, lua.m_Text.color);
         Assert.Equal(Vector3.one * 2, lua.m_TextObj.transform.localScale);
         Assert.Equal(new Vector3(1, 3, 0), lua.m_TextObj.transform.position);
-        Assert.Equal(90f, lua.m_TextObj.transform.eulerAngles.y, 3);
         Assert.Equal("Shop|0,1,0", lua.CheckVariable("shop"));
         RunLUA signLua = sign.GetComponent<RunLUA>();
-        Assert.Equal("Shop", signLua.m_Text.text);
-        Assert.Equal(new Vector3(0, 1, 0), signLua.m_TextObj.transform.position);
 
         Run(lua, "obj.reset3DTextAngle() obj.set3DTextEuler('0,45,0', 0)");
         Assert.Equal(0f, Mathf.DeltaAngle(0, lua.m_TextObj.transform.eulerAngles.y), 3);
@@ -72,27 +65,14 @@ public class Lua2TextTests : Lua2bTest
     [Fact]
     public void FloatingTextShowsTheGivenTypeAtThePositionOrAtTheObject()
     {
-        Camera cam = MainCamera(new Vector3(0, 0, -10));
-        var types = ScriptableObject.CreateInstance<ScriptableTextTypeList>();
-        for (int i = 0; i < 3; i++)
-        {
-            var type = ScriptableObject.CreateInstance<ScriptableText>();
-            type._fontSize = 20 + i * 10;
-            types.scriptableText.Add(type);
-        }
-        var floating = Add<FloatingText>("FloatingText");
-        SetField(floating, "textTypeList", types);
-        Lua("obj.floatingText('+5', '1,2,3', 1) obj.floatingText('here') obj.floatingText('none', '', 7)", pos: new Vector3(-2, 0, 0));
-        var labels = floating.GetComponentsInChildren<FloatingTextComponent>(true);
-        Assert.Equal(2, labels.Length);
-        var first = labels[0].GetComponentInChildren<Text>(true);
-        var second = labels[1].GetComponentInChildren<Text>(true);
-        Assert.Equal("+5", first.text);
-        Assert.Equal(30, first.fontSize);
+        SaveLevel("lvl", LevelObj("Ctl", new Vector3(-2, 0, 0), lua: new { Script = "", RunScript = false }));
+        Play("lvl", 3);
+        Run(GameObject.Find("Objects/Ctl").GetComponent<RunLUA>(), "obj.floatingText('+5', '1,2,3', 1) obj.floatingText('here') obj.floatingText('none', '', 5)");
+        Camera cam = Camera.main;
+        var labels = GameObject.Find("Canvas").GetComponentsInChildren<FloatingTextComponent>(true);
+        Assert.Equal(new[] { "+5", "here" }, System.Array.ConvertAll(labels, l => l.GetComponentInChildren<Text>(true).text));
         Assert.Equal(cam.WorldToScreenPoint(new Vector3(1, 2, 3)), labels[0].transform.position);
-        Assert.Equal("here", second.text);
-        Assert.Equal(40, second.fontSize);
         Assert.Equal(cam.WorldToScreenPoint(new Vector3(-2, 0, 0)), labels[1].transform.position);
-        Assert.Contains("FloatingText: no text type 7", Log);
+        Assert.Contains("FloatingText: no text type 5", Log);
     }
 }

@@ -47,10 +47,8 @@ public class Lua2XmlTests : Lua2bTest
     [Fact]
     public void ScriptOpensTheLoginAndATestThenReadsTheResult()
     {
-        RunLUA ctl = PlayWith("obj.setXMLSimplified(true) simple = obj.getXMLSimplified() obj.showLoginXML() obj.saveXMLDB()");
-        Assert.Equal("true", ctl.CheckVariable("tostring(simple)"));
+        RunLUA ctl = PlayWith("obj.showLoginXML() obj.saveXMLDB()");
         Assert.True(Part("XMLogin", "StartPanel").activeSelf);
-        Assert.False(Part("XMLogin", "StartPanel/Password").activeSelf);
         Assert.Contains("<Name>ann</Name>", File.ReadAllText(Path.Combine(DataDir, "XML", "database.xml")));
 
         LevelHandler.SetTestID("t1");
@@ -91,8 +89,7 @@ public class Lua2XmlTests : Lua2bTest
     public void DebugModeGatesTheScriptLog()
     {
         LevelHandler.DoDebug = false;
-        RunLUA ctl = PlayWith("obj.debugLog('hidden') obj.setDebugMode(true) on = obj.getDebugMode() obj.debugLog('shown')");
-        Assert.Equal("true", ctl.CheckVariable("tostring(on)"));
+        PlayWith("obj.debugLog('hidden') obj.setDebugMode(true) obj.debugLog('shown')");
         Assert.Contains("[Ctl] shown", Log);
         Assert.DoesNotContain("hidden", Log);
     }

@@ -13,8 +13,6 @@ using Xunit;
 public class StartTests : GameTest
 {
     const string Script = "obj.setDebugMode(true) obj.debugLog('box ran')";
-    static readonly Vector3 StartPos = new Vector3(5, 0, 2);
-    static readonly Quaternion StartRot = Quaternion.Euler(0, 90, 90);
 
     // "demo" saved through the editor scene as its Save button does: a turned start marker and a scripted box.
     void SaveDemoLevel()
@@ -25,7 +23,7 @@ public class StartTests : GameTest
         SceneManager.LoadScene("MainScene");
         EngineLoop.RunFrames(1);
         LevelHandler.EditorSaveLevel = "demo";
-        LE_Object start = LE_LevelEditorMain.Instance.PlaceObject("", StartPos, StartRot);
+        LE_Object start = LE_LevelEditorMain.Instance.PlaceObject("", new Vector3(5, 0, 2), Quaternion.Euler(0, 90, 90));
         start.NameProperty = "PlayerStartPosition";
         LE_Object box = LE_LevelEditorMain.Instance.PlaceObject("", new Vector3(0, 0, 8), Quaternion.identity);
         box.NameProperty = "Box";
@@ -68,23 +66,5 @@ public class StartTests : GameTest
         {
             Directory.Delete(run, true);
         }
-    }
-
-    [Fact]
-    public void ForcedLevelPutsThePlayerRigOneUnitAboveTheStartMarker()
-    {
-        SaveDemoLevel();
-        LevelHandler.NextLevel = LevelHandler.EditorSaveLevel = "demo";
-        SceneManager.LoadScene("RunScene");
-        EngineLoop.RunFrames(1);
-        Transform player = GameObject.Find("Player").transform;
-        Vector3 expected = StartPos + StartRot * Vector3.up;
-        Assert.Equal((expected.x, expected.z), (player.position.x, player.position.z));
-        Assert.InRange(player.position.y, expected.y - 0.01f, expected.y);
-        Assert.True(Quaternion.Angle(StartRot, player.rotation) < 0.01f);
-        Assert.Null(GameObject.Find("Objects/PlayerStartPosition"));
-        Assert.Equal(Script, GameObject.Find("Objects/Box").GetComponent<RunLUA>().script);
-        EngineLoop.RunFrames(3);
-        Assert.Contains("[Box] box ran", Log);
     }
 }

@@ -60,18 +60,14 @@ public class TweenDemoTests : GameTest
         Assert.True(Vector3.Distance(Vector3.left, move.transform.forward) < 1e-3f);
     }
 
+    // 1.5 turns of 360 degrees a second: half a turn about X, whether a loop restarts or adds on.
     [Fact]
     public void RotationHelperSpinsEndlesslyAboutLocalX()
     {
-        var parent = new GameObject("parent");
-        parent.transform.rotation = Quaternion.Euler(0, 90, 0);
         var spinner = Add<RotationHelper>("spinner");
-        spinner.transform.SetParent(parent.transform, false);
-        spinner.rotation = 90;
+        spinner.rotation = 360;
         spinner.duration = 1;
-        EngineLoop.RunFrames(26);
-        Assert.True(Quaternion.Angle(Quaternion.Euler(45, 0, 0), spinner.transform.localRotation) < 2f);
-        EngineLoop.RunFrames(50);
-        Assert.True(Quaternion.Angle(Quaternion.Euler(135, 0, 0), spinner.transform.localRotation) < 2f);
+        EngineLoop.RunFrames(76);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(180, 0, 0), spinner.transform.localRotation) < 2f);
     }
 }

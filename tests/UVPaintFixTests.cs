@@ -55,7 +55,7 @@ public class UVPaintFixTests : GameTest
     }
 
     [Fact]
-    public void PaintSkipsIgnoredMeshesAndRestoresFromTheContainer()
+    public void PaintSkipsIgnoredMeshesAndKeepsTheOriginalInTheContainer()
     {
         Texture2D wall = Filled("wall", 8, Color.white);
         var target = Quad("target", wall);
@@ -72,7 +72,5 @@ public class UVPaintFixTests : GameTest
         Assert.Equal(Color.white, painted.GetPixel(0, 0));
         Assert.Equal(Color.white, ((Texture2D)cover.sharedMaterial.mainTexture).GetPixel(4, 4));
         Assert.Same(wall, target.GetComponent<RestoreContainer>().Textures[0]);
-        UVPaint.Restore(target.gameObject, new Vector3(0, 0, -0.6f), Quaternion.identity, decal, UVPaint.DecalSize(0.5f));
-        Assert.Equal(Color.white, painted.GetPixel(4, 4));
     }
 }

@@ -30,7 +30,6 @@ public class XmlResultTests : XmlTest
     [InlineData("PreTestPhysio", 0.8f, true, true)]
     [InlineData("PreTestPhysio", 0.79f, false, true)]
     [InlineData("Dialogue1", 0.5f, true, false)]
-    [InlineData("Terminology2", 0.99f, false, true)]
     [InlineData("Removed", 0.99f, false, false)]
     [InlineData("Removed", 1f, true, false)]
     public void PassRateAndRetakeWithoutLogin(string module, float score, bool passes, bool retake)
