@@ -14,7 +14,6 @@ namespace Wing.Gizmos
 
         protected Dictionary<GameObject, EGizmosAxisType> _axisMap = new Dictionary<GameObject, EGizmosAxisType>();
 
-        private bool _inited;
         private bool _dragging;
         private GameObject _dragObject;
         private EGizmosAxisType _dragType;
@@ -26,25 +25,11 @@ namespace Wing.Gizmos
 
         private void Awake()
         {
-            if (!_inited)
-            {
-                _inited = true;
-                OnInit();
-            }
+            OnInit();
         }
 
-        // Default: every direct child named like an axis type ("X", "LockY", "Center", ...).
-        protected virtual void OnInit()
-        {
-            foreach (Transform child in transform)
-            {
-                EGizmosAxisType type;
-                if (Enum.TryParse(child.name, true, out type))
-                {
-                    ConstructAxis(child.name, type);
-                }
-            }
-        }
+        // Each gizmo registers its handles here, through ConstructAxis.
+        protected abstract void OnInit();
 
         // Registers every collider under the named child (the child included) as a handle of type t
         // and puts it on the "Gizmos" layer that picking looks at.
