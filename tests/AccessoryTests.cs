@@ -9,13 +9,6 @@ public class AccessoryTests : GameTest
     const string RedPng3x2 = "iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAYAAACddGYaAAAAEUlEQVR4nGP4z8DwH4YZkDkAm34L9XKwuTwAAAAASUVORK5CYII=";
     const string BluePng2x1 = "iVBORw0KGgoAAAANSUhEUgAAAAIAAAABCAYAAAD0In+KAAAADklEQVR4nGNgYPj/H4QBDfsD/Yde1YcAAAAASUVORK5CYII=";
 
-    public override void Dispose()
-    {
-        LevelHandler.EditorSaveLevel = "";
-        LevelHandler.SetDataDir("");
-        base.Dispose();
-    }
-
     // An accessory made under its parent at local (0, 1, 0), so Awake records that pose.
     static Accessory Under(GameObject parent, string name)
     {

@@ -34,13 +34,8 @@ public class CombatTests : GameTest
     // A silent 16-bit mono WAV file in the data folder, loaded as the project loads sounds.
     AudioClip Clip(string name, float seconds)
     {
-        int rate = 8000, bytes = (int)(rate * seconds) * 2;
-        var ms = new MemoryStream();
-        var w = new BinaryWriter(ms);
-        w.Write("RIFF"u8); w.Write(36 + bytes); w.Write("WAVEfmt "u8); w.Write(16); w.Write((short)1); w.Write((short)1);
-        w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16); w.Write("data"u8); w.Write(bytes); w.Write(new byte[bytes]);
         string path = Path.Combine(DataDir, name + ".wav");
-        File.WriteAllBytes(path, ms.ToArray());
+        File.WriteAllBytes(path, Wav(8000, (int)(8000 * seconds)));
         return new WWW(path).GetAudioClip();
     }
 
@@ -83,7 +78,7 @@ public class CombatTests : GameTest
         Assert.Equal(new Vector3(0, 1, 0), laser.GetPosition(0));
         Assert.Equal(new Vector3(0, 1, 9.5f), laser.GetPosition(1));
         string shown = Assert.Single(Labels());
-        Assert.Equal(1e6f - float.Parse(shown), (float)typeof(Health).GetField("currentHealth", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(health));
+        Assert.Equal(1e6f - float.Parse(shown), GetField<float>(health, "currentHealth"));
         Assert.Same(audio.sounds[2].clip, Playing());
         EngineLoop.RunFrames(1);
         Assert.False(laser.enabled);

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Editor jobs 4-5: play the saved level; export it with its resources.
-public class EditorAPlayTests : EditorATest
+public class EditorAPlayTests : EditorTest
 {
     [Fact]
     public void PlayIsRefusedUntilTheLevelIsSavedAfterTheLastChangeAndHasAStartMarker()
@@ -50,7 +50,7 @@ public class EditorAPlayTests : EditorATest
     }
 }
 
-public class EditorAExportTests : EditorATest
+public class EditorAExportTests : EditorTest
 {
     static InputField ExportPath => GameObject.Find("Canvas/ExportScreen/ExportPath").GetComponent<InputField>();
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // Editor jobs 1-2: start-up and return from the game; save, load, open and stack levels.
-public class EditorASaveTests : EditorATest
+public class EditorASaveTests : EditorTest
 {
     [Fact]
     public void ComingBackFromTheGameResetsTheEditorAndReloadsTheLevel()
@@ -91,7 +91,7 @@ public class EditorASaveTests : EditorATest
 }
 
 // Editor job 3: level archives extracted into the data folder, then opened or stacked.
-public class EditorAExtractTests : EditorATest
+public class EditorAExtractTests : EditorTest
 {
     // The editor holds "Box"; the archive lvl.zip holds the saved level lvl.txt (with "Crate") and a resource.
     byte[] MakeArchive()
@@ -118,8 +118,6 @@ public class EditorAExtractTests : EditorATest
     public void ArchiveFromLevelFolderDataFolderOrWebIsExtractedThenOpenedOrStacked(string from, bool stack)
     {
         byte[] zip = MakeArchive();
-        var http = new System.Net.HttpListener();
-        System.Threading.Tasks.Task serve = null;
         string name = "lvl.zip";
         if (from == "folder")
         {
@@ -129,39 +127,10 @@ public class EditorAExtractTests : EditorATest
         else if (from == "data")
             File.WriteAllBytes(Path.Combine(DataDir, name), zip);
         else
-        {
-            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            l.Start();
-            name = "http://127.0.0.1:" + ((System.Net.IPEndPoint)l.LocalEndpoint).Port + "/lvl.zip";
-            l.Stop();
-            http.Prefixes.Add(name.Substring(0, name.Length - 7));
-            http.Start();
-            serve = System.Threading.Tasks.Task.Run(async () =>
-            {
-                try
-                {
-                    var c = await http.GetContextAsync();
-                    c.Response.OutputStream.Write(zip, 0, zip.Length);
-                    c.Response.Close();
-                }
-                catch (System.Exception) { }
-            });
-        }
-        try
-        {
-            Editor.ExtractLevel(name, true, stack);
-            for (int i = 0; i < 300 && !File.Exists(Path.Combine(DataDir, "lvl.txt")); i++)
-            {
-                System.Threading.Thread.Sleep(10);
-                EngineLoop.RunFrames(1);
-            }
-            EngineLoop.RunFrames(20);
-        }
-        finally
-        {
-            http.Close();
-            serve?.Wait(2000);
-        }
+            name = Serve(path => (200, zip)) + "/lvl.zip";
+        Editor.ExtractLevel(name, true, stack);
+        RunUntil(() => File.Exists(Path.Combine(DataDir, "lvl.txt")), 300);
+        EngineLoop.RunFrames(20);
         Assert.Equal("res", File.ReadAllText(Path.Combine(DataDir, "lvl", "res.txt")));
         Assert.NotNull(Level("Crate"));
         Assert.Equal(stack, Level("Box") != null);

@@ -6,7 +6,7 @@ using Xunit;
 using ZenFulcrum.EmbeddedBrowser;
 
 // Editor jobs 6-8: the selection's transform fields, move to parent, running scripts, camera preview, script editors, camera lock.
-public class EditorASelectTests : EditorATest
+public class EditorASelectTests : EditorTest
 {
     static InputField Field(string axis) => GameObject.Find("Canvas/Inspector/" + axis).GetComponent<InputField>();
     static string Shown => GameObject.Find("Canvas/Inspector/Position").GetComponent<Text>().text + Field("X").text + "," + Field("Y").text + "," + Field("Z").text;
@@ -97,7 +97,7 @@ public class EditorASelectTests : EditorATest
     }
 }
 
-public class EditorAScriptEditorTests : EditorATest
+public class EditorAScriptEditorTests : EditorTest
 {
     [Fact]
     public void BrowserEditorOpensWithTheFieldsScriptSavesItBackOrCancels()

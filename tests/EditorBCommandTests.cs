@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 12 and 13: the undoable property commands on a placed object, and the default script of newly placed objects.
-public class EditorBCommandTests : EditorBTest
+public class EditorBCommandTests : EditorTest
 {
     static UR_CommandBase Command(string type, LE_Object o)
     {

@@ -7,7 +7,7 @@ using Wing.Utils;
 using Xunit;
 
 // Job 14: the runtime move/rotate/scale gizmos dragged with the mouse through the editor camera, and Sample's snapping.
-public class EditorBGizmoTests : EditorBTest
+public class EditorBGizmoTests : EditorTest
 {
     LE_Object box;
     RuntimeGizmoController controller;
@@ -35,8 +35,6 @@ public class EditorBGizmoTests : EditorBTest
 
     // A point of a gizmo's handle, given in the gizmo's own (scaled, turned) space.
     static Vector3 On(Component gizmo, Vector3 local) => gizmo.transform.TransformPoint(local);
-
-    static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 1e-3f, $"{expected} != {actual}");
 
     public override void Dispose()
     {

@@ -1,55 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
-using LE_LevelEditor;
 using LE_LevelEditor.Core;
-using LE_LevelEditor.Example;
 using LE_LevelEditor.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Base of the EditorB tests: the editor scene as the start (host/) sets it up, used through its UI and the level-editor core.
-public abstract class EditorBTest : GameTest
-{
-    protected RealEditor Editor;
-
-    protected RealEditor OpenEditor()
-    {
-        LevelHandler.DidLoadCMDs = true;
-        LevelHandler.DoDebug = LevelHandler.WasVR = false;
-        LevelHandler.SetEditorRunLua(null);
-        RealEditor.m_isComingBackFromGame = false;
-        Host.Scenes.Register();
-        SceneManager.LoadScene("MainScene");
-        EngineLoop.RunFrames(1);
-        return Editor = Object.FindObjectOfType<RealEditor>();
-    }
-
-    protected static LE_Object Place(string name, Vector3 position = default)
-    {
-        LE_Object o = LE_LevelEditorMain.Instance.PlaceObject("", position, Quaternion.identity);
-        o.NameProperty = name;
-        return o;
-    }
-
-    // Inactive parts too (Find skips those), by path under the canvas.
-    protected static T Ui<T>(string path) where T : Component => GameObject.Find("Canvas").transform.Find(path).GetComponent<T>();
-    protected static void Click(string path) => Ui<Button>(path).onClick.Invoke();
-    protected static LE_Object Selected => Object.FindObjectOfType<LE_GUI3dObject>().SelectedObject;
-
-    public override void Dispose()
-    {
-        LevelHandler.DoDebug = LevelHandler.WasVR = LevelHandler.ForceNonUniform = LevelHandler.sceneLoaded = false;
-        LevelHandler.ForceUniform = true;
-        LevelHandler.SetEditorRunLua(null);
-        LevelHandler.SetDataDir("");
-        base.Dispose();
-    }
-}
-
 // Jobs 9, 10, 11 and 15: the toolbar switches, the object hierarchy panel, tag/tab/scale inputs, and the scene's overlays.
-public class EditorBPanelTests : EditorBTest
+public class EditorBPanelTests : EditorTest
 {
     [Fact]
     public void ToolbarSwitchesFoldersDocumentationExitAndClickOther()

@@ -1,56 +1,16 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
-using LapinerTools.uMyGUI;
 using LE_LevelEditor.Example;
-using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 // Shared by the Game* tests: levels saved as the editor saves them, the game scene as the start (host/) sets it up,
-// and LevelHandler put back to its defaults (it is static and outlives the test).
+// with LevelHandler's data folder the test's one.
 public abstract class GameSceneTest : GameTest
 {
-    protected GameSceneTest()
-    {
-        Defaults();
-        LevelHandler.SetDataDir(DataDir);
-    }
-
-    public override void Dispose()
-    {
-        Defaults();
-        LevelHandler.SetDataDir("");
-        base.Dispose();
-    }
-
-    static void Defaults()
-    {
-        LevelHandler.DidLoadCMDs = true;
-        RealEditor.m_isComingBackFromGame = false;
-        LevelHandler.WasVR = LevelHandler.DoDebug = LevelHandler.ShowBackBtn = LevelHandler.ScriptEditorOpen = false;
-        LevelHandler.InTestModule = LevelHandler.HidePlayer = LevelHandler.enableTriggerClick = false;
-        LevelHandler.PlayerVRTeleport = LevelHandler.flipVRHands = false;
-        LevelHandler.EditorShortcut = LevelHandler.EnablePlayer = LevelHandler.defaultVRGrab = true;
-        LevelHandler.showVRBody = LevelHandler.showVRHands = true;
-        LevelHandler.PlayerType = 0;
-        LevelHandler.vrTeleButton = "Triggers";
-        LevelHandler.playerColor = Color.white;
-        LevelHandler.NextLevel = LevelHandler.EditorSaveLevel = "";
-    }
-
-    // <name>.txt in the data folder: the level data and meta, each Base64 JSON, as RealLoadSave writes them.
-    protected void SaveLevel(string name, params object[] objects)
-    {
-        string data = JsonConvert.SerializeObject(new { Format = "LE_Plain", Version = 1, Objects = objects });
-        string meta = JsonConvert.SerializeObject(new { Format = "LE_Plain", Version = 1, Objects = objects.Length });
-        File.WriteAllText(Path.Combine(DataDir, name + ".txt"), B64(data) + "\n" + B64(meta) + "\n");
-    }
-
-    static string B64(string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
+    protected GameSceneTest() => LevelHandler.SetDataDir(DataDir);
 
     protected static object Obj(string name, Vector3 pos, Quaternion rot = default, string script = null, string tag = "Untagged",
         int uid = -1, float scale = 1, float interval = 0, string edName = "")
@@ -64,24 +24,13 @@ public abstract class GameSceneTest : GameTest
         };
     }
 
-    // The game scene (RunScene, or VRScene) playing the level, after the frames asked for.
-    protected static RealGame Play(string level, bool vr = false, int frames = 1)
-    {
-        LevelHandler.WasVR = vr;
-        Host.Scenes.Register();
-        LevelHandler.NextLevel = level;
-        SceneManager.LoadScene(vr ? "VRScene" : "RunScene");
-        EngineLoop.RunFrames(frames);
-        return UnityEngine.Object.FindObjectOfType<RealGame>();
-    }
-
     // A scene object by name, active or not.
     protected static GameObject Rig(string name) =>
         UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.name == name).gameObject;
 
     protected static string Scene => SceneManager.GetActiveScene().name;
 
-    protected static void Close(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected.ToString("F3") + " != " + actual.ToString("F3"));
+    protected static void Close(Vector3 expected, Vector3 actual) => Near(expected, actual, 0.01f);
 
     // A walking rig where it was put, give or take what gravity pulled it since.
     protected static void Placed(Vector3 expected, Vector3 actual)
@@ -107,23 +56,7 @@ public class GameStartTests : GameSceneTest
 {
     // The built start run as a person starts it, its data folder this test's one; returns what it printed.
     // Its own folder holds no switch word: RealGame reads the program path as well.
-    string RunStart(params string[] args)
-    {
-        string bin = Path.Combine(DataDir, "bin");
-        Directory.CreateDirectory(bin);
-        foreach (string f in new[] { "Host.dll", "Host.runtimeconfig.json", "Game.dll", "UnityEngine.dll", "MoonSharp.Interpreter.dll", "Newtonsoft.Json.dll", "SharpGLTF.Core.dll", "StbImageSharp.dll" })
-            File.Copy(Path.Combine(AppContext.BaseDirectory, f), Path.Combine(bin, f));
-        var info = new ProcessStartInfo("dotnet") { WorkingDirectory = bin, RedirectStandardOutput = true, UseShellExecute = false };
-        info.ArgumentList.Add(Path.Combine(bin, "Host.dll"));
-        foreach (string a in args) info.ArgumentList.Add(a);
-        info.Environment["HOST_FRAMES"] = "70";
-        info.Environment["HOST_DATA"] = DataDir;
-        info.Environment["HOST_PERSISTENT"] = bin;
-        using Process p = Process.Start(info);
-        string output = p.StandardOutput.ReadToEnd();
-        Assert.True(p.WaitForExit(60000));
-        return output;
-    }
+    string RunStart(params string[] args) => RunHost(Path.Combine(DataDir, "bin"), Path.Combine(DataDir, "bin"), 70, DataDir, Path.Combine(DataDir, "bin"), args);
 
     string ListFile => Path.Combine(DataDir, "_savedLevelFileNames.txt");
 

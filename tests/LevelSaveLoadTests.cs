@@ -1,8 +1,6 @@
 using System.IO;
-using System.Text;
 using LE_LevelEditor;
 using LE_LevelEditor.Core;
-using LE_LevelEditor.Events;
 using LE_LevelEditor.Example;
 using LE_LevelEditor.Extensions;
 using UnityEngine;
@@ -16,23 +14,8 @@ public class LevelSaveLoadTests : GameTest
 {
     public LevelSaveLoadTests()
     {
-        LE_EventInterface.UnregisterAll();
-        LevelHandler.DidLoadCMDs = true;
-        LevelHandler.WasVR = false;
-        LevelHandler.PlayerType = 0;
-        LevelHandler.NextLevel = "";
         LevelHandler.SetDataDir(DataDir);
-        RealEditor.m_isComingBackFromGame = false;
         Host.Scenes.Register();
-    }
-
-    public override void Dispose()
-    {
-        LevelHandler.DoDebug = false;
-        LevelHandler.NextLevel = LevelHandler.EditorSaveLevel = "";
-        LevelHandler.SetDataDir("");
-        LE_EventInterface.UnregisterAll();
-        base.Dispose();
     }
 
     static void Open(string scene)
@@ -40,8 +23,6 @@ public class LevelSaveLoadTests : GameTest
         SceneManager.LoadScene(scene);
         EngineLoop.RunFrames(1);
     }
-
-    static void Close(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.001f, expected + " != " + actual);
 
     [Fact]
     public void LevelSavedByTheEditorPlaysBackWithPosesParentsTagsUidsAndScripts()
@@ -82,10 +63,10 @@ public class LevelSaveLoadTests : GameTest
         EngineLoop.RunFrames(2);
         GameObject root = GameObject.Find("Objects"), c = GameObject.Find("Objects/Crate"), t = GameObject.Find("Objects/Crate/Timer");
         Assert.Equal(1, root.transform.childCount);
-        Close(new Vector3(1, 2, 3), c.transform.position);
+        Near(new Vector3(1, 2, 3), c.transform.position);
         Assert.True(Quaternion.Angle(Quaternion.Euler(0, 90, 0), c.transform.rotation) < 0.01f);
-        Close(new Vector3(2, 2, 2), c.transform.localScale);
-        Close(childPos, t.transform.position);
+        Near(new Vector3(2, 2, 2), c.transform.localScale);
+        Near(childPos, t.transform.position);
         Assert.True(Quaternion.Angle(childRot, t.transform.rotation) < 0.01f);
         RunLUA cl = c.GetComponent<RunLUA>(), tl = t.GetComponent<RunLUA>();
         Assert.Equal(("Enemy", 42, "Boss", "Untagged", 43), (c.tag, c.GetComponent<ObjUID>().myUID, cl.editorName, t.tag, t.GetComponent<ObjUID>().myUID));

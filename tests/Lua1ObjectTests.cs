@@ -132,8 +132,6 @@ public class Lua1ObjectTests : Lua1Base
 
     // ---- 3. transforms ----
 
-    static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 1e-3f, expected + " != " + actual);
-
     static void Near(string expected, string csv)
     {
         string[] e = expected.Split(','), a = csv.Split(',');

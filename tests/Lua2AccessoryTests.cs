@@ -38,9 +38,7 @@ public class Lua2AccessoryTests : Lua2bTest
         Assert.Equal((new Vector3(0, 45, 0), new Vector3(0, 45, 0), new Vector3(2, 2, 2), Vector3.one, false, true, false),
             (hat.startRot, hat.offsetRot, hat.localScale, hat.scaleOffset, hat.castShadows, hat.unlit, scarf.visible));
 
-        lua.script = "obj.deleteAccessory('HAT') left = obj.listAccessories()";
-        lua.RunScript = true;
-        EngineLoop.RunFrames(1);
+        Rerun(lua, "obj.deleteAccessory('HAT') left = obj.listAccessories()");
         Assert.Equal("", lua.CheckVariable("left"));
         Assert.True(hat == null && scarf == null && lua != null);
     }
@@ -71,9 +69,7 @@ public class Lua2AccessoryTests : Lua2bTest
 
         b.gameObject.tag = "Untagged";
         a.gameObject.tag = "Respawn";
-        b.script = "local i = obj.tryStore('Respawn') obj.accessoryCopyFrom(i, 'scarf') obj.deleteAccessory('hat') list = obj.listAccessories()";
-        b.RunScript = true;
-        EngineLoop.RunFrames(1);
+        Rerun(b, "local i = obj.tryStore('Respawn') obj.accessoryCopyFrom(i, 'scarf') obj.deleteAccessory('hat') list = obj.listAccessories()");
         Assert.Equal("scarf", b.CheckVariable("list"));
         Assert.Same(b.transform, Acc(b, "scarf").transform.parent);
         Assert.True(copy == null);
@@ -89,9 +85,7 @@ public class Lua2AccessoryTests : Lua2bTest
         Lua("obj.cloneObject(obj.tryStore('Player'), 3, 0, 0)", "spawner");
         var clone = GameObject.Find("knight(Clone)").GetComponent<RunLUA>();
         Accessory hat = clone.GetComponentInChildren<Accessory>();
-        clone.script = "has = obj.accessoryExists('hat') list = obj.listAccessories() obj.deleteAccessory('hat') after = obj.listAccessories()";
-        clone.RunScript = true;
-        EngineLoop.RunFrames(1);
+        Rerun(clone, "has = obj.accessoryExists('hat') list = obj.listAccessories() obj.deleteAccessory('hat') after = obj.listAccessories()");
         Assert.Equal("true", clone.CheckVariable("tostring(has)"));
         Assert.Equal("hat", clone.CheckVariable("list"));
         Assert.Equal("", clone.CheckVariable("after"));
@@ -119,9 +113,7 @@ public class Lua2AccessoryTests : Lua2bTest
         Assert.Same(lua.transform, bow.transform.parent);
         Assert.Empty(hat.myChildren);
         Assert.Contains("[obj] Couldn't find the accessory 'boot' does it exist?", Log);
-        lua.script = "obj.deleteAllAccessories() left = obj.listAccessories()";
-        lua.RunScript = true;
-        EngineLoop.RunFrames(1);
+        Rerun(lua, "obj.deleteAllAccessories() left = obj.listAccessories()");
         Assert.Equal("", lua.CheckVariable("left"));
         Assert.True(hat == null && bow == null);
     }

@@ -6,45 +6,10 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Shared by the lua2a tests: LevelHandler is static, so each test starts it afresh.
-public abstract class Lua2ABase : GameTest
+// Shared by the lua2a tests: a full-HD screen, files in the data folder.
+public abstract class Lua2ABase : LuaTest
 {
-    protected Lua2ABase()
-    {
-        LevelHandler.SetDataDir(DataDir);
-        LevelHandler.EditorSaveLevel = "";
-        LevelHandler.DoDebug = true;
-        LevelHandler.enableTriggerClick = false;
-        LevelHandler.SetTerrainObj(null);
-        LevelHandler.clearAll();
-        Screen.SetResolution(1920, 1080, true);
-    }
-
-    // A level object with the given components (added first, as a level's object carries them) whose script runs on its first frame.
-    protected static RunLUA Obj(string script, params Type[] parts)
-    {
-        var go = new GameObject("self");
-        foreach (Type t in parts) go.AddComponent(t);
-        RunLUA lua = go.AddComponent<RunLUA>();
-        lua.script = script;
-        lua.RunScript = true;
-        return lua;
-    }
-
-    // Runs the frames and returns the Lua global r as text.
-    protected static string Run(RunLUA lua, int frames = 1)
-    {
-        EngineLoop.RunFrames(frames);
-        return Get(lua, "r");
-    }
-
-    protected static string Get(RunLUA lua, string expr) => lua.CheckVariable("tostring(" + expr + ")");
-
-    // Frames until the condition holds (loaders that wait on a file or a background task), at most about two seconds.
-    protected static void RunUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 200 && !done(); i++) { EngineLoop.RunFrames(1); System.Threading.Thread.Sleep(10); }
-    }
+    protected Lua2ABase() => Screen.SetResolution(1920, 1080, true);
 
     // Writes a file under the data folder (sub-folders made as needed).
     protected string Save(string name, byte[] data)

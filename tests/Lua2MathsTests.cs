@@ -1,88 +1,9 @@
-using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
-using Host;
-using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Shared by the Lua2* test files: a level object whose script runs through RunLUA.
-public abstract class Lua2bTest : GameTest
+public abstract class Lua2bTest : LuaTest
 {
-    protected Lua2bTest()
-    {
-        LevelHandler.SetDataDir(DataDir);
-        LevelHandler.EditorSaveLevel = "";
-        LevelHandler.NextLevel = "";
-        LevelHandler.WasVR = false;
-        LevelHandler.DoDebug = true;
-    }
-
-    // LevelHandler outlives the test: the flags these tests change go back to their defaults.
-    public override void Dispose()
-    {
-        LevelHandler.WasVR = LevelHandler.flipVRHands = LevelHandler.HidePlayer = LevelHandler.LookButtonSwitch = false;
-        LevelHandler.PlayerVRTeleport = LevelHandler.DoDebug = LevelHandler.SimplifiedLogin = false;
-        LevelHandler.rotateVR = LevelHandler.snapVR = LevelHandler.showVRHands = LevelHandler.showVRBody = true;
-        LevelHandler.defaultVRGrab = LevelHandler.EnablePlayer = LevelHandler.FlyPlayer = true;
-        LevelHandler.playerColor = Color.white;
-        LevelHandler.vrTeleButton = "Triggers";
-        LevelHandler.PlayerType = 0;
-        LevelHandler.EditorSaveLevel = LevelHandler.NextLevel = "";
-        LevelHandler.SetDataDir("");
-        LevelHandler.LoadTime = 1;
-        LevelHandler.clearAll();
-        LevelHandler.SetXMDB(new XMDB());
-        LevelHandler.SetXMLFile("");
-        LevelHandler.TitleDataReset();
-        http?.Close();
-        serving?.Wait(2000);
-        base.Dispose();
-    }
-
-    HttpListener http;
-    Task serving;
-
-    // An http server on a free loopback port that answers each path with (status, body); it stops with the test.
-    protected string Serve(Func<string, (int status, byte[] body)> answer)
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        HttpListener h = http = new HttpListener();
-        h.Prefixes.Add(url + "/");
-        h.Start();
-        serving = Task.Run(async () =>
-        {
-            while (h.IsListening)
-            {
-                HttpListenerContext c;
-                try { c = await h.GetContextAsync(); } catch (Exception) { return; }
-                var (status, body) = answer(c.Request.Url.AbsolutePath);
-                c.Response.StatusCode = status;
-                c.Response.OutputStream.Write(body, 0, body.Length);
-                c.Response.Close();
-            }
-        });
-        return url;
-    }
-
-    // Frames until the condition holds (a download has arrived), at most about five seconds.
-    protected static void RunUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 500 && !done(); i++)
-        {
-            Thread.Sleep(10);
-            EngineLoop.RunFrames(1);
-        }
-    }
-
     // An object whose script runs on its first frame (plus any further frames asked for).
     protected static RunLUA Lua(string script, string name = "obj", int frames = 1, Vector3 pos = default)
     {
@@ -95,27 +16,8 @@ public abstract class Lua2bTest : GameTest
         return lua;
     }
 
-    // A level file as the editor saves it: the level data and meta, each Base64, one a line.
-    protected static string LevelFile(params object[] objects) =>
-        B64(JsonConvert.SerializeObject(new { Format = "LE_Plain", Version = 1, Objects = objects })) + "\n" +
-        B64(JsonConvert.SerializeObject(new { Format = "LE_Plain", Version = 1, Objects = objects.Length })) + "\n";
-
-    protected void SaveLevel(string name, params object[] objects) => File.WriteAllText(Path.Combine(DataDir, name + ".txt"), LevelFile(objects));
-
-    static string B64(string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
-
     protected static object LevelObj(string name, Vector3 pos, string tag = "Untagged", object lua = null) =>
         new { Name = name, Tag = tag, Position = new[] { pos.x, pos.y, pos.z }, Lua = lua };
-
-    // The game scene as the start sets it up, playing the named level.
-    protected static void Play(string level, int frames = 1)
-    {
-        LevelHandler.DidLoadCMDs = true;
-        Scenes.Register();
-        LevelHandler.NextLevel = level;
-        SceneManager.LoadScene("RunScene");
-        EngineLoop.RunFrames(frames);
-    }
 }
 
 public class Lua2MathsTests : Lua2bTest

@@ -1,22 +1,10 @@
 using System.IO;
-using System.Text;
 using UnityEngine;
 using UnityEngine.Video;
 using Xunit;
 
 public class Lua2MediaTests : Lua2ABase
 {
-    // A mono 16-bit PCM WAV of silence.
-    static byte[] Wav(int rate, int samples)
-    {
-        var ms = new MemoryStream();
-        var w = new BinaryWriter(ms);
-        w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + samples * 2); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-        w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16);
-        w.Write(Encoding.ASCII.GetBytes("data")); w.Write(samples * 2); w.Write(new byte[samples * 2]);
-        return ms.ToArray();
-    }
-
     string InLevel(string file, byte[] data)
     {
         LevelHandler.EditorSaveLevel = "lvl";

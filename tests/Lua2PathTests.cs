@@ -60,14 +60,10 @@ public class Lua2PathTests : Lua2bTest
         RunLUA walker = Find("Walker");
         Assert.Equal("2,0", walker.CheckVariable("near"));
         Assert.Equal(Vector3.zero, walker.transform.position);
-        walker.script = "obj.followerWarpPoint() obj.followerJoinFurthest() far = obj.followerCurrPath() .. ',' .. obj.followerCurrPoint() obj.followerMoveSpd(1)";
-        walker.RunScript = true;
-        EngineLoop.RunFrames(5);
+        Rerun(walker, "obj.followerWarpPoint() obj.followerJoinFurthest() far = obj.followerCurrPath() .. ',' .. obj.followerCurrPoint() obj.followerMoveSpd(1)", 5);
         Assert.Equal("3,5", walker.CheckVariable("far"));
         Assert.Equal(new Vector3(8, 0, 0), walker.transform.position);
-        walker.script = "obj.followerStop()";
-        walker.RunScript = true;
-        EngineLoop.RunFrames(3);
+        Rerun(walker, "obj.followerStop()", 3);
         Assert.Equal(new Vector3(8, 0, 0), walker.transform.position);
     }
 

@@ -41,11 +41,7 @@ public class Lua2PlayerTests : Lua2bTest
     public void InVRAScriptParentsOrGrabsWithAHandAndLetsGo()
     {
         SaveLevel("vr", LevelObj("PlayerStartPosition", Vector3.zero));
-        LevelHandler.DidLoadCMDs = LevelHandler.WasVR = true;
-        Host.Scenes.Register();
-        LevelHandler.NextLevel = "vr";
-        SceneManager.LoadScene("VRScene");
-        EngineLoop.RunFrames(2);
+        Play("vr", 2, vr: true);
         Transform left = GameObject.FindWithTag("VR_Hand_Left").transform, right = GameObject.FindWithTag("VR_Hand_Right").transform;
         var held = Lua("obj.parentToHand('r', '0,0,0.1', '0,90,0')", "held");
         Assert.Same(right, held.transform.parent);
@@ -53,9 +49,7 @@ public class Lua2PlayerTests : Lua2bTest
         var ball = Lua("obj.setGrabbed('l', true) a = obj.isGrabbed() obj.setGrabbable(true) obj.setGrabbed('s', true)", "ball", frames: 2);
         Assert.Same(left, ball.transform.parent);
         Assert.Equal("false,true,1", ball.CheckVariable("tostring(a) .. ',' .. tostring(obj.isGrabbed()) .. ',' .. obj.grabHand()"));
-        ball.script = "obj.setGrabbed('s', false)";
-        ball.RunScript = true;
-        EngineLoop.RunFrames(1);
+        Rerun(ball, "obj.setGrabbed('s', false)");
         Assert.Null(ball.transform.parent);
         Assert.Equal("false,0", ball.CheckVariable("tostring(obj.isGrabbed()) .. ',' .. obj.grabHand()"));
     }

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -97,8 +96,8 @@ public class Lua2RenderTests : Lua2ABase
             + " s = obj.getSunShadowStrength() obj.setSunShadowStrength(-1) r = s .. ' ' .. obj.getSunShadowStrength()");
         Assert.Equal("1 0", Run(lua));
         float[] a = System.Array.ConvertAll(lua.CheckVariable("a").Split(','), float.Parse);
-        Assert.Equal(new Vector3(45, 0, 0), new Vector3(a[0], a[1], a[2]), new Near());
-        Assert.Equal(new Vector3(10, 20, 30), sun.transform.localEulerAngles, new Near());
+        Near(new Vector3(45, 0, 0), new Vector3(a[0], a[1], a[2]));
+        Near(new Vector3(10, 20, 30), sun.transform.localEulerAngles);
         sun.gameObject.SetActive(false);
         Assert.Equal("[]0", lua.CheckVariable("'[' .. obj.getSunAngle() .. ']' .. obj.getSunShadowStrength()"));
     }
@@ -148,12 +147,6 @@ public class Lua2RenderTests : Lua2ABase
         Assert.Equal(CameraClearFlags.Nothing, main.clearFlags);
         other.RunFunction("obj.blurCamera(false)");
         Assert.Equal(CameraClearFlags.Skybox, main.clearFlags);
-    }
-
-    sealed class Near : System.Collections.Generic.IEqualityComparer<Vector3>
-    {
-        public bool Equals(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-3f;
-        public int GetHashCode(Vector3 v) => 0;
     }
 
     sealed class Near3 : System.Collections.Generic.IEqualityComparer<(float, float, float)>

@@ -51,18 +51,10 @@ public class Lua2ShapesTests : Lua2ABase
     // A 1x1 quad at the origin facing -z, with a 64x64 black texture and a collider the decal ray hits.
     static (MeshRenderer, Texture2D) Wall()
     {
-        var go = new GameObject("wall");
-        go.AddComponent<MeshFilter>().sharedMesh = new Mesh
-        {
-            vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) },
-            uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) },
-            triangles = new[] { 0, 2, 1, 2, 3, 1 },
-        };
         var tex = new Texture2D(64, 64);
         tex.SetPixels(Enumerable.Repeat(Color.black, 64 * 64).ToArray());
-        var mr = go.AddComponent<MeshRenderer>();
-        mr.sharedMaterial = new Material(Shader.Find("Standard")) { mainTexture = tex };
-        go.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
+        MeshRenderer mr = Quad("wall", tex);
+        mr.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0.1f);
         return (mr, tex);
     }
 

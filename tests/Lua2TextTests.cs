@@ -11,13 +11,6 @@ public class Lua2TextTests : Lua2bTest
         return cam.AddComponent<Camera>();
     }
 
-    static void Run(RunLUA lua, string script)
-    {
-        lua.script = script;
-        lua.RunScript = true;
-        EngineLoop.RunFrames(2);
-    }
-
     [Fact]
     public void ScriptStylesItsOwnTextAndAStoredObjectsText()
     {
@@ -43,10 +36,10 @@ public class Lua2TextTests : Lua2bTest
         Assert.Equal("Shop|0,1,0", lua.CheckVariable("shop"));
         RunLUA signLua = sign.GetComponent<RunLUA>();
 
-        Run(lua, "obj.reset3DTextAngle() obj.set3DTextEuler('0,45,0', 0)");
+        Rerun(lua, "obj.reset3DTextAngle() obj.set3DTextEuler('0,45,0', 0)", 2);
         Assert.Equal(0f, Mathf.DeltaAngle(0, lua.m_TextObj.transform.eulerAngles.y), 3);
         Assert.Equal(45f, signLua.m_TextObj.transform.eulerAngles.y, 3);
-        Run(lua, "obj.reset3DTextAngle(0)");
+        Rerun(lua, "obj.reset3DTextAngle(0)", 2);
         Vector3 toCam = signLua.m_TextObj.transform.position - new Vector3(1, 3, -10);
         Assert.Equal(Mathf.Atan2(toCam.x, toCam.z) * Mathf.Rad2Deg, Mathf.DeltaAngle(0, signLua.m_TextObj.transform.eulerAngles.y), 2);
     }
@@ -67,7 +60,7 @@ public class Lua2TextTests : Lua2bTest
     {
         SaveLevel("lvl", LevelObj("Ctl", new Vector3(-2, 0, 0), lua: new { Script = "", RunScript = false }));
         Play("lvl", 3);
-        Run(GameObject.Find("Objects/Ctl").GetComponent<RunLUA>(), "obj.floatingText('+5', '1,2,3', 1) obj.floatingText('here') obj.floatingText('none', '', 5)");
+        Rerun(GameObject.Find("Objects/Ctl").GetComponent<RunLUA>(), "obj.floatingText('+5', '1,2,3', 1) obj.floatingText('here') obj.floatingText('none', '', 5)", 2);
         Camera cam = Camera.main;
         var labels = GameObject.Find("Canvas").GetComponentsInChildren<FloatingTextComponent>(true);
         Assert.Equal(new[] { "+5", "here" }, System.Array.ConvertAll(labels, l => l.GetComponentInChildren<Text>(true).text));

@@ -37,13 +37,6 @@ public class Lua2XmlTests : Lua2bTest
 
     static GameObject Part(string tag, string path) => GameObject.FindWithTag(tag).transform.Find(path).gameObject;
 
-    static void Run(RunLUA lua, string script)
-    {
-        lua.script = script;
-        lua.RunScript = true;
-        EngineLoop.RunFrames(1);
-    }
-
     [Fact]
     public void ScriptOpensTheLoginAndATestThenReadsTheResult()
     {
@@ -52,12 +45,12 @@ public class Lua2XmlTests : Lua2bTest
         Assert.Contains("<Name>ann</Name>", File.ReadAllText(Path.Combine(DataDir, "XML", "database.xml")));
 
         LevelHandler.SetTestID("t1");
-        Run(ctl, "obj.showTestModule('Quiz') before = obj.checkDoneModule()");
+        Rerun(ctl, "obj.showTestModule('Quiz') before = obj.checkDoneModule()");
         Assert.True(LevelHandler.InTestModule);
         Assert.Equal("Which bone is in the thigh?", Part("XMMC", "Panel/Question").GetComponent<Text>().text);
         Part("XMMC", "Panel/Option0").GetComponent<Button>().onClick.Invoke();
         Part("XMMC", "Panel/Submit").GetComponent<Button>().onClick.Invoke();
-        Run(ctl, "done = tostring(before) .. tostring(obj.checkDoneModule()) .. tostring(obj.checkDoneModule()) passed = obj.checkPassedModule() retake = obj.canRetakeModule()");
+        Rerun(ctl, "done = tostring(before) .. tostring(obj.checkDoneModule()) .. tostring(obj.checkDoneModule()) passed = obj.checkPassedModule() retake = obj.canRetakeModule()");
         Assert.Equal("falsetruefalse", ctl.CheckVariable("done"));
         Assert.Equal("true,true", ctl.CheckVariable("tostring(passed) .. ',' .. tostring(retake)"));
     }
@@ -81,7 +74,7 @@ public class Lua2XmlTests : Lua2bTest
         Assert.False(LevelHandler.InTestModule);
         Assert.Null(LevelHandler.GetTestModule(""));
         LevelHandler.WasVR = true;
-        Run(ctl, "obj.showTestModule('Quiz')");
+        Rerun(ctl, "obj.showTestModule('Quiz')");
         Assert.False(LevelHandler.InTestModule || Part("XMMC", "Panel").activeSelf);
     }
 
@@ -101,7 +94,7 @@ public class Lua2XmlTests : Lua2bTest
         Browser browser = Part("WebScript", "Browser").GetComponent<Browser>();
         Assert.True(browser.gameObject.activeSelf && LevelHandler.ScriptEditorOpen);
         Assert.Equal("opened = true", browser.PageText);
-        Run(ctl, "paused = true");
+        Rerun(ctl, "paused = true");
         Assert.Equal("nil", ctl.CheckVariable("tostring(paused)"));
         browser.PageText = "edited = 1";
         Part("WebScript", "Browser/Save").GetComponent<Button>().onClick.Invoke();

@@ -1,27 +1,11 @@
 using UnityEngine;
 using Xunit;
 
-// Shared by the lua1 tests: LevelHandler is static, so each test starts it afresh.
-public abstract class Lua1Base : GameTest
+// Shared by the lua1 tests: a main camera and named level objects.
+public abstract class Lua1Base : LuaTest
 {
-    protected Lua1Base()
-    {
-        LevelHandler.SetDataDir(DataDir);
-        LevelHandler.EditorSaveLevel = "";
-        LevelHandler.DoDebug = true;
-        LevelHandler.FPS = 0;
-        LevelHandler.clearAll();
-        LevelHandler.clearObjectGroups();
-        // Every scene has a main camera; the floating text of each RunLUA turns to it.
-        new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-    }
-
-    public override void Dispose()
-    {
-        LevelHandler.DoDebug = false;
-        LevelHandler.EditorSaveLevel = "";
-        base.Dispose();
-    }
+    // Every scene has a main camera; the floating text of each RunLUA turns to it.
+    protected Lua1Base() => new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
 
     // A level object whose script runs on its first frame.
     protected static RunLUA Lua(string name, string script, bool run = true)
@@ -31,18 +15,6 @@ public abstract class Lua1Base : GameTest
         lua.RunScript = run;
         return lua;
     }
-
-    // Runs the script on an object named "self" for the given frames and returns the Lua global r.
-    protected static string Run(string script, int frames = 1) => Run(Lua("self", script), frames);
-
-    protected static string Run(RunLUA lua, int frames = 1)
-    {
-        EngineLoop.RunFrames(frames);
-        return Get(lua, "r");
-    }
-
-    // A Lua expression read back as text (booleans and nil too).
-    protected static string Get(RunLUA lua, string expr) => lua.CheckVariable("tostring(" + expr + ")");
 }
 
 public class LuaRunTests : Lua1Base

@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using LE_LevelEditor;
 using LE_LevelEditor.Core;
-using LE_LevelEditor.Example;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -17,8 +15,6 @@ public class StartTests : GameTest
     // "demo" saved through the editor scene as its Save button does: a turned start marker and a scripted box.
     void SaveDemoLevel()
     {
-        LevelHandler.DidLoadCMDs = true;
-        RealEditor.m_isComingBackFromGame = false;
         Host.Scenes.Register();
         SceneManager.LoadScene("MainScene");
         EngineLoop.RunFrames(1);
@@ -33,12 +29,6 @@ public class StartTests : GameTest
         Assert.True(File.Exists(Path.Combine(DataDir, "demo.txt")));
     }
 
-    public override void Dispose()
-    {
-        LevelHandler.DoDebug = false;
-        base.Dispose();
-    }
-
     [Fact]
     public void ForceLevelFromTheCommandLinePlaysTheSavedLevel()
     {
@@ -48,16 +38,9 @@ public class StartTests : GameTest
         Directory.CreateDirectory(bin);
         Directory.CreateDirectory(Path.Combine(run, "StreamingAssets"));
         File.Copy(Path.Combine(DataDir, "demo.txt"), Path.Combine(run, "StreamingAssets", "demo.txt"));
-        foreach (string f in new[] { "Host.dll", "Host.runtimeconfig.json", "Game.dll", "UnityEngine.dll", "MoonSharp.Interpreter.dll", "Newtonsoft.Json.dll", "SharpGLTF.Core.dll", "StbImageSharp.dll" })
-            File.Copy(Path.Combine(AppContext.BaseDirectory, f), Path.Combine(bin, f));
         try
         {
-            var info = new ProcessStartInfo("dotnet") { WorkingDirectory = run, RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (string a in new[] { Path.Combine(bin, "Host.dll"), "forcelevel", "demo" }) info.ArgumentList.Add(a);
-            info.Environment["HOST_FRAMES"] = "60";
-            using Process p = Process.Start(info);
-            string output = p.StandardOutput.ReadToEnd();
-            Assert.True(p.WaitForExit(60000));
+            string output = RunHost(bin, run, 60, null, null, "forcelevel", "demo");
             Assert.Contains("[Box] box ran", output);
             Assert.DoesNotContain(output.Split('\n'), l => l.StartsWith("Exception: ") || l.StartsWith("Error: "));
             Assert.Equal(new[] { "demo" }, File.ReadAllLines(Path.Combine(run, "StreamingAssets", "_savedLevelFileNames.txt")));

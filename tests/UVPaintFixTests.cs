@@ -17,20 +17,6 @@ public class UVPaintFixTests : GameTest
         return tex;
     }
 
-    // A unit quad facing -Z with uvs 0..1, textured with tex.
-    static MeshRenderer Quad(string name, Texture tex)
-    {
-        var mesh = new Mesh();
-        mesh.vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) };
-        mesh.uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
-        mesh.triangles = new[] { 0, 2, 1, 2, 3, 1 };
-        var go = new GameObject(name);
-        go.AddComponent<MeshFilter>().sharedMesh = mesh;
-        var r = go.AddComponent<MeshRenderer>();
-        r.sharedMaterial = new Material(Shader.Find("Standard")) { mainTexture = tex };
-        return r;
-    }
-
     [Fact]
     public void FixRenDecGivesPaintedRenderersTheirOwnCopyOnTheFirstFocusOnly()
     {

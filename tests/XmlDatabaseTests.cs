@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -63,9 +62,9 @@ public class XmlDatabaseTests : XmlTest
         SetField(reader, "checkMD5", md5);
         SetField(reader, "runCheck", true);
         EngineLoop.RunFrames(1);
-        Assert.Equal(outcome, Field(reader, "checkPass"));
-        Assert.Equal(LevelHandler.GetHash(pass), Field(reader, "outMD5"));
-        Assert.Matches("^[0-9a-f]{32}$", Field(reader, "outMD5"));
+        Assert.Equal(outcome, GetField<string>(reader, "checkPass"));
+        Assert.Equal(LevelHandler.GetHash(pass), GetField<string>(reader, "outMD5"));
+        Assert.Matches("^[0-9a-f]{32}$", GetField<string>(reader, "outMD5"));
     }
 
     [Fact]
@@ -78,7 +77,7 @@ public class XmlDatabaseTests : XmlTest
         SetField(broken, "XMLFile", "NoFolder/db.xml");
         SetField(broken, "doSave", true);
         EngineLoop.RunFrames(1);
-        Assert.Equal(("done", "error"), (Field(dump, "log"), Field(broken, "log")));
+        Assert.Equal(("done", "error"), (GetField<string>(dump, "log"), GetField<string>(broken, "log")));
         XMDB db = Reload("XML/database2.xml");
         Assert.Equal(("alice", "MC,BP,FC,LM", 0.8f, "Intro,Clinic"),
             (db.users.Single().name, string.Join(",", db.tests.Select(t => t.type)), db.tests[0].passRate, string.Join(",", db.classes.Single().levels)));
@@ -109,7 +108,4 @@ public class XmlDatabaseTests : XmlTest
             CultureInfo.CurrentCulture = before;
         }
     }
-
-    static string Field(object o, string name) =>
-        (string)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 }

@@ -116,29 +116,7 @@ public abstract class XmlTest : GameTest
 </XMLDB>
 """;
 
-    protected XmlTest()
-    {
-        ResetSession();
-        LevelHandler.SetDataDir(DataDir);
-    }
-
-    // Also after each test, so no other test meets this one's session or simplified login.
-    public override void Dispose()
-    {
-        ResetSession();
-        base.Dispose();
-    }
-
-    static void ResetSession()
-    {
-        LevelHandler.SetXMDB(new XMDB());
-        LevelHandler.SetXMLFile("");
-        LevelHandler.TitleDataReset();
-        LevelHandler.clearAll();
-        LevelHandler.SimplifiedLogin = false;
-        LevelHandler.WasVR = false;
-        LevelHandler.NextLevel = "";
-    }
+    protected XmlTest() => LevelHandler.SetDataDir(DataDir);
 
     protected string DbPath => Path.Combine(DataDir, "XML", "database.xml");
 

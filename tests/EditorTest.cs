@@ -7,19 +7,15 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-// Base of the EditorA tests: the editor scene as the start (host/) sets it up, used through its buttons and the level-editor core.
-public abstract class EditorATest : GameTest
+// Base of the Editor tests: the editor scene as the start (host/) sets it up, used through its UI and the level-editor core.
+public abstract class EditorTest : GameTest
 {
     protected const string BoxScript = "obj.setDebugMode(true) obj.debugLog('box ran')";
     protected RealEditor Editor;
 
-    protected RealEditor OpenEditor(string level, bool comingBack = false)
+    protected RealEditor OpenEditor(string level = "", bool comingBack = false)
     {
-        LevelHandler.DidLoadCMDs = true;
-        LevelHandler.WasVR = false;
-        LevelHandler.NextLevel = "";
         LevelHandler.EditorSaveLevel = level;
-        LevelHandler.SetEditorRunLua(null);
         RealEditor.m_isComingBackFromGame = comingBack;
         Host.Scenes.Register();
         SceneManager.LoadScene("MainScene");
@@ -27,7 +23,7 @@ public abstract class EditorATest : GameTest
         return Editor = Object.FindObjectOfType<RealEditor>();
     }
 
-    protected static LE_Object Place(string name, Vector3 position, string script = "", string resource = "")
+    protected static LE_Object Place(string name, Vector3 position = default, string script = "", string resource = "")
     {
         LE_Object o = LE_LevelEditorMain.Instance.PlaceObject(resource, position, Quaternion.identity);
         o.NameProperty = name;
@@ -46,20 +42,14 @@ public abstract class EditorATest : GameTest
         Click("Toolbar/Save");
     }
 
-    protected static void Click(string path) => GameObject.Find("Canvas/" + path).GetComponent<Button>().onClick.Invoke();
+    // Inactive parts too (Find skips those), by path under the canvas.
+    protected static T Ui<T>(string path) where T : Component => GameObject.Find("Canvas").transform.Find(path).GetComponent<T>();
+    protected static void Click(string path) => Ui<Button>(path).onClick.Invoke();
     protected static void Select(LE_Object o) => Object.FindObjectOfType<LE_GUI3dObject>().SelectObject(o);
+    protected static LE_Object Selected => Object.FindObjectOfType<LE_GUI3dObject>().SelectedObject;
     protected static uMyGUI_PopupText Popup => GameObject.Find("PopupManager/text").GetComponent<uMyGUI_PopupText>();
     protected static bool Loading => GameObject.Find("PopupManager/loading").GetComponent<uMyGUI_Popup>().IsShown;
-    protected T Wired<T>(string field) => (T)typeof(RealEditor).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Editor);
+    protected T Wired<T>(string field) => GetField<T>(Editor, field);
     protected static string ActiveScene => SceneManager.GetActiveScene().name;
     protected static GameObject Level(string name) => GameObject.Find("Objects/" + name);
-
-    public override void Dispose()
-    {
-        LevelHandler.WasVR = false;
-        LevelHandler.ScriptEditorOpen = false;
-        LevelHandler.SetDataDir("");
-        LevelHandler.EditorSaveLevel = LevelHandler.NextLevel = "";
-        base.Dispose();
-    }
 }
