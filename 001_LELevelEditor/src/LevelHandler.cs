@@ -287,42 +287,26 @@ public static class LevelHandler
 	// Moves every member by the "x,y,z" amount in world space.
 	public static void moveGroup(string groupName, string moveAmount)
 	{
-		Vector3 amount;
-		if (!ParseVector(moveAmount, out amount))
-		{
-			return;
-		}
-		foreach (RunLUA lua in GroupCopy(groupName))
-		{
-			if (lua != null)
-			{
-				lua.transform.position = lua.transform.position + amount;
-			}
-		}
+		ForEachMember(groupName, moveAmount, (t, amount) => t.position = t.position + amount);
 	}
 
 	// Adds the "x,y,z" degrees to every member's euler angles, as rotateStored does.
 	public static void rotateGroup(string groupName, string rotateAmount)
 	{
-		Vector3 amount;
-		if (!ParseVector(rotateAmount, out amount))
-		{
-			return;
-		}
-		foreach (RunLUA lua in GroupCopy(groupName))
-		{
-			if (lua != null)
-			{
-				lua.transform.eulerAngles = lua.transform.eulerAngles + amount;
-			}
-		}
+		ForEachMember(groupName, rotateAmount, (t, amount) => t.eulerAngles = t.eulerAngles + amount);
 	}
 
 	// Multiplies every member's local scale by the "x,y,z" factors.
 	public static void scaleGroup(string groupName, string scaleAmount)
 	{
+		ForEachMember(groupName, scaleAmount, (t, amount) => t.localScale = Vector3.Scale(t.localScale, amount));
+	}
+
+	// Applies the parsed "x,y,z" amount to each member's transform; an amount that does not parse changes nothing.
+	private static void ForEachMember(string groupName, string amountText, Action<Transform, Vector3> apply)
+	{
 		Vector3 amount;
-		if (!ParseVector(scaleAmount, out amount))
+		if (!ParseVector(amountText, out amount))
 		{
 			return;
 		}
@@ -330,8 +314,7 @@ public static class LevelHandler
 		{
 			if (lua != null)
 			{
-				Vector3 s = lua.transform.localScale;
-				lua.transform.localScale = new Vector3(s.x * amount.x, s.y * amount.y, s.z * amount.z);
+				apply(lua.transform, amount);
 			}
 		}
 	}
