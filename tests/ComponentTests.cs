@@ -208,16 +208,18 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
-    public void DisableWhenHidesAWhileBIsActive()
+    public void DisableWhenHidesAWhileBIsActiveAndInverseShowsIt()
     {
         var a = new GameObject("a");
         var b = new GameObject("b");
-        SetField(Add<DisableWhen>("rule"), "m_Pairings", new List<DisableAIfB> { new DisableAIfB { a = a, b = b } });
+        var shown = new GameObject("shown");
+        shown.SetActive(false);
+        SetField(Add<DisableWhen>("rule"), "m_Pairings", new List<DisableAIfB> { new DisableAIfB { a = a, b = b }, new DisableAIfB { a = shown, b = b, inverse = true } });
         EngineLoop.RunFrames(1);
-        Assert.False(a.activeSelf);
+        Assert.Equal((false, true), (a.activeSelf, shown.activeSelf));
         b.SetActive(false);
-        EngineLoop.RunFrames(1);
-        Assert.True(a.activeSelf);
+        EngineLoop.RunFrames(2);
+        Assert.Equal((true, false), (a.activeSelf, shown.activeSelf));
     }
 
     // The editor scene switches the lights (EditorBPanelTests); a toggle saved on, which Start clears, only here.

@@ -67,9 +67,8 @@ public class EditorAExportTests : EditorTest
         }
         SaveLevel("ex", script: "obj.setSkybox(\"sky.png\") obj.loadGLTF('car.gltf') obj.setPBR(\"wood.jpg\") obj.loadXML('quiz.xml') obj.loadWebText('http://a.example/web.png', 'w')");
         Click("Toolbar/ExportLevel");
-        Assert.StartsWith(Path.Combine(DataDir, "Export", "ex_"), ExportPath.text.Replace('\\', '/'));
-        string dir = Path.Combine(DataDir, "out");
-        ExportPath.text = dir;
+        string dir = ExportPath.text;
+        Assert.StartsWith(Path.Combine(DataDir, "Export", "ex_"), dir);
         Click("ExportScreen/Export");
         string[] files = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
         for (int i = 0; i < files.Length; i++) files[i] = Path.GetRelativePath(dir, files[i]).Replace('\\', '/');

@@ -29,17 +29,21 @@ public class EditorBCommandTests : EditorTest
     }
 
     [Fact]
-    public void PropertyCommandsReachTheObjectAndItsScriptAndOnlyRunScriptUndoes()
+    public void PropertyCommandsReachTheObjectAndItsScriptAndUndoPutsBackThePreviousValues()
     {
         OpenEditor();
         LE_Object box = Place("Box");
         EngineLoop.RunFrames(2);
+        var before = State(box);
         UR_CommandBase[] commands = System.Array.ConvertAll(Types, t => Command(t, box));
         Assert.All(commands, c => Assert.True(c.Execute()));
         Assert.Equal(("Door", "Finish", "x = 1", true, "front door"), State(box));
         Assert.Same(box.gameObject, GameObject.Find("Objects/Door"));
         Assert.All(commands, c => Assert.True(c.Rollback()));
-        Assert.Equal(("Door", "Finish", "x = 1", false, "front door"), State(box));
+        Assert.Equal(before, State(box));
+        var unchanged = new LE_CmdChangeObjectRunScript(box, before.Item4);
+        Assert.True(unchanged.Execute() && unchanged.Rollback());
+        Assert.Equal(before.Item4, box.RunScriptProperty);
     }
 
     [Theory]

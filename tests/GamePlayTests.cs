@@ -54,13 +54,10 @@ public class GamePlayTests : GameSceneTest
             GameObject rig = Rig(rigs[type]);
             Assert.All(rigs, r => Assert.Equal(r == rigs[type], Rig(r).activeSelf));
             Close(last.transform.position, rig.transform.position);
-            // FreeCam turns its rig from its own look, so the FPS rig takes the position only; it flies (1) or falls (3).
-            if (rig.name != "FPSPlayer") Close(last.transform.rotation, rig.transform.rotation);
-            else
-            {
-                EngineLoop.RunFrames(1);
-                Assert.Equal(type == 1 ? 0 : Physics.gravity.y, rig.GetComponent<Rigidbody>().velocity.y);
-            }
+            EngineLoop.RunFrames(2);
+            // FreeCam carries on from the rotation its rig took; the FPS rig flies (1) or falls (3).
+            if (rig != last) Close(last.transform.rotation, rig.transform.rotation);
+            if (rig.name == "FPSPlayer") Assert.Equal(type == 1 ? 0 : Physics.gravity.y, rig.GetComponent<Rigidbody>().velocity.y);
             last = rig;
         }
     }

@@ -46,10 +46,12 @@ public class XmlDatabaseTests : XmlTest
     [InlineData(false)]
     public void ReaderInTheNextSceneKeepsOneCopy(bool withUsers)
     {
-        string xml = withUsers ? Sample : Sample.Replace("<User>", "<Nobody>").Replace("</User>", "</Nobody>");
+        // One result row is repeated in the file, and stays repeated.
+        string row = Sample[Sample.IndexOf("<TestResult>")..Sample.IndexOf("</TestResults>")];
+        string xml = (withUsers ? Sample : Sample.Replace("<User>", "<Nobody>").Replace("</User>", "</Nobody>")).Replace("</TestResults>", row + "</TestResults>");
         LoadDb(xml);
         XMDB db = LoadDb(null);
-        Assert.Equal((withUsers ? 1 : 0, 4, 1, 1), (db.users.Count, db.tests.Count, db.results.Count, db.classes.Count));
+        Assert.Equal((withUsers ? 1 : 0, 4, 2, 1), (db.users.Count, db.tests.Count, db.results.Count, db.classes.Count));
     }
 
     [Theory]

@@ -49,6 +49,15 @@ public class XmlLoginTests : XmlTest
     }
 
     [Fact]
+    public void EmptyPasswordAfterAWrongOneIsNoPassword()
+    {
+        XMLogin login = OpenLogin();
+        Login(login, "alice", "Secret");
+        Login(login, "bob", "");
+        Assert.Equal((true, false), (Part(login, "StartPanel").activeSelf, Part(login, "CreatePanel").activeSelf));
+    }
+
+    [Fact]
     public void NewUserIsRegisteredIntoTheDatabaseFile()
     {
         XMLogin login = OpenLogin();

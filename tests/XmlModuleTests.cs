@@ -84,7 +84,16 @@ public class XmlModuleTests : XmlTest
         Click(bp, "Panel/Exit0");
         Click(bp, "Panel/Exit1");
         Assert.Equal((false, "END", 1f), (Part(bp, "Panel").activeSelf, LevelHandler.GetBranchPathPoint(), LastScore()));
-        Assert.Equal(("Test Passed!", true, true), Outcome());
+        Assert.Equal(("Test Passed!", true, false), Outcome());
+    }
+
+    [Fact]
+    public void BlankExitButtonDoesNothing()
+    {
+        XMBP bp = Open<XMBP>("XMBP");
+        bp.setBP("Dialogue1");
+        Click(bp, "Panel/Exit2");
+        Assert.Equal((true, "Start", "Ask about the history"), (Part(bp, "Panel").activeSelf, LevelHandler.GetBranchPathPoint(), TextOf(bp, "Panel/Exit0")));
     }
 
     // The order typed into the dropdowns, by stage name; submit scores it all or nothing.

@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class XmlResultTests : XmlTest
@@ -53,5 +54,19 @@ public class XmlResultTests : XmlTest
         Assert.Equal((true, false), (LevelHandler.UserPassedModule("", "PreTestPhysio"), LevelHandler.UserPassedModule(AliceID, "Dialogue1")));
         LevelHandler.TitleDataReset();
         Assert.Equal(("", 1), (LevelHandler.GetNextLevelName(), LevelHandler.XMDB().users.Count));
+    }
+
+    // The game scene's result panel after a failed module that allows no retake: Next, not Retry.
+    [Fact]
+    public void FailedModuleWithoutRetakeOffersNextNotRetry()
+    {
+        StartGame(Sample.Replace("<PassRate>80</PassRate>\n<AllowRetake>1", "<PassRate>80</PassRate>\n<AllowRetake>0"));
+        XMRetry retry = Object.FindObjectOfType<XMRetry>();
+        XMMC mc = Screen<XMMC>("XMMC");
+        mc.setMC("PreTestPhysio");
+        Click(mc, "Panel/Option1");
+        Click(mc, "Panel/Submit");
+        EngineLoop.RunFrames(1);
+        Assert.Equal(("Test Failed", true, false), (TextOf(retry, "Panel/Result"), Part(retry, "Panel/Next").activeSelf, Part(retry, "Panel/Retry").activeSelf));
     }
 }

@@ -28,9 +28,7 @@ public class DisableWhen : MonoBehaviour
             {
                 if (p.inverse == true)
                 {
-                    // With inverse on, a is shown only when both are inactive, so a and b then
-                    // stay on together.
-                    if (p.b.activeInHierarchy == false && p.a.activeInHierarchy == false)
+                    if (p.b.activeInHierarchy == true && p.a.activeInHierarchy == false)
                     {
                         p.a.SetActive(true);
                     }

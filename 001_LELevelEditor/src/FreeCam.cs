@@ -17,6 +17,13 @@ public class FreeCam : MonoBehaviour
         rb = GetComponent<Rigidbody>();
     }
 
+    // Looking carries on from the rotation the object has when enabled, e.g. one taken from the last rig.
+    private void OnEnable()
+    {
+        rotationX = transform.localEulerAngles.y;
+        rotationY = -Mathf.DeltaAngle(0f, transform.localEulerAngles.x);
+    }
+
 
     private void Update()
     {

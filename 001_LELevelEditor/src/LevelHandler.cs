@@ -398,18 +398,9 @@ public static class LevelHandler
 		return database;
 	}
 
-	// XMLReader parses into the live instance again whenever it still has no users, so a file
-	// without users would gain a second copy of its modules, results and classes on every scene
-	// load. Only the first of each is kept; lookups already use the first match.
 	public static void SetXMDB(XMDB db)
 	{
 		database = db;
-		HashSet<string> seen = new HashSet<string>();
-		database.tests.RemoveAll(t => !seen.Add(t.moduleID));
-		seen.Clear();
-		database.classes.RemoveAll(c => !seen.Add(c.name));
-		seen.Clear();
-		database.results.RemoveAll(r => !seen.Add(r.testID + "\n" + r.moduleID + "\n" + r.completed + "\n" + r.result));
 	}
 
 	public static void SetXMLFile(string path)

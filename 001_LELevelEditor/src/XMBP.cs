@@ -161,9 +161,9 @@ public class XMBP : MonoBehaviour
 		{
 			BPPoint point = myTest.points[currPoint];
 			
-			// exit must be a valid index into point.exits. "END" is checked before the label, so
+			// A button past the point's exits does nothing. "END" is checked before the label, so
 			// it works even when the option is blank.
-			if(point.exits[exit].point == "END")
+			if(exit < point.exits.Count && point.exits[exit].point == "END")
 			{
 				ExitTest();
 				return;

@@ -227,6 +227,7 @@ public class XMLReader : MonoBehaviour
             if (File.Exists(filePath))
             {
                 LevelHandler.SetXMLFile(filePath);
+                loadedXML = new XMDB();
 
                 // load database.xml
                 XmlReaderSettings settings = new XmlReaderSettings();

@@ -128,7 +128,8 @@ public class XMLogin : MonoBehaviour
     {
         if (username != null)
             uname = username.text;
-        // An empty password leaves passHash as it was, which OpenLogin and Awake reset to empty.
+        // An empty password counts as no password.
+        passHash = "";
         if (password != null && password.text != "")
             passHash = LevelHandler.GetHash(password.text); 
 

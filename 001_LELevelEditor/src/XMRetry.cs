@@ -36,9 +36,8 @@ public class XMRetry : MonoBehaviour
             if (!myPanel.activeInHierarchy)
                 myPanel.SetActive(true);
         }
-        // canRepeat starts out true and is never set to false, so the retry button is always
-        // shown.
-        bool canRepeat = true;
+        // Retry is offered only when the module allows a retake.
+        bool canRepeat = false;
         bool passed = false;
         if (LevelHandler.ResultPasses(null))
         {

@@ -10,14 +10,15 @@ using LE_LevelEditor.Core;
 namespace LE_LevelEditor.Commands
 {
     /// <summary>
-    /// Sets a placed object's editor name. Rollback only calls the base, so undo keeps the new
-    /// editor name.
+    /// Sets a placed object's editor name. Rollback puts back the editor name it had before
+    /// Execute.
     /// </summary>
     public class LE_CmdChangeEdName : LE_CmdBase
     {
         #region Properties
         private LE_CmdObjectLink m_object = new LE_CmdObjectLink();
         private string m_name;
+        private string m_previous;
         #endregion Properties
 
         #region Constructor(s)/Destructor(s)
@@ -44,7 +45,7 @@ namespace LE_LevelEditor.Commands
 
         public override bool Rollback()
         {
-            return base.Rollback();
+            return base.Rollback() && Apply(m_previous);
         }
 
         private bool Apply(string p_name)
@@ -54,6 +55,7 @@ namespace LE_LevelEditor.Commands
                 Debug.LogError("LE_CmdChangeEdName: Execute: could not execute, m_object is null!");
                 return false;
             }
+            m_previous = m_object.Obj.EditorNameProperty;
             m_object.Obj.EditorNameProperty = p_name;
             return true;
         }

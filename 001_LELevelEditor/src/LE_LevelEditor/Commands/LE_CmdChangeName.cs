@@ -10,14 +10,14 @@ using LE_LevelEditor.Core;
 namespace LE_LevelEditor.Commands
 {
     /// <summary>
-    /// Sets a placed object's name. Rollback only calls the base, so undo does not restore the
-    /// previous name.
+    /// Sets a placed object's name. Rollback puts back the name the object had before Execute.
     /// </summary>
     public class LE_CmdChangeName : LE_CmdBase
     {
         #region Properties
         private LE_CmdObjectLink m_object = new LE_CmdObjectLink();
         private string m_name;
+        private string m_previous;
         #endregion Properties
 
         #region Constructor(s)/Destructor(s)
@@ -42,7 +42,7 @@ namespace LE_LevelEditor.Commands
 
         public override bool Rollback()
         {
-            return base.Rollback();
+            return base.Rollback() && Apply(m_previous);
         }
 
         /// <summary>
@@ -56,6 +56,7 @@ namespace LE_LevelEditor.Commands
                 Debug.LogError("LE_CmdChangeName: Execute: could not execute, m_object is null!");
                 return false;
             }
+            m_previous = m_object.Obj.NameProperty;
             m_object.Obj.NameProperty = p_name;
             return true;
         }

@@ -10,14 +10,15 @@ using LE_LevelEditor.Core;
 namespace LE_LevelEditor.Commands
 {
     /// <summary>
-    /// Sets a placed object's script auto-run flag. This is the only command here whose undo writes
-    /// to the object.
+    /// Sets a placed object's script auto-run flag. Rollback puts back the flag it had before
+    /// Execute.
     /// </summary>
     public class LE_CmdChangeObjectRunScript : LE_CmdBase
     {
         #region Properties
         private LE_CmdObjectLink m_object = new LE_CmdObjectLink();
         private bool m_runscript;
+        private bool m_previous;
         #endregion Properties
 
         #region Constructor(s)/Destructor(s)
@@ -39,10 +40,8 @@ namespace LE_LevelEditor.Commands
 
         public override bool Rollback()
         {
-            // No earlier value is kept, so undo writes the negation of the executed flag.
-            // Executing with true and then undoing sets false. This runs only if base.Rollback
-            // succeeds.
-            return base.Rollback() && Apply(!m_runscript);
+            // Apply runs only if base.Rollback succeeds.
+            return base.Rollback() && Apply(m_previous);
         }
 
         private bool Apply(bool p_runscriptstart)
@@ -52,6 +51,7 @@ namespace LE_LevelEditor.Commands
                 Debug.LogError("LE_CmdChangeObjectRunScript: Execute: could not execute, m_object is null!");
                 return false;
             }
+            m_previous = m_object.Obj.RunScriptProperty;
             m_object.Obj.RunScriptProperty = p_runscriptstart;
             return true;
         }

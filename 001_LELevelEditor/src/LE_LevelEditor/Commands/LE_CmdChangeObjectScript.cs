@@ -10,14 +10,15 @@ using LE_LevelEditor.Core;
 namespace LE_LevelEditor.Commands
 {
     /// <summary>
-    /// Replaces the script text attached to a placed object. Rollback only calls the base, so undo
-    /// keeps the new text.
+    /// Replaces the script text attached to a placed object. Rollback puts back the text it had
+    /// before Execute.
     /// </summary>
     public class LE_CmdChangeObjectScript : LE_CmdBase
     {
         #region Properties
         private LE_CmdObjectLink m_object = new LE_CmdObjectLink();
         private string m_script;
+        private string m_previous;
         #endregion Properties
 
         #region Constructor(s)/Destructor(s)
@@ -44,7 +45,7 @@ namespace LE_LevelEditor.Commands
 
         public override bool Rollback()
         {
-            return base.Rollback(); 
+            return base.Rollback() && Apply(m_previous);
         }
 
         private bool Apply(string p_script)
@@ -54,6 +55,7 @@ namespace LE_LevelEditor.Commands
                 Debug.LogError("LE_CmdChangeObjectScript: Execute: could not execute, m_object is null!");
                 return false;
             }
+            m_previous = m_object.Obj.ScriptProperty;
             m_object.Obj.ScriptProperty = p_script;
             return true;
         }

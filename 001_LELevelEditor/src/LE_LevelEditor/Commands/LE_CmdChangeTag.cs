@@ -10,13 +10,14 @@ using LE_LevelEditor.Core;
 namespace LE_LevelEditor.Commands
 {
     /// <summary>
-    /// Sets a placed object's tag. Rollback only calls the base, so undo keeps the new tag.
+    /// Sets a placed object's tag. Rollback puts back the tag the object had before Execute.
     /// </summary>
     public class LE_CmdChangeTag : LE_CmdBase
     {
         #region Properties
         private LE_CmdObjectLink m_object = new LE_CmdObjectLink();
         private string m_tag;
+        private string m_previous;
         #endregion Properties
 
         #region Constructor(s)/Destructor(s)
@@ -41,7 +42,7 @@ namespace LE_LevelEditor.Commands
 
         public override bool Rollback()
         {
-            return base.Rollback();
+            return base.Rollback() && Apply(m_previous);
         }
 
         /// <summary>
@@ -54,6 +55,7 @@ namespace LE_LevelEditor.Commands
                 Debug.LogError("LE_CmdChangeTag: Execute: could not execute, m_object is null!");
                 return false;
             }
+            m_previous = m_object.Obj.TagProperty;
             m_object.Obj.TagProperty = p_tag;
             return true;
         }

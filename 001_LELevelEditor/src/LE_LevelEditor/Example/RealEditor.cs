@@ -234,7 +234,7 @@ namespace LE_LevelEditor.Example
 						if(exportText != null)
 						{
 							//Set the Export Text to the Export Version's Folder Directory.
-							string dir = (Path.Combine(LevelHandler.GetDataDir(), "Export", LevelHandler.EditorSaveLevel+branch).Replace("/", @"\"));
+							string dir = (Path.Combine(LevelHandler.GetDataDir(), "Export", LevelHandler.EditorSaveLevel+branch));
 							exportText.text = dir;
 						}
 					}
