@@ -29,6 +29,14 @@ public class Lua1ObjectTests : Lua1Base
     }
 
     [Fact]
+    public void StoringTheParentAgainGivesItsExistingIndex()
+    {
+        RunLUA door = Lua("Door", "r = obj.storeParent() .. ',' .. obj.storeParent() .. ',' .. obj.count()");
+        door.transform.parent = Obj("Base").transform;
+        Assert.Equal("0,0,1", Run(door));
+    }
+
+    [Fact]
     public void StoreAndFindCallsAnswerMinusOneWhenNothingMatches()
     {
         Obj("Asleep", 5).SetActive(false);
@@ -259,6 +267,13 @@ public class Lua1ObjectTests : Lua1Base
         Assert.Equal((new Vector3(1, 2, 3), new Vector3(4, 0, 0)), (made.transform.position, copy.transform.position));
         Assert.NotNull(copy.GetComponent<BoxCollider>());
         Assert.Equal(40, copy.GetComponent<ObjUID>().myUID);
+    }
+
+    [Fact]
+    public void AnUnknownResourceCreatesNothingAndTheScriptGoesOn()
+    {
+        Assert.Equal("-1,0", Run("r = obj.createObject('Props/None', 0, 0, 0) .. ',' .. obj.count()"));
+        Assert.Contains("[self] Unable to create object: Props/None", Log);
     }
 
     [Fact]

@@ -47,6 +47,16 @@ public class Lua1ScriptTests : Lua1Base
         Assert.Equal(5f, lua.storedNumbers["gold"]);
     }
 
+    [Fact]
+    public void AReceiverWritesTheKeysItWasPassed()
+    {
+        RunLUA chest = Other("Chest", 2);
+        Run(Lua("self", "obj.setDictString('lock', 'brass') obj.setDictNumber('gold', 30) obj.setDictBool('open', true) obj.passToScript(obj.findUIDInScene(2))"));
+        Rerun(chest, "obj.setDictString('lock', 'iron') obj.setDictNumber('gold', 5) obj.setDictBool('open', false) r = obj.getDictNumber('gold')");
+        Assert.Equal("5", Get(chest, "r"));
+        Assert.Equal(("iron", 5f, false), (chest.storedStrings["lock"], chest.storedNumbers["gold"], chest.storedBools["open"]));
+    }
+
     // ---- 7. controlling other scripts ----
 
     [Fact]

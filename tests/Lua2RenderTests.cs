@@ -64,6 +64,20 @@ public class Lua2RenderTests : Lua2ABase
     }
 
     [Fact]
+    public void ASecondGlobalMaterialStartsFromItsOwnMapsAndLeavesTheFirstWhole()
+    {
+        Save("bricks.png", Png(2, 2, new Color32(10, 20, 30, 255)));
+        Save("stone.png", Png(2, 2, new Color32(50, 50, 50, 255)));
+        RunLUA maker = Meshed("obj.createGlobalMaterial('bricks', 'bricks.png', 'stone.png')", Color.blue);
+        RunUntil(() => LevelHandler.getMaterial("bricks") != null);
+        RunLUA user = Meshed("obj.useGlobalMaterial('bricks')", Color.green);
+        Rerun(maker, "obj.createGlobalMaterial('stone', 'stone.png', 'missing.png')");
+        RunUntil(() => LevelHandler.getMaterial("stone") != null);
+        Assert.False(user.GetComponent<MeshRenderer>().material.mainTexture == null);
+        Assert.Null(LevelHandler.getMaterial("stone").GetTexture("_MetallicGlossMap"));
+    }
+
+    [Fact]
     public void ScriptSetsItsOwnAndAStoredLight()
     {
         Save("cookie.png", Png(4, 4, new Color32(255, 255, 255, 255)));
@@ -76,6 +90,13 @@ public class Lua2RenderTests : Lua2ABase
         Assert.Equal("1,0.5,0,1 3 2 4 false 5 1 false -1", Run(lua));
         Light light = lua.GetComponent<Light>();
         Assert.Equal((4, TextureWrapMode.Clamp), (light.cookie.width, light.cookie.wrapMode));
+    }
+
+    [Fact]
+    public void AnObjectWithoutALightColoursAStoredLight()
+    {
+        Obj("", typeof(Light)).tag = "Respawn";
+        Assert.Equal("0,0,1,1", Run("i = obj.tryStore('Respawn') obj.setLightColor('0,0,1,1', i) r = obj.lightColor(i)"));
     }
 
     [Fact]

@@ -48,6 +48,15 @@ public class Lua2ShapesTests : Lua2ABase
         Assert.Equal(Enumerable.Repeat((object)Color.white, 4), Args("Quad").Skip(4));
     }
 
+    [Fact]
+    public void Shapes2DDrawsLinesAndDiscsFlatAgain()
+    {
+        MainCamera(Vector3.zero);
+        Obj("function onDrawShapes() obj.shapes3D() obj.shapes2D() obj.shapesLine('0,0,0', '1,0,0') obj.shapesDisc('0,0,0') end");
+        EngineLoop.RunFrames(1);
+        Assert.All(Draw.Calls, c => Assert.Equal((LineGeometry.Flat2D, DiscGeometry.Flat2D), (c.lineGeometry, c.discGeometry)));
+    }
+
     // A 1x1 quad at the origin facing -z, with a 64x64 black texture and a collider the decal ray hits.
     static (MeshRenderer, Texture2D) Wall()
     {
@@ -86,5 +95,18 @@ public class Lua2ShapesTests : Lua2ABase
         EngineLoop.RunFrames(1);
         var painted = (Texture2D)wall.sharedMaterial.mainTexture;
         Assert.Equal((Color.white, Color.black), (painted.GetPixel(48, 32), painted.GetPixel(32, 32)));
+    }
+
+    [Fact]
+    public void AnAngledRayPaintsAndErasesWhereItHits()
+    {
+        Save("dot.png", Png(2, 2, new Color32(255, 255, 255, 255)));
+        var (wall, _) = Wall();
+        RunLUA lua = Obj("obj.setDecalGFX('dot.png') obj.setDecalSize(0.125) obj.paintDecal(-1, '-0.95,0,-1', '1,0,1')");
+        EngineLoop.RunFrames(1);
+        var painted = (Texture2D)wall.sharedMaterial.mainTexture;
+        Assert.Equal((Color.white, Color.black), (painted.GetPixel(32, 32), painted.GetPixel(0, 32)));
+        lua.RunFunction("obj.eraseDecal(-1, '-0.95,0,-1', '1,0,1')");
+        Assert.Equal(Color.black, painted.GetPixel(32, 32));
     }
 }

@@ -100,13 +100,13 @@ partial class InData
 
     /// <summary>
     /// Returns the index into storedObjs that the other calls take, or -1 if nothing was created.
-    /// Resources.Load returns null for an unknown path, and Instantiate on null throws before the
-    /// null check is reached.
+    /// Resources.Load returns null for an unknown path, and then nothing is instantiated.
     /// </summary>
     public int createObject(string resource, float x, float y, float z, int UID = -1)
     {
         int returnIndex = -1;
-        GameObject created = (GameObject)GameObject.Instantiate(Resources.Load(resource), new Vector3 (x, y, z), Quaternion.identity);
+        UnityEngine.Object loaded = Resources.Load(resource);
+        GameObject created = loaded != null ? (GameObject)GameObject.Instantiate(loaded, new Vector3 (x, y, z), Quaternion.identity) : null;
         
         if (created != null)
         {

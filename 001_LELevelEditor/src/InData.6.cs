@@ -22,9 +22,7 @@ partial class InData
 	//just leave index blank
 	public void setLightColor(string color, int index = -1)
 	{
-        // Every path, including the index path, only runs when this object itself has a light,
-        // even though the index path changes another object's light.
-        if(color != "" && myScript != null && myScript.m_Light != null)
+        if(color != "")
 		{
 			float r = 0.0f;
 			float g = 0.0f;

@@ -452,11 +452,7 @@ partial class InData
 
                 evteRio.UVPaint.AngleInDegrees(myScript.decalAngle);
 
-                // The direction vector is passed to Quaternion.Euler, which reads its parts as
-                // angles in degrees, not as a facing. For example, a forward of (0,0,1) becomes a
-                // 1 degree turn around z. The decal is placed at the ray's start position, not at
-                // the hit point.
-                evteRio.UVPaint.Create(hitObj.gameObject, startPos, Quaternion.Euler(startDir), myScript.paintDecal, evteRio.UVPaint.DecalSize(myScript.decalSize));
+                evteRio.UVPaint.Create(hitObj.gameObject, hitList[i].point, Quaternion.LookRotation(startDir), myScript.paintDecal, evteRio.UVPaint.DecalSize(myScript.decalSize));
             }
 
         }
@@ -623,7 +619,7 @@ partial class InData
 
                 evteRio.UVPaint.AngleInDegrees(myScript.decalAngle);
 
-                evteRio.UVPaint.Restore(hitObj.gameObject, startPos, Quaternion.Euler(startDir), myScript.paintDecal, evteRio.UVPaint.DecalSize(myScript.decalSize));
+                evteRio.UVPaint.Restore(hitObj.gameObject, hitList[i].point, Quaternion.LookRotation(startDir), myScript.paintDecal, evteRio.UVPaint.DecalSize(myScript.decalSize));
             }
 
         }
@@ -631,10 +627,12 @@ partial class InData
     }
 
     /// <summary>
-    /// Left empty on purpose, so choosing 2D mode changes no Shapes state.
+    /// Sets lines and discs back to flat 2D geometry, the counterpart of shapes3D.
     /// </summary>
     public void shapes2D()
     {
+        Draw.LineGeometry = LineGeometry.Flat2D;
+        Draw.DiscGeometry = DiscGeometry.Flat2D;
     }
 
     /// <summary>

@@ -302,7 +302,7 @@ internal partial class InData
         if (!storedStrings.ContainsKey(key))
         {
             this.storedStrings.Add(key, value);
-            this.myScript.storedStrings.Add(key, value);
+            this.myScript.storedStrings[key] = value;
         }
         else
         {
@@ -316,7 +316,7 @@ internal partial class InData
         if (!storedNumbers.ContainsKey(key))
         {
             this.storedNumbers.Add(key, value);
-            this.myScript.storedNumbers.Add(key, value);
+            this.myScript.storedNumbers[key] = value;
         }
         else
         {
@@ -330,7 +330,7 @@ internal partial class InData
         if (!storedBools.ContainsKey(key))
         {
             this.storedBools.Add(key, value);
-            this.myScript.storedBools.Add(key, value);
+            this.myScript.storedBools[key] = value;
         } else
         {
             this.storedBools[key] = value;
@@ -1244,8 +1244,8 @@ internal partial class InData
     }
 
     /// <summary>
-    /// Stores the direct parent of this or a stored object and returns its new index. An object at
-    /// the scene root gives -1.
+    /// Stores the direct parent of this or a stored object and returns its index. An already stored
+    /// parent returns its existing index, and an object at the scene root gives -1.
     /// </summary>
     public int storeParent(int index=-1)
     {
@@ -1270,6 +1270,8 @@ internal partial class InData
             if(obj.transform.parent != null)
             {
                 GameObject objParent = obj.transform.parent.gameObject;
+                int _indx = storedIndexes.IndexOf(objParent.GetInstanceID());
+                if (_indx > -1) return _indx;
                 storedObjs.Add(objParent);
                 storedIndexes.Add(objParent.GetInstanceID());
                 myScript.storedObjs.Add(objParent);

@@ -1987,8 +1987,8 @@ public class RunLUA : MonoBehaviour {
             }
         }
 
-        // The stage advances whether or not the load succeeded. A failed stage leaves that map at
-        // its previous value, or null.
+        // The stage advances whether or not the load succeeded. A failed stage leaves that map
+        // null.
         stg += 1;
         if (stg < 5)
         {
@@ -2754,6 +2754,7 @@ public class RunLUA : MonoBehaviour {
     {
         /*Load all 5 images onto the texture maps*/
         newMat = new Material(Shader.Find("Standard"));
+        texMap = metalMap = normalMap = heightMap = emissionMap = null;
 
         StartCoroutine(LoadNewMaterial(name, texturemap, metallicmap, normalmap, heightmap, emissionmap, applyToSelf));
     }
