@@ -34,21 +34,27 @@ public class ComponentTests : GameTest
         Assert.Equal(new Vector3(1, 0, 5), late.transform.position);
     }
 
+    // The copy is made before its target, which turns to its lead in its own Update: the copy follows
+    // in the same frame in LateUpdate mode, and one frame late in Update mode.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
     public void CopyRotationMatchesTargetWorldRotation(bool lateUpdate)
     {
-        var target = new GameObject("target");
         var parent = new GameObject("parent");
         parent.transform.rotation = Quaternion.Euler(0, 40, 0);
         var copy = Add<CopyRotation>("copy");
+        var target = Add<CopyRotation>("target");
+        var lead = new GameObject("lead");
+        SetField(target, "m_target", lead);
         copy.transform.SetParent(parent.transform);
-        SetField(copy, "m_target", target);
+        SetField(copy, "m_target", target.gameObject);
         SetField(copy, "m_LateUpdate", lateUpdate);
-        target.transform.rotation = Quaternion.Euler(10, 20, 30);
+        lead.transform.rotation = Quaternion.Euler(10, 20, 30);
         EngineLoop.RunFrames(1);
-        Assert.True(Quaternion.Angle(target.transform.rotation, copy.transform.rotation) < 0.01f);
+        Assert.True(Quaternion.Angle(lateUpdate ? lead.transform.rotation : Quaternion.identity, copy.transform.rotation) < 0.01f);
+        EngineLoop.RunFrames(1);
+        Assert.True(Quaternion.Angle(lead.transform.rotation, copy.transform.rotation) < 0.01f);
     }
 
     [Fact]
@@ -124,10 +130,8 @@ public class ComponentTests : GameTest
     }
 
     // RunLUA's name texts: the back (-Z) faces the main camera and takes its pitch; the offset is added last.
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void FaceToTurnsToTheMainCameraWithFlipPitchAndOffset(bool lateUpdate)
+    [Fact]
+    public void FaceToTurnsToTheMainCameraWithFlipYawAndOffset()
     {
         var cam = Add<Camera>("cam");
         cam.tag = "MainCamera";
@@ -135,7 +139,6 @@ public class ComponentTests : GameTest
         cam.transform.rotation = Quaternion.Euler(20, 0, 0);
         var face = Add<FaceTo>("face");
         face.flipYaw(true);
-        face.lateUpdate(lateUpdate);
         var turned = Add<FaceTo>("turned");
         turned.setTarget(cam.gameObject);
         turned.setRotOff(new Vector3(0, 90, 0));

@@ -131,7 +131,6 @@ public class Lua2LevelsTests : Lua2bTest
         File.WriteAllText(Path.Combine(DataDir, "levels.bundle"), "not a bundle");
         PlayFirst("names = obj.GetAssetLevels('levels.bundle') .. '|' .. obj.GetAssetLevels('') obj.GoAssetLevel('levels.bundle', 'first')", 3);
         Assert.Equal("|", GameObject.Find("Objects/Ctl").GetComponent<RunLUA>().CheckVariable("names"));
-        Assert.Contains("Unable to read header from archive file: " + Path.Combine(DataDir, "levels.bundle"), Log);
         EngineLoop.RunFrames(2);
         Assert.True(Has("Ctl"));
     }

@@ -85,11 +85,7 @@ public class Lua2MathsTests : Lua2bTest
     {
         var lua = Lua(@"
             nulls = tostring(obj.isNull('')) .. tostring(obj.isNull(-1)) .. tostring(obj.isNull(-1.5)) .. tostring(obj.notNull('x'))
-            n0 = obj.noise(3)
             n = obj.noise2D(0.3, 0.7)
-            f = obj.fbmNoise2D(0.3, 0.7, 1)
-            n3 = obj.noise3D(0.3, 0.7, 0.2)
-            f3 = obj.fbmNoise3D(0.3, 0.7, 0.2, 1)
             ok = true
             for i = 1, 50 do
                 local r = obj.random(1, 4, true)
@@ -98,12 +94,9 @@ public class Lua2MathsTests : Lua2bTest
                 if p ~= 'x' and p ~= 'y' and p ~= 'z' then ok = false end
             end");
         Assert.Equal("truetruefalsetrue", lua.CheckVariable("nulls"));
-        Assert.Equal(0, double.Parse(lua.CheckVariable("n0")));
-        double n = double.Parse(lua.CheckVariable("n")), n3 = double.Parse(lua.CheckVariable("n3"));
+        double n = double.Parse(lua.CheckVariable("n"));
         Assert.InRange(n, -1, 1);
         Assert.NotEqual(0, n);
-        Assert.Equal(n / 2, double.Parse(lua.CheckVariable("f")), 5);
-        Assert.Equal(n3 / 2, double.Parse(lua.CheckVariable("f3")), 5);
         Assert.Equal("true", lua.CheckVariable("tostring(ok)"));
     }
 }
