@@ -26,6 +26,14 @@ public class GamePlayTests : GameSceneTest
         Assert.NotNull(GameObject.Find("Objects/Box"));
     }
 
+    [Fact]
+    public void ARigPlacedWithItsFeetInTheGroundIsLiftedOutNotPushedAside()
+    {
+        SaveLevel("demo", Obj("PlayerStartPosition", StartPos), Obj("Ground", new Vector3(0, -7.5f, 0), scale: 20));
+        Play("demo", frames: 8);
+        Placed(new Vector3(StartPos.x, 2.5f, StartPos.z), Rig("Player").transform.position);
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]

@@ -39,6 +39,23 @@ public class GameVRTests : GameSceneTest
         Assert.False(rig.HaltUpdateMovement);
     }
 
+    [Fact]
+    public void VRLevelScriptsHideTheRigsBodyAndHandsAndTeleportItWithTheChosenButton()
+    {
+        SaveLevel("vr", Obj("PlayerStartPosition", Vector3.zero, script: "obj.setBodyVisible(false) obj.setHandsVisible(false) obj.setVRTeleport(true) obj.setVRTeleButton('One')"),
+            Obj("Floor", new Vector3(0, -10, 0), scale: 20));
+        Play("vr", vr: true, frames: 2);
+        var rig = Object.FindObjectOfType<OVRPlayerController>();
+        Assert.Equal(new[] { false, false, false }, rig.GetComponentsInChildren<MeshRenderer>(true).Select(r => r.enabled));
+        // The right hand, at (0.2, 0.7, 0.3), points 45 degrees down: at the floor one unit ahead of the rig.
+        Rig("RightHandAnchor").transform.localRotation = Quaternion.Euler(45, 0, 0);
+        OVRInput.Set(OVRInput.Button.One, true);
+        EngineLoop.RunFrames(1);
+        OVRInput.Set(OVRInput.Button.One, false);
+        EngineLoop.RunFrames(1);
+        Close(new Vector3(0.2f, 1, 1), rig.transform.position);
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)]

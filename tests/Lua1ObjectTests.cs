@@ -99,6 +99,13 @@ public class Lua1ObjectTests : Lua1Base
     }
 
     [Fact]
+    public void AnUnknownLayerIsRefusedAndTheObjectKeepsItsLayer()
+    {
+        Assert.Equal("Water", Run(Lua("Door", "obj.setLayer('Water') obj.setLayer('NoSuchLayer') r = obj.getLayer()")));
+        Assert.Contains("Error: A game object can only be in one layer. The layer needs to be in the range [0...31]", Log);
+    }
+
+    [Fact]
     public void TagsMatchTheValidTagsUnlessForcedAndCanReachTheCollider()
     {
         var box = Obj("Box");

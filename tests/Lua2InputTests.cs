@@ -154,4 +154,17 @@ public class Lua2InputTests : Lua2ABase
         Assert.Equal("true", Get(level, "r"));
         Assert.Equal("65", button.CheckVariable("clicks"));
     }
+
+    [Fact]
+    public void TriggerClicksFromThePlayersRigReachTheScriptAtTheScreenCentre()
+    {
+        SaveLevel("demo");
+        Play("demo", frames: 2);
+        RunLUA button = Obj("obj.setGamepadTriggerClicks(true) clicks = '' function onClick(code) clicks = clicks .. code end", typeof(BoxCollider));
+        button.transform.position = Camera.main.transform.position + Camera.main.transform.forward * 10;
+        EngineLoop.RunFrames(1);
+        Input.SetAxis("Right Trigger", 1f);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(("PlayerCam", "6"), (Camera.main.name, button.CheckVariable("clicks")));
+    }
 }

@@ -14,6 +14,7 @@ namespace UnityEngine
         internal bool activeSelfRaw = true, registered, isAsset;
         internal int sceneHandle;
         Transform m_Transform;
+        int m_Layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, typeof(Transform), true) { Register(false); }
@@ -50,7 +51,16 @@ namespace UnityEngine
 
         public Transform transform => m_Transform;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
+        // A layer outside 0..31 is refused with an error and the old one kept, as the engine does.
+        public int layer
+        {
+            get => m_Layer;
+            set
+            {
+                if (value < 0 || value > 31) { Debug.LogError("A game object can only be in one layer. The layer needs to be in the range [0...31]"); return; }
+                m_Layer = value;
+            }
+        }
 
         public bool activeSelf => activeSelfRaw;
         public bool activeInHierarchy => activeSelfRaw && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);

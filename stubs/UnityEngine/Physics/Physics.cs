@@ -176,9 +176,13 @@ namespace UnityEngine
             Rigidbody ra = bodies[x], rb = bodies[y];
             int axis = 0;
             float depth = float.PositiveInfinity;
-            Vector3 lo = Vector3.Max(ba.min, bb.min), hi = Vector3.Min(ba.max, bb.max);
+            Vector3 amin = ba.min, amax = ba.max, bmin = bb.min, bmax = bb.max;
             for (int i = 0; i < 3; i++)
-                if (hi[i] - lo[i] < depth) { depth = hi[i] - lo[i]; axis = i; }
+            {
+                // The depth is how far one must move to clear the other, not the overlap's width.
+                float d = Math.Min(amax[i] - bmin[i], bmax[i] - amin[i]);
+                if (d < depth) { depth = d; axis = i; }
+            }
             Vector3 n = Vector3.zero;
             n[axis] = ba.center[axis] >= bb.center[axis] ? 1f : -1f;
 
