@@ -125,6 +125,25 @@ public class EditorBPanelTests : EditorTest
     }
 
     [Fact]
+    public void HierarchyOfOneRowKeepsItsScrollWhenSelectedAndItsHeightWhenReopened()
+    {
+        OpenEditor();
+        LE_Object a = Place("A");
+        UIObjectHierarchy tree = Ui<UIObjectHierarchy>("Hierarchy");
+        SetField(tree, "addAfterContentY", -10f);
+        ScrollRect scroll = Ui<ScrollRect>("HierarchyPanel/Scroll");
+        float top = scroll.verticalNormalizedPosition;
+        tree.togglePanel();
+        EngineLoop.RunFrames(1);
+        Object.FindObjectOfType<LE_GUI3dObject>().SelectObject(a);
+        EngineLoop.RunFrames(250);
+        tree.togglePanel();
+        tree.togglePanel();
+        EngineLoop.RunFrames(1);
+        Assert.Equal((top, 316f), (scroll.verticalNormalizedPosition, scroll.content.sizeDelta.y));
+    }
+
+    [Fact]
     public void TagPickerTabKeysAndScaleModeDropdown()
     {
         OpenEditor();

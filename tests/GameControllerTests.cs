@@ -84,9 +84,9 @@ public class GameControllerTests : GameSceneTest
         Input.SetAxis("Mouse X", 2);
         Input.SetAxis("Vertical", 1);
         EngineLoop.RunFrames(3);
-        // Each fixed step turns 10 degrees, then moves 5 units/s along the facing; the axis is read from the second frame on.
+        // Each fixed step moves 5 units/s along the facing, from the second frame on; each frame then turns 10 degrees.
         Close(Quaternion.Euler(0, 30, 0), go.transform.rotation);
-        Close(0.1f * (Quaternion.Euler(0, 20, 0) * Vector3.forward + Quaternion.Euler(0, 30, 0) * Vector3.forward), go.transform.position);
+        Close(0.1f * (Quaternion.Euler(0, 10, 0) * Vector3.forward + Quaternion.Euler(0, 20, 0) * Vector3.forward), go.transform.position);
     }
 
     [Fact]

@@ -40,6 +40,26 @@ public class GameVRTests : GameSceneTest
     }
 
     [Fact]
+    public void AHeldObjectDestroyedBeforeTheReleaseLeavesTheHandFreeToGrab()
+    {
+        SaveLevel("vr", Obj("PlayerStartPosition", Vector3.zero), Obj("Ball", new Vector3(0.35f, 0.7f, 0.3f), script: "x = 1", scale: 0.2f),
+            Obj("Cup", new Vector3(5, 0.7f, 0.3f), script: "x = 1", scale: 0.2f));
+        Play("vr", vr: true, frames: 2);
+        RunLUA cup = GameObject.Find("Objects/Cup").GetComponent<RunLUA>();
+        OVRInput.Set(OVRInput.Axis1D.SecondaryHandTrigger, 1f);
+        EngineLoop.RunFrames(1);
+        Object.Destroy(GameObject.Find("Objects/Ball"));
+        EngineLoop.RunFrames(1);
+        OVRInput.Set(OVRInput.Axis1D.SecondaryHandTrigger, 0f);
+        EngineLoop.RunFrames(1);
+        cup.transform.position = new Vector3(0.35f, 0.7f, 0.3f);
+        EngineLoop.RunFrames(1);
+        OVRInput.Set(OVRInput.Axis1D.SecondaryHandTrigger, 1f);
+        EngineLoop.RunFrames(1);
+        Assert.Equal(2, cup.m_VRHand);
+    }
+
+    [Fact]
     public void VRLevelScriptsHideTheRigsBodyAndHandsAndTeleportItWithTheChosenButton()
     {
         SaveLevel("vr", Obj("PlayerStartPosition", Vector3.zero, script: "obj.setBodyVisible(false) obj.setHandsVisible(false) obj.setVRTeleport(true) obj.setVRTeleButton('One')"),

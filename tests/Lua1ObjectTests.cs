@@ -58,6 +58,7 @@ public class Lua1ObjectTests : Lua1Base
         Assert.True(a != null && b == null);
         Object.Destroy(c);
         EngineLoop.RunFrames(2);
+        Assert.Same(d, Assert.Single(lua.storedObjs));
         lua.RunFunction("r = obj.list() obj.destroyAll() n = obj.count()");
         EngineLoop.RunFrames(1);
         Assert.Equal("D", Get(lua, "r"));

@@ -7,7 +7,7 @@ public class Lua2EffectsTests : Lua2ABase
     public void ScriptBuildsALineItsRendererDraws()
     {
         RunLUA lua = Obj("obj.addLinePoint('1,2,3') obj.addLinePoint(4, 5, 6) obj.addLinePoint('7,8') obj.addLinePoint('9') obj.setLinePoint(1, '0,1,0') obj.setLinePoint(5, '1,1,1')"
-            + " obj.removeLinePoint(0) obj.removeLinePoint(7) r = obj.getLinePointTotal() .. ' ' .. obj.getLinePointPos(0) .. ' ' .. obj.getLinePointPos(1) .. ' [' .. obj.getLinePointPos(2) .. ']'",
+            + " obj.removeLinePoint(0) obj.removeLinePoint(7) obj.removeLinePoint(-1) r = obj.getLinePointTotal() .. ' ' .. obj.getLinePointPos(0) .. ' ' .. obj.getLinePointPos(1) .. ' [' .. obj.getLinePointPos(2) .. ']'",
             typeof(LineRenderer));
         Assert.Equal("2 0,1,0 7,8,0 []", Run(lua));
         LineRenderer line = lua.GetComponent<LineRenderer>();
@@ -36,7 +36,8 @@ public class Lua2EffectsTests : Lua2ABase
         Assert.Equal("2 1,0,0,1 0.5", Run(lua));
         Assert.Equal((Color.red, 0.5f, LineTextureMode.Stretch), (trail.endColor, trail.endWidth, trail.textureMode));
         Assert.Equal(8, trail.material.mainTexture.width);
-        lua.RunFunction("obj.setTrailTextureStretch(false)");
+        lua.RunFunction("obj.setTrailColor('0,0,1') obj.setTrailTextureStretch(false)");
+        Assert.Equal(Color.blue, trail.startColor);
         Assert.Equal(LineTextureMode.Tile, trail.textureMode);
     }
 

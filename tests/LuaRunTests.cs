@@ -23,8 +23,9 @@ public class LuaRunTests : Lua1Base
     public void ScriptRunsOnceOnItsFirstFrame()
     {
         RunLUA lua = Lua("door", "runs = (runs or 0) + 1 first = obj.firstRun()");
+        RunLUA last = Lua("late", "--!LAST\nruns = (runs or 0) + 1");
         EngineLoop.RunFrames(5);
-        Assert.Equal("1", lua.CheckVariable("runs"));
+        Assert.Equal(("1", "1"), (lua.CheckVariable("runs"), last.CheckVariable("runs")));
         Assert.Equal("true", Get(lua, "first"));
         Assert.False(lua.firstRun);
     }

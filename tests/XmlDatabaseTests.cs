@@ -72,7 +72,7 @@ public class XmlDatabaseTests : XmlTest
     [Fact]
     public void DebugXmlWritesTheDatabaseBackOut()
     {
-        LoadDb();
+        LoadDb().users[0].name = "alice & <bob>";
         var dump = new GameObject("DebugXML").AddComponent<DebugXML>();
         SetField(dump, "doSave", true);
         var broken = new GameObject("DebugXML2").AddComponent<DebugXML>();
@@ -81,7 +81,7 @@ public class XmlDatabaseTests : XmlTest
         EngineLoop.RunFrames(1);
         Assert.Equal(("done", "error"), (GetField<string>(dump, "log"), GetField<string>(broken, "log")));
         XMDB db = Reload("XML/database2.xml");
-        Assert.Equal(("alice", "MC,BP,FC,LM", 0.8f, "Intro,Clinic"),
+        Assert.Equal(("alice & <bob>", "MC,BP,FC,LM", 0.8f, "Intro,Clinic"),
             (db.users.Single().name, string.Join(",", db.tests.Select(t => t.type)), db.tests[0].passRate, string.Join(",", db.classes.Single().levels)));
         Assert.Equal(("History", "Femur", 1f), (db.tests[1].bp.points[1].name, db.tests[0].mc.questions[0].answer, db.results.Single().result));
     }

@@ -388,7 +388,7 @@ public class Accessory : MonoBehaviour
 
         if (finalPath == "" && File.Exists(Path.Combine(LevelHandler.GetDataDir(), absoluteImagePath)))
         {
-            finalPath = Path.Combine(LevelHandler.GetDataDir(), absoluteImagePath);
+            finalPath = "file://" + Path.Combine(LevelHandler.GetDataDir(), absoluteImagePath);
         }
 
         if (finalPath != "")

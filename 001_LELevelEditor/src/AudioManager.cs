@@ -61,6 +61,7 @@ public class AudioManager : MonoBehaviour
     public void PlayClip(int index, Vector3 position)
     {
         AudioSource source = OneShotObject().GetComponent<AudioSource>();
+        source.transform.position = position;
         // index must be valid for sounds and have a clip.
         source.clip = sounds[index].clip;
         source.Play();

@@ -24,12 +24,12 @@ public class ClickNGo : MonoBehaviour
     private float clickTimer = 0;
 
     /// <summary>
-    /// myCam is overwritten here by any Camera on this object, so an Inspector camera is lost when
-    /// none is found; the click path then falls back to the MainCamera tag.
+    /// Without an Inspector camera, myCam is any Camera on this object; when there is none, the
+    /// click path falls back to the MainCamera tag.
     /// </summary>
     private void Start()
     {
-        myCam = GetComponent<Camera>();
+        if (myCam == null) myCam = GetComponent<Camera>();
         anim = GetComponent<Animator>();
         rb = GetComponent<Rigidbody>();
         if (marker != null)

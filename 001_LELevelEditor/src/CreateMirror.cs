@@ -7,10 +7,11 @@ public class CreateMirror : MonoBehaviour
 {
     [SerializeField] private Camera m_Cam;
     [SerializeField] private MeshRenderer m_Quad;
+    private RenderTexture currentRenderTexture;
 
     void Start()
     {
-        RenderTexture currentRenderTexture = new RenderTexture(512, 512, 16);
+        currentRenderTexture = new RenderTexture(512, 512, 16);
         currentRenderTexture.Create();
 
         if (m_Cam != null)
@@ -21,6 +22,15 @@ public class CreateMirror : MonoBehaviour
         if (m_Quad != null)
         {
             m_Quad.material.mainTexture = currentRenderTexture;
+        }
+    }
+
+    // The texture is the mirror's own, so it goes with it.
+    void OnDestroy()
+    {
+        if (currentRenderTexture != null)
+        {
+            Destroy(currentRenderTexture);
         }
     }
 }

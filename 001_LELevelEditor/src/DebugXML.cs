@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -31,8 +32,7 @@ public class DebugXML : MonoBehaviour
                     // stay in the file.
                     myDB = LevelHandler.XMDB();
 
-                    // Values are written as plain text with no escaping, so a name holding "<" or
-                    // "&" produces XML that will not parse.
+                    // Text values are escaped, so a name holding "<" or "&" still parses.
                     outputFile.WriteLine(@"<?xml version=""1.0"" encoding=""UTF-8""?>");
                     outputFile.WriteLine("<XMLDB>");
 
@@ -40,13 +40,13 @@ public class DebugXML : MonoBehaviour
                     foreach (var u in myDB.users)
                     {
                         outputFile.WriteLine("<User>");
-                        outputFile.WriteLine("<TestID>" + u.testID + "</TestID>");
-                        outputFile.WriteLine("<Name>" + u.name + "</Name>");
-                        outputFile.WriteLine("<DateOfBirth>" + u.dob + "</DateOfBirth>");
-                        outputFile.WriteLine("<Gender>" + u.gender + "</Gender>");
+                        outputFile.WriteLine("<TestID>" + SecurityElement.Escape(u.testID) + "</TestID>");
+                        outputFile.WriteLine("<Name>" + SecurityElement.Escape(u.name) + "</Name>");
+                        outputFile.WriteLine("<DateOfBirth>" + SecurityElement.Escape(u.dob) + "</DateOfBirth>");
+                        outputFile.WriteLine("<Gender>" + SecurityElement.Escape(u.gender) + "</Gender>");
                         // Only the stored password hash is written, under PassHash.
-                        outputFile.WriteLine("<PassHash>" + u.passHash + "</PassHash>");
-                        outputFile.WriteLine("<Class>" + u.className + "</Class>");
+                        outputFile.WriteLine("<PassHash>" + SecurityElement.Escape(u.passHash) + "</PassHash>");
+                        outputFile.WriteLine("<Class>" + SecurityElement.Escape(u.className) + "</Class>");
                         outputFile.WriteLine("</User>");
                     }
                     outputFile.WriteLine("</Users>");
@@ -55,7 +55,7 @@ public class DebugXML : MonoBehaviour
                     foreach (var t in myDB.tests)
                     {
                         outputFile.WriteLine("<TestModule>");
-                        outputFile.WriteLine("<ModuleID>" + t.moduleID + "</ModuleID>");
+                        outputFile.WriteLine("<ModuleID>" + SecurityElement.Escape(t.moduleID) + "</ModuleID>");
                         // Type matching is case-insensitive; an unknown type writes a module with
                         // an ID, pass rate and retake flag but no ModuleType or content.
                         switch (t.type.ToLower())
@@ -66,14 +66,14 @@ public class DebugXML : MonoBehaviour
                                 foreach (var q in t.mc.questions)
                                 {
                                     outputFile.WriteLine("<Question>");
-                                    outputFile.WriteLine("<Label>" + q.label + "</Label>");
+                                    outputFile.WriteLine("<Label>" + SecurityElement.Escape(q.label) + "</Label>");
                                     outputFile.WriteLine("<Options>");
                                     foreach (var o in q.options)
                                     {
-                                        outputFile.WriteLine("<Option>" + o + "</Option>");
+                                        outputFile.WriteLine("<Option>" + SecurityElement.Escape(o) + "</Option>");
                                     }
                                     outputFile.WriteLine("</Options>");
-                                    outputFile.WriteLine("<Answer>" + q.answer + "</Answer>");
+                                    outputFile.WriteLine("<Answer>" + SecurityElement.Escape(q.answer) + "</Answer>");
                                     outputFile.WriteLine("</Question>");
                                 }
                                 outputFile.WriteLine("</Questions>");
@@ -86,16 +86,16 @@ public class DebugXML : MonoBehaviour
                                 foreach(var p in t.bp.points)
                                 {
                                     outputFile.WriteLine("<Point>");
-                                    outputFile.WriteLine("<Name>" + p.name + "</Name>");
-                                    outputFile.WriteLine("<Task>" + p.task + "</Task>");
+                                    outputFile.WriteLine("<Name>" + SecurityElement.Escape(p.name) + "</Name>");
+                                    outputFile.WriteLine("<Task>" + SecurityElement.Escape(p.task) + "</Task>");
                                     outputFile.WriteLine("<Exits>");
                                     foreach (var e in p.exits)
                                     {
                                         outputFile.WriteLine("<Exit>");
-                                        outputFile.WriteLine("<Label>" + e.label + "</Label>");
+                                        outputFile.WriteLine("<Label>" + SecurityElement.Escape(e.label) + "</Label>");
                                         // e.point names a target point; the file keeps it as plain
                                         // text.
-                                        outputFile.WriteLine("<ExitPoint>" + e.point + "</ExitPoint>");
+                                        outputFile.WriteLine("<ExitPoint>" + SecurityElement.Escape(e.point) + "</ExitPoint>");
                                         outputFile.WriteLine("</Exit>");
                                     }
                                     outputFile.WriteLine("</Exits>");
@@ -107,7 +107,7 @@ public class DebugXML : MonoBehaviour
                                 // points.
                                 foreach (var z in t.bp.correctPath)
                                 {
-                                    outputFile.WriteLine("<CorrectPoint>" + z + "</CorrectPoint>");
+                                    outputFile.WriteLine("<CorrectPoint>" + SecurityElement.Escape(z) + "</CorrectPoint>");
                                 }
                                 outputFile.WriteLine("</CorrectPath>");
                                 break;
@@ -118,7 +118,7 @@ public class DebugXML : MonoBehaviour
                                 // stage list is that order.
                                 foreach (var z in t.fc.correctOrder)
                                 {
-                                    outputFile.WriteLine("<Stage>" + z + "</Stage>");
+                                    outputFile.WriteLine("<Stage>" + SecurityElement.Escape(z) + "</Stage>");
                                 }
                                 outputFile.WriteLine("</Stages>");
                                 break;
@@ -128,18 +128,18 @@ public class DebugXML : MonoBehaviour
                                 foreach (var q in t.lm.questions)
                                 {
                                     outputFile.WriteLine("<Question>");
-                                    outputFile.WriteLine("<Label>" + q.label + "</Label>");
+                                    outputFile.WriteLine("<Label>" + SecurityElement.Escape(q.label) + "</Label>");
                                     outputFile.WriteLine("<Terms>");
                                     foreach (var o in q.terms)
                                     {
-                                        outputFile.WriteLine("<Term>" + o + "</Term>");
+                                        outputFile.WriteLine("<Term>" + SecurityElement.Escape(o) + "</Term>");
                                     }
                                     outputFile.WriteLine("</Terms>");
 
                                     outputFile.WriteLine("<Descriptions>");
                                     foreach (var o in q.descriptions)
                                     {
-                                        outputFile.WriteLine("<Description>" + o + "</Description>");
+                                        outputFile.WriteLine("<Description>" + SecurityElement.Escape(o) + "</Description>");
                                     }
                                     outputFile.WriteLine("</Descriptions>");
 
@@ -168,9 +168,9 @@ public class DebugXML : MonoBehaviour
                     foreach (var r in myDB.results)
                     {
                         outputFile.WriteLine("<TestResult>");
-                        outputFile.WriteLine("<TestID>" + r.testID + "</TestID>");
-                        outputFile.WriteLine("<ModuleID>" + r.moduleID + "</ModuleID>");
-                        outputFile.WriteLine("<Completed>" + r.completed + "</Completed>");
+                        outputFile.WriteLine("<TestID>" + SecurityElement.Escape(r.testID) + "</TestID>");
+                        outputFile.WriteLine("<ModuleID>" + SecurityElement.Escape(r.moduleID) + "</ModuleID>");
+                        outputFile.WriteLine("<Completed>" + SecurityElement.Escape(r.completed) + "</Completed>");
                         outputFile.WriteLine("<Result>" + r.result + "</Result>");
                         outputFile.WriteLine("</TestResult>");
                     }
@@ -180,12 +180,12 @@ public class DebugXML : MonoBehaviour
                     foreach (var cl in myDB.classes)
                     {
                         outputFile.WriteLine("<ClassInfo>");
-                        outputFile.WriteLine("<ClassName>" + cl.name + "</ClassName>");
+                        outputFile.WriteLine("<ClassName>" + SecurityElement.Escape(cl.name) + "</ClassName>");
                         outputFile.WriteLine("<LevelOrder>");
                         // Levels are written in list order, which is the class's level order.
                         foreach (var l in cl.levels)
                         {
-                            outputFile.WriteLine("<Level>" + l + "</Level>");
+                            outputFile.WriteLine("<Level>" + SecurityElement.Escape(l) + "</Level>");
                         }
                         outputFile.WriteLine("</LevelOrder>");
                         outputFile.WriteLine("</ClassInfo>");

@@ -54,10 +54,13 @@ public class DefaultGrab : MonoBehaviour
                 if (inVal < 0.1f)
                 {
                     // Release clears the hand and the touched object, so a new touch is needed to
-                    // grab again.
-                    if (lastTouched != null && grabbedobj == true)
+                    // grab again. A held object destroyed meanwhile still frees the hand.
+                    if (grabbedobj == true)
                     {
-                        lastTouched.m_VRHand = 0;
+                        if (lastTouched != null)
+                        {
+                            lastTouched.m_VRHand = 0;
+                        }
                         grabbedobj = false;
                         lastTouched = null;
                     }

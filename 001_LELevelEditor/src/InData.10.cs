@@ -1129,6 +1129,7 @@ partial class InData
         a.unlit = b.unlit;
         a.castShadows = b.castShadows;
         a.visible = b.visible;
+        a.flipBackside = b.flipBackside;
     }
 
     /// <summary>

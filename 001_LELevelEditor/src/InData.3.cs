@@ -162,7 +162,7 @@ partial class InData
         if (File.Exists(checkDirectory))
         {
             // Loading the same bundle again while it is still loaded fails, so it is unloaded
-            // below once the object has been instantiated.
+            // below once the object has been instantiated or found missing.
             AssetBundle bundleload = AssetBundle.LoadFromFile (checkDirectory);
 
             if (bundleload != null)
@@ -235,10 +235,10 @@ partial class InData
 
                         returnIndex = storedObjs.Count-1;
                     }
-                    // Unload(false) keeps the instantiated object and its loaded assets alive
-                    // while freeing the bundle.
-                    bundleload.Unload (false);
                 }
+                // Unload(false) keeps the instantiated object and its loaded assets alive
+                // while freeing the bundle.
+                bundleload.Unload (false);
             }
         }
         else

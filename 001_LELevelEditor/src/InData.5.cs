@@ -119,7 +119,7 @@ partial class InData {
 	}
 	/// <summary>
 	/// Sets the object up to receive trigger events without being moved by physics. It reuses any
-	/// existing rigidbody and collider, adding a kinematic Rigidbody plus a MeshCollider when there
+	/// existing rigidbody and collider, adding a kinematic Rigidbody plus a convex MeshCollider when there
 	/// is a mesh, otherwise a BoxCollider. The tag goes on the collider's GameObject, which is the
 	/// mesh object when a MeshCollider was added, and an empty tag leaves that GameObject's tag as
 	/// it is.
@@ -134,6 +134,7 @@ partial class InData {
 					// The MeshCollider goes on the mesh renderer's GameObject, which may be a
 					// child rather than this object.
 					myScript.m_Collider = myScript.m_Mesh.gameObject.AddComponent<MeshCollider>();
+					((MeshCollider)myScript.m_Collider).convex = true;
 				} else {
 					myScript.m_Collider = myScript.gameObject.AddComponent<BoxCollider>();
 				}
@@ -352,11 +353,8 @@ partial class InData {
 		return false;
 	}
 	
-	/// <summary>
-	/// Unlike the other members, this overload reads myScript before any null check.
-	/// </summary>
 	public void setVelocity(string vel) {
-		if( vel != "" && myScript.m_Rigidbody != null ) {
+		if( vel != "" && myScript != null && myScript.m_Rigidbody != null ) {
 			string[] args = vel.Split(',');
 			if( args.Length > 2 ) {
 				float velX=0f;

@@ -1039,6 +1039,8 @@ public void setLightCookie(string texture, int index = -1)
 
 				if(hasLevel)
 					SceneManager.LoadScene(level);
+				else
+					myLoadedAssetBundle.Unload(false);
 			}
 		}
 	}
@@ -1107,12 +1109,15 @@ public void setLightCookie(string texture, int index = -1)
 
 				foreach(string p in scenePaths)
 				{
-					// The separator is appended after each name, so the first name has no comma
-					// and each later name ends with one: "a" then "b" gives "ab,".
-					levels += Path.GetFileNameWithoutExtension (p) + sep;
+					// Names are joined by commas: "a" then "b" gives "a,b".
+					levels += sep + Path.GetFileNameWithoutExtension (p);
 					sep = ",";
 				}
 			}
+
+			// Unloaded again, so a later load of the same file works.
+			if(myLoadedAssetBundle != null)
+				myLoadedAssetBundle.Unload(false);
 		}
 		
 		return levels;

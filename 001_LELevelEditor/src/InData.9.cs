@@ -23,22 +23,19 @@ partial class InData
 {
 
     /// <summary>
-    /// Removes one stored point and rebuilds the renderer from the list. An index past the end does
-    /// nothing, and a negative index fails in RemoveAt because only the upper bound is checked.
-    /// When a point is removed, UpdateLine runs before the renderer null check, so the warning
-    /// further down cannot stop it from throwing.
+    /// Removes one stored point and rebuilds the renderer from the list. A negative index or one
+    /// past the end does nothing, and so does a script without a line renderer.
     /// </summary>
     public void removeLinePoint(int pointNo)
     {
-        // The count check keeps indexes at or past the end out of RemoveAt. For example, with 3
-        // points, pointNo 3 is skipped.
-        if (myScript != null && myScript.m_LinePoints.Count > pointNo)
+        // The bounds check keeps negative indexes and those at or past the end out of RemoveAt.
+        // For example, with 3 points, pointNo 3 is skipped.
+        if (myScript != null && myScript.m_Line != null && pointNo >= 0 && myScript.m_LinePoints.Count > pointNo)
         {
             myScript.m_LinePoints.RemoveAt(pointNo);
             UpdateLine();
         }
 
-        // This only logs. It runs after the removal and does not guard it.
         if (myScript != null && myScript.m_Line == null)
         {
             debugLog("No line renderer attached!");
@@ -227,8 +224,8 @@ partial class InData
     }
 
     /// <summary>
-    /// Expects "r,g,b" or "r,g,b,a" with values from 0 to 1. With only three fields, alpha stays 0,
-    /// so "1,0,0" gives a fully transparent red. With fewer than three fields, the colour is left
+    /// Expects "r,g,b" or "r,g,b,a" with values from 0 to 1. With only three fields, alpha is 1,
+    /// so "1,0,0" gives an opaque red. With fewer than three fields, the colour is left
     /// unchanged. A field that fails to parse becomes 0.
     /// </summary>
     public void setTrailColor(string color)
@@ -237,7 +234,7 @@ partial class InData
         float splitR = 0;
         float splitG = 0;
         float splitB = 0;
-        float splitA = 0;
+        float splitA = 1;
 
         string[] data = color.Split(',');
 

@@ -437,9 +437,14 @@ internal partial class InData
                 if(storedObjs[index] == null)
                 {
                     // Both lists lose the same position so each object stays paired with its
-                    // instance ID.
+                    // instance ID, and so do the script's copies where they hold the same entry.
                     storedIndexes.RemoveAt(index);
                     storedObjs.RemoveAt(index);
+                    if (index < myScript.storedObjs.Count && myScript.storedObjs[index] == null)
+                    {
+                        myScript.storedIndexes.RemoveAt(index);
+                        myScript.storedObjs.RemoveAt(index);
+                    }
                 }
             }
         }

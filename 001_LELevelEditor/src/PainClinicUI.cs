@@ -82,6 +82,10 @@ public class PainClinicUI : MonoBehaviour
                 {
                     m_CamNav.SetActive(false);
                 }
+                if (m_CamTextPanel != null)
+                {
+                    m_CamTextPanel.SetActive(false);
+                }
             }
         }
         else
@@ -89,6 +93,10 @@ public class PainClinicUI : MonoBehaviour
             if (m_CamNav != null)
             {
                 m_CamNav.SetActive(false);
+            }
+            if (m_CamTextPanel != null)
+            {
+                m_CamTextPanel.SetActive(false);
             }
             // Resets so reopening the UI starts at the first view.
             m_CurrentCamView = 0;

@@ -25,14 +25,14 @@ public class PlayerMovement : MonoBehaviour
 
     void Update()
     {
-        // Input is read every frame and applied in FixedUpdate.
+        // Input is read every frame and movement applied in FixedUpdate; the mouse turns the
+        // player once per frame, as its delta is per frame.
         PlayerInput();
-        
+        PlayerRotation();
     }
 
     private void FixedUpdate()
     {
-        PlayerRotation();
         Movement();
     }
 

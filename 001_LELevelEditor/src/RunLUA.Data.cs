@@ -349,8 +349,11 @@ partial class InData
                 // script.
                 storedObjs.Add(gameobj);
                 storedIndexes.Add(gameobj.GetInstanceID());
-                myScript.storedObjs.Add(gameobj);
-                myScript.storedIndexes.Add(gameobj.GetInstanceID());
+                if (myScript != null)
+                {
+                    myScript.storedObjs.Add(gameobj);
+                    myScript.storedIndexes.Add(gameobj.GetInstanceID());
+                }
                 rtnval = storedObjs.Count - 1;
             }
         }

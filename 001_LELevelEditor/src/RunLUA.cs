@@ -585,10 +585,9 @@ public class RunLUA : MonoBehaviour {
             if (RunEveryInterval) RunEveryInterval = false;
         }
 
-        // Scripts marked "--!LAST" are held for LateUpdate. RunScript and firstRun are cleared
-        // here anyway, so a "--!LAST" script that was only triggered in Update is dropped. This
-        // holds unless LateUpdate sees RunScript set again.
-        if (RunScript)
+        // Scripts marked "--!LAST" are held for LateUpdate, which clears RunScript and firstRun
+        // for them.
+        if (RunScript && !script.Contains("--!LAST"))
         {
             if (script != "")
             {
@@ -1596,9 +1595,8 @@ public class RunLUA : MonoBehaviour {
                 m_LegacyClips.Add(clip[i]);
             }
 
-            // Clips from each import are appended to m_LegacyClips, so after a second import index
-            // 0 still names the first import's clip.
-            m_LegacyAnim.clip = m_LegacyAnim.GetClip(m_LegacyClips[0].name);
+            // Clips from each import are appended to m_LegacyClips; this import's first clip plays.
+            m_LegacyAnim.clip = m_LegacyAnim.GetClip(clip[0].name);
             m_LegacyAnim.Play();
         }
     }
@@ -1950,7 +1948,7 @@ public class RunLUA : MonoBehaviour {
                         {
                             case 0:
                                 {
-                                    if (metalMap != null) Destroy(texMap);
+                                    if (texMap != null) Destroy(texMap);
                                     texMap = imgTexture;
                                     break;
                                 }
@@ -2664,7 +2662,7 @@ public class RunLUA : MonoBehaviour {
                 {
                     /*modification to reduce gc errors*/
                     if (paintDecal != null && customPaintDecal) Destroy(paintDecal);
-                    paintDecal = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT5, false);
+                    paintDecal = new Texture2D(4, 4, TextureFormat.DXT5, false);
                     www.LoadImageIntoTexture(paintDecal);
                     customPaintDecal = true;
                 }

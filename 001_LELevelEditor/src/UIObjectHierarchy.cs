@@ -99,8 +99,9 @@ public class UIObjectHierarchy : MonoBehaviour
 		
 		if(showEditor)
 		{
-			// m_DebugUpdate throws away every label so the list is rebuilt from scratch this
-			// frame. Any stale entry found below raises it again for the next frame.
+			// m_DebugUpdate throws away every label and the rows' extra content height so the list
+			// is rebuilt from scratch this frame. Any stale entry found below raises it again for
+			// the next frame.
 			if(m_DebugUpdate)
 			{
 				foreach(HierarchyObj myHObj in myObjs)
@@ -111,6 +112,11 @@ public class UIObjectHierarchy : MonoBehaviour
 					}
 				}
 				myObjs.Clear();
+				RectTransform rc = contentSection.GetComponent<RectTransform>();
+				if(rc != null)
+				{
+					rc.sizeDelta = new Vector2(rc.sizeDelta.x, minContentY);
+				}
 				m_DebugUpdate = false;
 			}
 			
@@ -375,7 +381,7 @@ public class UIObjectHierarchy : MonoBehaviour
 				
 				foreach(HierarchyObj myHObj in myObjs)
 				{
-					if(myHObj.txt != null)
+					if(myHObj.txt != null && myHObj.obj != null)
 					{
 						string d1 = "";
 						string d2 = "";
@@ -418,11 +424,12 @@ public class UIObjectHierarchy : MonoBehaviour
 						{
 							if(myHObj.obj.GetInstanceID() != lastObjID)
 							{
-								if(scrollPanel != null)
+								if(scrollPanel != null && maxY != startY)
 								{
 									// Maps the label's depth between startY and the last added row
 									// (maxY) onto 1..0, e.g. startY -20, maxY -180 and label -100
-									// give 0.5. The scroll jumps only when the selection changes.
+									// give 0.5. The scroll jumps only when the selection changes,
+									// and a single row (maxY at startY) has nothing to scroll.
 									scrollPanel.verticalNormalizedPosition = 1.0f - ((Mathf.Abs(myHObj.label.transform.localPosition.y) - Mathf.Abs(startY)) / (Mathf.Abs(maxY) - Mathf.Abs(startY)));
 								}
 								lastObjID = myHObj.obj.GetInstanceID();

@@ -45,7 +45,7 @@ public class UITabSelect : MonoBehaviour
 			
 			if(foundSelf)
 			{
-				bool isPressed = Input.GetKey(KeyCode.LeftShift);
+				bool isPressed = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
 				bool keydown = Input.GetKeyDown(KeyCode.Tab);
 				
 				if(isPressed && keydown)

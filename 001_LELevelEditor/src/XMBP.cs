@@ -75,8 +75,7 @@ public class XMBP : MonoBehaviour
 		//ExitTest if test is empty
 		if(myTest == null || myTest.points.Count <= 0)
 		{
-			// myPanel is used without a null check here, unlike elsewhere.
-			if(myPanel.activeInHierarchy)
+			if(myPanel != null && myPanel.activeInHierarchy)
 			{
 				ExitTest();
 			}

@@ -193,6 +193,7 @@ public class XMLM : MonoBehaviour
         term2Desc = 0;
         term3Desc = 0;
         term4Desc = 0;
+        pick4TD = 0;
 
         if (label != null)
         {

@@ -480,7 +480,7 @@ public class XMLReader : MonoBehaviour
                                     if (t != null)
                                     {
                                         float val = 1f;
-                                        float.TryParse(XMTxt(reader), out val);
+                                        if (!float.TryParse(XMTxt(reader), out val)) val = 1f;
                                         if (val > 1f)
                                         {
                                             val /= 100f;
@@ -644,7 +644,7 @@ public class XMLReader : MonoBehaviour
 
     private string XMTxt(XmlReader xr)
     {
-        if (xr.Read())
+        if (!xr.IsEmptyElement && xr.Read())
         {
             return xr.Value.Trim();
         }

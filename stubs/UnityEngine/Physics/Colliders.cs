@@ -84,6 +84,8 @@ namespace UnityEngine
 
     public class MeshCollider : Collider
     {
+        public bool convex { get; set; }
+
         // The mesh is the MeshFilter's (the engine's default); without one the box is a unit cube.
         internal override Bounds WorldBounds()
         {

@@ -136,6 +136,8 @@ namespace UnityEngine
                     Collider a = cols[x], b = cols[y];
                     Rigidbody ra = bodies[x], rb = bodies[y];
                     if (a.gameObject == b.gameObject || (ra != null && ra == rb)) continue;
+                    // As in Unity, a concave mesh can't be a trigger: it takes part in no contact.
+                    if (a is MeshCollider { convex: false, isTrigger: true } || b is MeshCollider { convex: false, isTrigger: true }) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     // Unity's rule: triggers need a Rigidbody on either side, collisions a non-kinematic one.
                     if (trigger ? ra == null && rb == null : !Dynamic(ra) && !Dynamic(rb)) continue;

@@ -201,6 +201,7 @@ namespace LE_LevelEditor.Example
 						}
 					}catch
 					{
+						throw; // the export failed: the popup below says so
 					}
 
 					// Open folder

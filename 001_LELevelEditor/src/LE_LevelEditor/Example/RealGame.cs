@@ -99,6 +99,7 @@ namespace LE_LevelEditor.Example
                     else if (commandLineArguments[i].ToLower().Contains("forcelevel") && commandLineArguments.Length > i + 1)
                     {
                         forcedLevel = commandLineArguments[i + 1];
+                        i++; // the level name is no switch
                     }
                     else if (commandLineArguments[i].ToLower().Contains("backbutton"))
                     {
