@@ -7,7 +7,7 @@ public class Lua2EffectsTests : Lua2ABase
     public void ScriptBuildsALineItsRendererDraws()
     {
         RunLUA lua = Obj("obj.addLinePoint('1,2,3') obj.addLinePoint(4, 5, 6) obj.addLinePoint('7,8') obj.addLinePoint('9') obj.setLinePoint(1, '0,1,0') obj.setLinePoint(5, '1,1,1')"
-            + " obj.removeLinePoint(0) obj.removeLinePoint(7) obj.removeLinePoint(-1) r = obj.getLinePointTotal() .. ' ' .. obj.getLinePointPos(0) .. ' ' .. obj.getLinePointPos(1) .. ' [' .. obj.getLinePointPos(2) .. ']'",
+            + " obj.removeLinePoint(0) obj.removeLinePoint(7) obj.removeLinePoint(-1) obj.setLinePoint(-1, '1,1,1') r = obj.getLinePointTotal() .. ' ' .. obj.getLinePointPos(0) .. ' ' .. obj.getLinePointPos(1) .. ' [' .. obj.getLinePointPos(2) .. obj.getLinePointPos(-1) .. ']'",
             typeof(LineRenderer));
         Assert.Equal("2 0,1,0 7,8,0 []", Run(lua));
         LineRenderer line = lua.GetComponent<LineRenderer>();

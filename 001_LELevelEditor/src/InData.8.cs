@@ -1074,7 +1074,7 @@ partial class InData
     }
     public void setLinePoint(int pointNo, string xyz)
     {
-        // An index past the end leaves the line unchanged.
+        // A negative index or one past the end leaves the line unchanged.
         if (myScript != null && myScript.m_LinePoints.Count > pointNo)
         {
             float x = 0f;
@@ -1102,7 +1102,7 @@ partial class InData
     }
     public void setLinePoint(int pointNo, float x, float y, float z)
     {
-        if (myScript != null  && myScript.m_Line != null && myScript.m_LinePoints.Count > pointNo)
+        if (myScript != null  && myScript.m_Line != null && pointNo >= 0 && myScript.m_LinePoints.Count > pointNo)
         {
             myScript.m_LinePoints[pointNo] = new Vector3(x, y, z);
             UpdateLine();

@@ -62,13 +62,13 @@ partial class InData
     }
 
     /// <summary>
-    /// Returns a point as "x,y,z" text, in the same comma form that the setters parse. An index
-    /// past the end gives an empty string.
+    /// Returns a point as "x,y,z" text, in the same comma form that the setters parse. A negative
+    /// index or one past the end gives an empty string.
     /// </summary>
     public string getLinePointPos(int pointNo)
     {
         string str = "";
-        if (myScript != null && myScript.m_LinePoints.Count > pointNo)
+        if (myScript != null && pointNo >= 0 && myScript.m_LinePoints.Count > pointNo)
         {
             // Each float is turned into text with the current culture, so where the decimal mark
             // is a comma, 1.5 prints as "1,5". That output then splits into extra fields if it is
