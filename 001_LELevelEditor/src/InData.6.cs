@@ -1012,12 +1012,21 @@ public void setLightCookie(string texture, int index = -1)
 
 	//ASSET BUNDLE LEVELS
 
+	//the bundle of the last scene loaded stays while that scene loads, and is unloaded before the next load
+	static AssetBundle sceneBundle = null;
+
 	//TO LEVEL IN BUNDLE
 	public void GoAssetLevel(string assetbundle, string level)
 	{
 		
         if(level != "" && assetbundle != "")
 		{
+			if(sceneBundle != null)
+			{
+				sceneBundle.Unload(false);
+				sceneBundle = null;
+			}
+
 			// The bundle file is resolved relative to the level data directory, and a load that
 			// returns null or a bundle without scenes is silently ignored.
 			AssetBundle myLoadedAssetBundle = AssetBundle.LoadFromFile(Path.Combine(LevelHandler.GetDataDir(), assetbundle));
@@ -1038,7 +1047,10 @@ public void setLightCookie(string texture, int index = -1)
 				}
 
 				if(hasLevel)
+				{
 					SceneManager.LoadScene(level);
+					sceneBundle = myLoadedAssetBundle;
+				}
 				else
 					myLoadedAssetBundle.Unload(false);
 			}
