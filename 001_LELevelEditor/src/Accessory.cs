@@ -395,7 +395,7 @@ public class Accessory : MonoBehaviour
         {
             using (WWW localFile = new WWW(finalPath))
             {
-                yield return (object)localFile;
+                yield return localFile;
                 if (localFile.error == null)
                 {
                     if (localFile != null)

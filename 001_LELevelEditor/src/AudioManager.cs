@@ -70,10 +70,10 @@ public class AudioManager : MonoBehaviour
         StartCoroutine(BackToPool(source.gameObject, sounds[index].clip.length));
     }
 
-    IEnumerator BackToPool(GameObject gbj, float length)
+    IEnumerator BackToPool(GameObject pooledObject, float length)
     {
         yield return new WaitForSeconds(length);
-        gbj.SetActive(false);
+        pooledObject.SetActive(false);
 
 
     }

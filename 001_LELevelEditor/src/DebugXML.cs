@@ -105,9 +105,9 @@ public class DebugXML : MonoBehaviour
                                 outputFile.WriteLine("<CorrectPath>");
                                 // The correct path is written as a separate ordered list after all
                                 // points.
-                                foreach (var z in t.bp.correctPath)
+                                foreach (var pointName in t.bp.correctPath)
                                 {
-                                    outputFile.WriteLine("<CorrectPoint>" + SecurityElement.Escape(z) + "</CorrectPoint>");
+                                    outputFile.WriteLine("<CorrectPoint>" + SecurityElement.Escape(pointName) + "</CorrectPoint>");
                                 }
                                 outputFile.WriteLine("</CorrectPath>");
                                 break;
@@ -116,9 +116,9 @@ public class DebugXML : MonoBehaviour
                                 outputFile.WriteLine("<Stages>");
                                 // A flowchart module writes only the correct stage order; the
                                 // stage list is that order.
-                                foreach (var z in t.fc.correctOrder)
+                                foreach (var stage in t.fc.correctOrder)
                                 {
-                                    outputFile.WriteLine("<Stage>" + SecurityElement.Escape(z) + "</Stage>");
+                                    outputFile.WriteLine("<Stage>" + SecurityElement.Escape(stage) + "</Stage>");
                                 }
                                 outputFile.WriteLine("</Stages>");
                                 break;

@@ -95,7 +95,7 @@ public class XMFC : MonoBehaviour
         }
 
         //record results
-        bool wasIT = false;
+        bool wasInTest = false;
         if (myTest != null && myTest.correctOrder.Count > 0 && LevelHandler.InTestModule)
         {
             float percent = 1f;
@@ -109,7 +109,7 @@ public class XMFC : MonoBehaviour
                 }
             }
             LevelHandler.SetUserResults(percent, "", "");
-            wasIT = true;
+            wasInTest = true;
         }
         LevelHandler.InTestModule = false;
         foreach (Dropdown box in myOptions)
@@ -118,7 +118,7 @@ public class XMFC : MonoBehaviour
             box.ClearOptions();
         }
 
-        if (wasIT && retryNext != null)
+        if (wasInTest && retryNext != null)
         {
             retryNext.TestResults();
         }

@@ -84,18 +84,18 @@ public class XMLM : MonoBehaviour
 
         foreach (MatchTerm line in myLines)
         {
-            bool tripClause = false;
+            bool showLine = false;
             if(line.TermNo == 1 && line.DescNo == term1Desc && term1Desc > 0)
             {
-                tripClause = true;
+                showLine = true;
             } else if(line.TermNo == 2 && line.DescNo == term2Desc && term2Desc > 0){
-                tripClause = true;
+                showLine = true;
             } else if(line.TermNo == 3 && line.DescNo == term3Desc && term3Desc > 0){
-                tripClause = true;
+                showLine = true;
             } else if(line.TermNo == 4 && line.DescNo == term4Desc && term4Desc > 0){
-                tripClause = true;
+                showLine = true;
             }
-            if(tripClause)
+            if(showLine)
             {
                 if(!line.myObj.activeInHierarchy)
                 {
@@ -169,16 +169,16 @@ public class XMLM : MonoBehaviour
             percent = (countCorrect * 1f / (myTest.questions.Count * 1f));
         }
 
-        bool wasIT = false;
+        bool wasInTest = false;
         if (LevelHandler.InTestModule)
         {
             LevelHandler.SetUserResults(percent, "", "");
-            wasIT = true;
+            wasInTest = true;
         }
         countCorrect = 0;
         LevelHandler.InTestModule = false;
 
-        if (wasIT && retryNext != null)
+        if (wasInTest && retryNext != null)
         {
             retryNext.TestResults();
         }
@@ -280,16 +280,16 @@ public class XMLM : MonoBehaviour
                 }
             }
 
-            bool check = false;
+            bool anyWrong = false;
             foreach (KeyValuePair<string, string> pair in mySel)
             {
                 if (answers[pair.Key] != pair.Value)
                 {
-                    check = true;
+                    anyWrong = true;
                     break;
                 }
             }
-            if (!check && linesNo >= answers.Count)
+            if (!anyWrong && linesNo >= answers.Count)
             {
                 ++countCorrect;
             }

@@ -403,8 +403,8 @@ public class XMLReader : MonoBehaviour
                                     }
                                     else if (bp != null)
                                     {
-                                        int a = bp.points.Count - 1;
-                                        bp.points[a].exits[bp.points[a].exits.Count - 1].label = XMTxt(reader);
+                                        int lastPoint = bp.points.Count - 1;
+                                        bp.points[lastPoint].exits[bp.points[lastPoint].exits.Count - 1].label = XMTxt(reader);
                                     }
                                     else if (lm != null)
                                     {
@@ -441,8 +441,8 @@ public class XMLReader : MonoBehaviour
                                 case "exitpoint":
                                     if (bp != null)
                                     {
-                                        int a = bp.points.Count - 1;
-                                        bp.points[a].exits[bp.points[a].exits.Count - 1].point = XMTxt(reader);
+                                        int lastPoint = bp.points.Count - 1;
+                                        bp.points[lastPoint].exits[bp.points[lastPoint].exits.Count - 1].point = XMTxt(reader);
                                     }
                                     break;
                                 case "correctpoint":
@@ -454,10 +454,9 @@ public class XMLReader : MonoBehaviour
                                 case "allowretake":
                                     if (t != null)
                                     {
-                                        string x = XMTxt(reader);
-                                        int y = 0;
-                                        int.TryParse(x, out y);
-                                        if (y >= 1)
+                                        int retakeValue = 0;
+                                        int.TryParse(XMTxt(reader), out retakeValue);
+                                        if (retakeValue >= 1)
                                         {
                                             t.allowRetake = true;
                                         }

@@ -150,26 +150,26 @@ public class XMRetry : MonoBehaviour
                 }
                 else if (nextTest.type == "BP")
                 {
-                    GameObject mcObj = GameObject.FindWithTag("XMBP");
-                    if (mcObj != null)
+                    GameObject bpObj = GameObject.FindWithTag("XMBP");
+                    if (bpObj != null)
                     {
-                        mcObj.GetComponent<XMBP>().setBP(nextTest.moduleID);
+                        bpObj.GetComponent<XMBP>().setBP(nextTest.moduleID);
                     }
                 }
                 else if (nextTest.type == "FC")
                 {
-                    GameObject mcObj = GameObject.FindWithTag("XMFC");
-                    if (mcObj != null)
+                    GameObject fcObj = GameObject.FindWithTag("XMFC");
+                    if (fcObj != null)
                     {
-                        mcObj.GetComponent<XMFC>().setFC(nextTest.moduleID);
+                        fcObj.GetComponent<XMFC>().setFC(nextTest.moduleID);
                     }
                 }
                 else if (nextTest.type == "LM")
                 {
-                    GameObject mcObj = GameObject.FindWithTag("XMLM");
-                    if (mcObj != null)
+                    GameObject lmObj = GameObject.FindWithTag("XMLM");
+                    if (lmObj != null)
                     {
-                        mcObj.GetComponent<XMLM>().setLM(nextTest.moduleID);
+                        lmObj.GetComponent<XMLM>().setLM(nextTest.moduleID);
                     }
                 }
             }
