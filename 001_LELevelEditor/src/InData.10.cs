@@ -855,7 +855,7 @@ partial class InData
                 {
                     Accessory target = myScript.myAccessories[name.ToLower()];
 
-                    string[] axes = color.Split(',');
+                    string[] channels = color.Split(',');
 
                     // Alpha defaults to 1, so a three-part colour is opaque; fewer than three
                     // parts leaves the colour unchanged.
@@ -864,20 +864,20 @@ partial class InData
                     float b = 0f;
                     float a = 1f;
 
-                    if (axes.Length > 3)
+                    if (channels.Length > 3)
                     {
-                        float.TryParse(axes[0], out r);
-                        float.TryParse(axes[1], out g);
-                        float.TryParse(axes[2], out b);
-                        float.TryParse(axes[3], out a);
+                        float.TryParse(channels[0], out r);
+                        float.TryParse(channels[1], out g);
+                        float.TryParse(channels[2], out b);
+                        float.TryParse(channels[3], out a);
 
                         target.color = new Color(r, g, b, a);
                     }
-                    else if (axes.Length > 2)
+                    else if (channels.Length > 2)
                     {
-                        float.TryParse(axes[0], out r);
-                        float.TryParse(axes[1], out g);
-                        float.TryParse(axes[2], out b);
+                        float.TryParse(channels[0], out r);
+                        float.TryParse(channels[1], out g);
+                        float.TryParse(channels[2], out b);
 
                         target.color = new Color(r, g, b, a);
                     }
@@ -899,9 +899,9 @@ partial class InData
         {
             if (myScript.myAccessories.ContainsKey(name.ToLower()))
             {
-                Color axes = myScript.myAccessories[name.ToLower()].color;
+                Color color = myScript.myAccessories[name.ToLower()].color;
                 // Returned as "r,g,b,a", which setAccessoryColor accepts back unchanged.
-                return axes.r + "," + axes.g + "," + axes.b + "," + axes.a;
+                return color.r + "," + color.g + "," + color.b + "," + color.a;
             }
             else
             {
@@ -998,13 +998,13 @@ partial class InData
         {
             if (myScript.myAccessories.ContainsKey(name.ToLower()))
             {
-                GameObject temp = myScript.myAccessories[name.ToLower()].gameObject;
+                GameObject accessoryObj = myScript.myAccessories[name.ToLower()].gameObject;
 
                 // Unity's overloaded null check also catches a destroyed GameObject, which then
                 // returns "".
-                if(temp != null)
+                if(accessoryObj != null)
                 {
-                    return (temp.transform.position.x + "," + temp.transform.position.y + "," + temp.transform.position.z);
+                    return (accessoryObj.transform.position.x + "," + accessoryObj.transform.position.y + "," + accessoryObj.transform.position.z);
                 }
             }
             else
@@ -1024,13 +1024,13 @@ partial class InData
         {
             if (myScript.myAccessories.ContainsKey(name.ToLower()))
             {
-                GameObject temp = myScript.myAccessories[name.ToLower()].gameObject;
+                GameObject accessoryObj = myScript.myAccessories[name.ToLower()].gameObject;
 
-                if (temp != null)
+                if (accessoryObj != null)
                 {
                     // Euler angles read from a transform are normalised by Unity to 0-360, so they
                     // may differ from the values that were set.
-                    return (temp.transform.eulerAngles.x + "," + temp.transform.eulerAngles.y + "," + temp.transform.eulerAngles.z);
+                    return (accessoryObj.transform.eulerAngles.x + "," + accessoryObj.transform.eulerAngles.y + "," + accessoryObj.transform.eulerAngles.z);
                 }
             }
             else
@@ -1102,34 +1102,32 @@ partial class InData
 
     public Vector3 copyV3(Vector3 v)
     {
-        Vector3 newV = new Vector3(v.x, v.y, v.z);
-        return newV;
+        return new Vector3(v.x, v.y, v.z);
     }
     public Color copyC(Color c)
     {
-        Color newC = new Color(c.r, c.g, c.b, c.a);
-        return newC;
+        return new Color(c.r, c.g, c.b, c.a);
     }
 
     /// <summary>
-    /// Copies every styling and transform field from b onto a; b is the source and a the
-    /// destination, the reverse of alphabetical order. Name, owner and parent link are never
-    /// copied, so the caller sets name and owner and a keeps whatever parent it already had.
+    /// Copies every styling and transform field from source onto dest. Name, owner and parent link
+    /// are never copied, so the caller sets name and owner and dest keeps whatever parent it already
+    /// had.
     /// </summary>
-    public void copyAcc(Accessory b, Accessory a)
+    public void copyAcc(Accessory source, Accessory dest)
     {
-        a.startPos = copyV3(b.startPos);
-        a.offsetPos = copyV3(b.offsetPos);
-        a.startRot = copyV3(b.startRot);
-        a.offsetRot = copyV3(b.offsetRot);
-        a.localScale = copyV3(b.localScale);
-        a.scaleOffset = copyV3(b.scaleOffset);
-        a.materialName = b.materialName;
-        a.color = copyC(b.color);
-        a.unlit = b.unlit;
-        a.castShadows = b.castShadows;
-        a.visible = b.visible;
-        a.flipBackside = b.flipBackside;
+        dest.startPos = copyV3(source.startPos);
+        dest.offsetPos = copyV3(source.offsetPos);
+        dest.startRot = copyV3(source.startRot);
+        dest.offsetRot = copyV3(source.offsetRot);
+        dest.localScale = copyV3(source.localScale);
+        dest.scaleOffset = copyV3(source.scaleOffset);
+        dest.materialName = source.materialName;
+        dest.color = copyC(source.color);
+        dest.unlit = source.unlit;
+        dest.castShadows = source.castShadows;
+        dest.visible = source.visible;
+        dest.flipBackside = source.flipBackside;
     }
 
     /// <summary>
@@ -1217,7 +1215,7 @@ partial class InData
 
                     if (myScript.myAccessories.ContainsKey(name.ToLower()))
                     {
-                        Accessory targetAccessory = myScript.myAccessories[name.ToLower()];
+                        Accessory sourceAccessory = myScript.myAccessories[name.ToLower()];
 
                         
 
@@ -1234,7 +1232,7 @@ partial class InData
                             {
                                 debugLog("Object " + target.name + " already contains '" + name + "', overwriting values!");
                                 newAccessory = targetData.myAccessories[name.ToLower()];
-                                copyAcc(targetAccessory, newAccessory);
+                                copyAcc(sourceAccessory, newAccessory);
                                 return;
                             }
 
@@ -1249,7 +1247,7 @@ partial class InData
                                 newAccessory.SetObject(target, targetData);
                                 newAccessory.accessoryName = name.ToLower();
 
-                                copyAcc(targetAccessory, newAccessory);
+                                copyAcc(sourceAccessory, newAccessory);
 
                                 targetData.myAccessories.Add(name.ToLower(), newAccessory);
                             }
@@ -1333,7 +1331,6 @@ partial class InData
     /// </summary>
     public string HelpText(string endBit = "")
     {
-        string log = "DEPRECATED, PLEASE SEE EXTERNAL SCRIPT EDITOR HTML FILE FOR COMMANDS LIST";
-        return log;
+        return "DEPRECATED, PLEASE SEE EXTERNAL SCRIPT EDITOR HTML FILE FOR COMMANDS LIST";
     }
 }

@@ -40,7 +40,6 @@ partial class InData
         if (tag != "")
         {
             GameObject[] objs = GameObject.FindGameObjectsWithTag(tag);
-            bool found = false;
             foreach (GameObject obj in objs)
             {
                 // compareUID -1 takes the first object that has the tag. Otherwise only an object
@@ -1131,7 +1130,7 @@ partial class InData
     }
     public float degToRad(float deg)
     {
-        return (Mathf.PI/180) * deg;
+        return Mathf.Deg2Rad * deg;
     }
     public float roundToDP(float num, int dp = 2)
     {
@@ -1239,9 +1238,8 @@ partial class InData
         // t=0.25: intplA=2.5, the second lerp gives 7.5, slope=5, plus 1.25, result 3.75.
         float intplA = Mathf.Lerp(start, mid, t);
         float slopeA = Mathf.Lerp(mid, end, t) - intplA;
-        float allopeA = slopeA * t;
-        float qarpA = intplA + allopeA;
-        return qarpA;
+        float scaledSlopeA = slopeA * t;
+        return intplA + scaledSlopeA;
     }
     public string qarpVector(string start, string mid, string end, float t)
     {
@@ -1309,18 +1307,16 @@ partial class InData
         var intplA = Vector2.Lerp(a, b, blend);
         var intplB = Vector2.Lerp(b, c, blend);
         var slope = intplB - intplA;
-        var allope = slope * blend;
-        var result = intplA + allope;
-        return result;
+        var scaledSlope = slope * blend;
+        return intplA + scaledSlope;
     }
     private Vector3 Qarp(Vector3 a, Vector3 b, Vector3 c, float blend)
     {
         var intplA = Vector3.Lerp(a, b, blend);
         var intplB = Vector3.Lerp(b, c, blend);
         var slope = intplB - intplA;
-        var allope = slope * blend;
-        var result = intplA + allope;
-        return result;
+        var scaledSlope = slope * blend;
+        return intplA + scaledSlope;
     }
 
     // collisions
@@ -1357,19 +1353,19 @@ partial class InData
         float yDiff = (yA - yB) * (yA - yB);
         float zDiff = (zA - zB) * (zA - zB);
 
-        // This is the true Euclidean distance, not its square, despite the name. It is compared
-        // with the sum of half-sizes, so sizeA and sizeB act as diameters. Example: centres 0,0,0
-        // and 3,4,0 are 5 apart; sizes 4 and 6 give radii 2+3=5, which returns 0.
-        float squareResult = Mathf.Sqrt(xDiff + yDiff + zDiff);
+        // The distance is compared with the sum of half-sizes, so sizeA and sizeB act as diameters.
+        // Example: centres 0,0,0 and 3,4,0 are 5 apart; sizes 4 and 6 give radii 2+3=5, which
+        // returns 0.
+        float distance = Mathf.Sqrt(xDiff + yDiff + zDiff);
         
 
         // Returns 1 when the spheres overlap, 0 when they meet exactly (exact float equality, so
         // this is rarely hit), and -1 when they are apart.
-        if (squareResult < (sizeA/2) + (sizeB / 2))
+        if (distance < (sizeA/2) + (sizeB / 2))
         {
             return 1;
         }
-        else if (squareResult == (sizeA / 2) + (sizeB / 2))
+        else if (distance == (sizeA / 2) + (sizeB / 2))
         {
             return 0;
         }

@@ -149,21 +149,21 @@ partial class InData
 
         // A bundle file inside the editor save level folder takes priority over one of the same
         // name in the data folder.
-        string checkDirectory = Path.Combine ((LevelHandler.GetDataDir ()), assetbundle);
+        string bundlePath = Path.Combine ((LevelHandler.GetDataDir ()), assetbundle);
 
 		if(Directory.Exists(Path.Combine(LevelHandler.GetDataDir(), LevelHandler.EditorSaveLevel )))
 		{
 			if(File.Exists(Path.Combine(LevelHandler.GetDataDir(), LevelHandler.EditorSaveLevel, assetbundle)))
 			{
-				checkDirectory = Path.Combine((LevelHandler.GetDataDir()), LevelHandler.EditorSaveLevel, assetbundle);
+				bundlePath = Path.Combine((LevelHandler.GetDataDir()), LevelHandler.EditorSaveLevel, assetbundle);
 			}
 		}
 
-        if (File.Exists(checkDirectory))
+        if (File.Exists(bundlePath))
         {
             // Loading the same bundle again while it is still loaded fails, so it is unloaded
             // below once the object has been instantiated or found missing.
-            AssetBundle bundleload = AssetBundle.LoadFromFile (checkDirectory);
+            AssetBundle bundleload = AssetBundle.LoadFromFile (bundlePath);
 
             if (bundleload != null)
             {
@@ -171,7 +171,7 @@ partial class InData
 
                 if (loadObj != null)
                 {
-                    GameObject created = (GameObject)GameObject.Instantiate(loadObj, new Vector3 (x, y, z), Quaternion.identity);
+                    GameObject created = GameObject.Instantiate(loadObj, new Vector3 (x, y, z), Quaternion.identity);
 
                     if (created != null)
                     {
@@ -243,7 +243,7 @@ partial class InData
         }
         else
         {
-            debugLog("Unable to access file: " + checkDirectory);
+            debugLog("Unable to access file: " + bundlePath);
         }
         return returnIndex;
     }
@@ -273,7 +273,7 @@ partial class InData
         }
         if (toClone != null)
         {
-            GameObject created = (GameObject)GameObject.Instantiate(toClone, new Vector3 (x, y, z), Quaternion.identity);
+            GameObject created = GameObject.Instantiate(toClone, new Vector3 (x, y, z), Quaternion.identity);
 
             if (created != null)
             {
@@ -613,10 +613,10 @@ partial class InData
             
         if (checkObj != null)
         {
-            Quaternion toString = checkObj.transform.rotation;
+            Quaternion rotation = checkObj.transform.rotation;
             // The order is w,x,y,z, which differs from the x,y,z,w order of Unity's Quaternion
             // constructor; setQuaternion reads the same order back.
-            returnStr +=  toString.w + "," + toString.x + "," + toString.y + "," + toString.z;
+            returnStr +=  rotation.w + "," + rotation.x + "," + rotation.y + "," + rotation.z;
         }
         return returnStr;
     }
@@ -650,16 +650,15 @@ partial class InData
             float y = 0;
             float z = 0;
 
-            string[] otherData = quat.Split(new char[] { ',' });
-            if (otherData.Length > 3)
+            string[] quatCSV = quat.Split(new char[] { ',' });
+            if (quatCSV.Length > 3)
             {
-                float.TryParse(otherData[0], out w);
-                float.TryParse(otherData[1], out x);
-                float.TryParse(otherData[2], out y);
-                float.TryParse(otherData[3], out z);
+                float.TryParse(quatCSV[0], out w);
+                float.TryParse(quatCSV[1], out x);
+                float.TryParse(quatCSV[2], out y);
+                float.TryParse(quatCSV[3], out z);
 
-                Quaternion tempVec = new Quaternion(x, y, z, w);
-                checkObj.transform.rotation = tempVec;
+                checkObj.transform.rotation = new Quaternion(x, y, z, w);
             }
         }
     }

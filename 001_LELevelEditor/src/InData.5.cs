@@ -157,9 +157,9 @@ partial class InData {
 	/// </summary>
 	public int Raycast(string start, string direction, float maxDistance=0f, string layers="", bool hitTriggers=false, string storeHitPos="") {
 		if( start != "" && direction != "" ) {
-			// -5 is every bit set except bit 2, so with no layer list the ray hits every layer
-			// except layer 2 (Unity's built-in Ignore Raycast layer).
-			int layerMask = -5;
+			// With no layer list the ray hits every layer except layer 2 (Unity's built-in Ignore
+			// Raycast layer).
+			int layerMask = Physics.DefaultRaycastLayers;
 			if( layers != "" ) {
 				layerMask = LayerMask.GetMask(layers.Split(','));
 			}
@@ -531,8 +531,7 @@ partial class InData {
 			float.TryParse(args[0],out gravX);
 			float.TryParse(args[1],out gravY);
 			float.TryParse(args[2],out gravZ);
-			Vector3 VectorG = new Vector3(gravX,gravY,gravZ);
-			Physics.gravity = VectorG;
+			Physics.gravity = new Vector3(gravX,gravY,gravZ);
 		}
 	}
 	
@@ -598,7 +597,6 @@ partial class InData {
 				// Only shaders that expose _Color are changed, and any other shader is left as it
 				// is without a message.
 				if( myScript.m_Mesh.material != null && myScript.m_Mesh.material.HasProperty("_Color") ) {
-					Color currColor = myScript.m_Mesh.material.color;
 					myScript.m_Mesh.material.color = new Color(colorR,colorG,colorB,colorA);			
 				}
 			} catch {}

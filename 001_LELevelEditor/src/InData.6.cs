@@ -58,9 +58,9 @@ partial class InData
 					GameObject target = storedObjs[index];
 					if(target != null)
 					{
-						RunLUA run2 = target.GetComponent<RunLUA>();
-						if(run2 != null && run2.m_Light != null)
-							run2.m_Light.color = new Color(r,g,b,a);
+						RunLUA targetScript = target.GetComponent<RunLUA>();
+						if(targetScript != null && targetScript.m_Light != null)
+							targetScript.m_Light.color = new Color(r,g,b,a);
 					}
 					else
 						debugLog("No light attached!");
@@ -88,9 +88,9 @@ partial class InData
 				GameObject target = storedObjs[index];
 				if(target != null)
 				{
-					RunLUA run2 = target.GetComponent<RunLUA>();
-					if(run2 != null && run2.m_Light != null)
-						run2.m_Light.intensity = intensity;
+					RunLUA targetScript = target.GetComponent<RunLUA>();
+					if(targetScript != null && targetScript.m_Light != null)
+						targetScript.m_Light.intensity = intensity;
 				}
 				else
 					debugLog("No light attached!");
@@ -132,26 +132,26 @@ partial class InData
 				GameObject target = storedObjs[index];
 				if(target != null)
 				{
-					RunLUA run2 = target.GetComponent<RunLUA>();
-					if(run2 != null && run2.m_Light != null)
+					RunLUA targetScript = target.GetComponent<RunLUA>();
+					if(targetScript != null && targetScript.m_Light != null)
 					{
 						// The returns here only skip the remaining checks. A value outside 0 to 2
 						// leaves the shadow mode unchanged.
 						if(shadow == 0)
 						{
-							run2.m_Light.shadows = LightShadows.None;
+							targetScript.m_Light.shadows = LightShadows.None;
 							return;
 						}
 
 						if(shadow == 1)
 						{
-							run2.m_Light.shadows = LightShadows.Hard;
+							targetScript.m_Light.shadows = LightShadows.Hard;
 							return;
 						}
 
 						if(shadow == 2)
 						{
-							run2.m_Light.shadows = LightShadows.Soft;
+							targetScript.m_Light.shadows = LightShadows.Soft;
 							return;
 						}
 					}
@@ -186,9 +186,9 @@ partial class InData
 				GameObject target = storedObjs[index];
 				if(target != null)
 				{
-					RunLUA run2 = target.GetComponent<RunLUA>();
-					if(run2 != null && run2.m_Light != null)
-						return run2.m_Light.color.r.ToString()+","+run2.m_Light.color.g.ToString()+","+run2.m_Light.color.b.ToString()+","+run2.m_Light.color.a.ToString();
+					RunLUA targetScript = target.GetComponent<RunLUA>();
+					if(targetScript != null && targetScript.m_Light != null)
+						return targetScript.m_Light.color.r.ToString()+","+targetScript.m_Light.color.g.ToString()+","+targetScript.m_Light.color.b.ToString()+","+targetScript.m_Light.color.a.ToString();
 				}
 				else
 					debugLog("No light attached!");
@@ -222,9 +222,9 @@ partial class InData
 				GameObject target = storedObjs[index];
 				if(target != null)
 				{
-					RunLUA run2 = target.GetComponent<RunLUA>();
-					if(run2 != null && run2.m_Light != null)
-						return run2.m_Light.intensity;
+					RunLUA targetScript = target.GetComponent<RunLUA>();
+					if(targetScript != null && targetScript.m_Light != null)
+						return targetScript.m_Light.intensity;
 				}
 				else
 					debugLog("No light attached!");
@@ -271,20 +271,20 @@ partial class InData
 				GameObject target = storedObjs[index];
 				if(target != null)
 				{
-					RunLUA run2 = target.GetComponent<RunLUA>();
-					if(run2 != null && run2.m_Light != null)
+					RunLUA targetScript = target.GetComponent<RunLUA>();
+					if(targetScript != null && targetScript.m_Light != null)
 					{
-						if(run2.m_Light.shadows == LightShadows.None)
+						if(targetScript.m_Light.shadows == LightShadows.None)
 						{
 							return 0;
 						}
 
-						if(run2.m_Light.shadows == LightShadows.Hard)
+						if(targetScript.m_Light.shadows == LightShadows.Hard)
 						{
 							return 1;
 						}
 
-						if(run2.m_Light.shadows == LightShadows.Soft)
+						if(targetScript.m_Light.shadows == LightShadows.Soft)
 						{
 							return 2;
 						}
@@ -317,9 +317,9 @@ public void setLightCookie(string texture, int index = -1)
 					GameObject target = storedObjs[index];
 					if(target != null)
 					{
-						RunLUA run2 = target.GetComponent<RunLUA>();
-						if(run2 != null && run2.m_Light != null)
-							run2.ReplaceLightCookieWithAsset(texture);
+						RunLUA targetScript = target.GetComponent<RunLUA>();
+						if(targetScript != null && targetScript.m_Light != null)
+							targetScript.ReplaceLightCookieWithAsset(texture);
 					}
 					else
 					{
@@ -352,9 +352,9 @@ public void setLightCookie(string texture, int index = -1)
 				GameObject target = storedObjs[index];
 				if(target != null)
 				{
-					RunLUA run2 = target.GetComponent<RunLUA>();
-					if(run2 != null && run2.m_Light != null)
-						run2.m_Light.cookieSize = size;
+					RunLUA targetScript = target.GetComponent<RunLUA>();
+					if(targetScript != null && targetScript.m_Light != null)
+						targetScript.m_Light.cookieSize = size;
 				}
 				else
 					debugLog("No light attached!");
@@ -382,9 +382,9 @@ public void setLightCookie(string texture, int index = -1)
 				GameObject target = storedObjs[index];
 				if(target != null)
 				{
-					RunLUA run2 = target.GetComponent<RunLUA>();
-					if(run2 != null && run2.m_Light != null)
-						return run2.m_Light.cookieSize;
+					RunLUA targetScript = target.GetComponent<RunLUA>();
+					if(targetScript != null && targetScript.m_Light != null)
+						return targetScript.m_Light.cookieSize;
 				}
 				else
 					debugLog("No light attached!");
@@ -795,9 +795,9 @@ public void setLightCookie(string texture, int index = -1)
     public void sendGlobalMessage(string data, bool messageSelf = false)
 	{
 		//loop all game objects
-		RunLUA[] allGameObjs = GameObject.FindObjectsOfType<RunLUA>();
+		RunLUA[] allScripts = GameObject.FindObjectsOfType<RunLUA>();
 
-		foreach(RunLUA lo in allGameObjs)
+		foreach(RunLUA lo in allScripts)
 		{
 			// Skips the sender unless messageSelf is set. If this object has no script, no object
 			// receives the message.
@@ -1146,9 +1146,7 @@ public void setLightCookie(string texture, int index = -1)
 			if(array.Length > 0)
 			{
 				int rand = UnityEngine.Random.Range(0, array.Length);
-				string pick = array[rand];
-
-				return pick;
+				return array[rand];
 			}
 		}
 		else

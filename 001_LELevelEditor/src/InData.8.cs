@@ -434,10 +434,10 @@ partial class InData
 
         // Only switches scene when a level name comes back and a game is running. The VR flag
         // keeps the player in the same scene type.
-        string cName = LevelHandler.GetLevelName(-1);
-        if (cName != "")
+        string loginLevelName = LevelHandler.GetLevelName(-1);
+        if (loginLevelName != "")
         {
-            LevelHandler.NextLevel = cName;
+            LevelHandler.NextLevel = loginLevelName;
             if (myScript != null && myScript.theGame != null)
             {
                 if (LevelHandler.WasVR)

@@ -679,27 +679,27 @@ partial class InData
             float.TryParse(data[2], out newStart.z);
         }
 
-        string[] data2 = end.Split(',');
-        if (data2.Length > 2)
+        string[] endParts = end.Split(',');
+        if (endParts.Length > 2)
         {
-            float.TryParse(data2[0], out newEnd.x);
-            float.TryParse(data2[1], out newEnd.y);
-            float.TryParse(data2[2], out newEnd.z);
+            float.TryParse(endParts[0], out newEnd.x);
+            float.TryParse(endParts[1], out newEnd.y);
+            float.TryParse(endParts[2], out newEnd.z);
         }
 
-        string[] data3 = color.Split(',');
-        if (data3.Length > 3)
+        string[] colorParts = color.Split(',');
+        if (colorParts.Length > 3)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
-            float.TryParse(data3[3], out startColor.a);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
+            float.TryParse(colorParts[3], out startColor.a);
         }
-        else if (data3.Length > 2)
+        else if (colorParts.Length > 2)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
         }
 
         // This copy has to come before the endColor parse, so that a partial or missing end colour
@@ -708,19 +708,19 @@ partial class InData
 
         if (endColor != "" && endColor.Contains(","))
         {
-            string[] data4 = endColor.Split(',');
-            if (data4.Length > 3)
+            string[] endColorParts = endColor.Split(',');
+            if (endColorParts.Length > 3)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
-                float.TryParse(data4[3], out newEndColor.a);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
+                float.TryParse(endColorParts[3], out newEndColor.a);
             }
-            else if (data4.Length > 2)
+            else if (endColorParts.Length > 2)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
             }
         }
 
@@ -760,39 +760,39 @@ partial class InData
             float.TryParse(data[2], out newPos.z);
         }
 
-        string[] data3 = color.Split(',');
-        if (data3.Length > 3)
+        string[] colorParts = color.Split(',');
+        if (colorParts.Length > 3)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
-            float.TryParse(data3[3], out startColor.a);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
+            float.TryParse(colorParts[3], out startColor.a);
         }
-        else if (data3.Length > 2)
+        else if (colorParts.Length > 2)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
         }
 
         bool useGradient = false;
 
         if (endColor != "" && endColor.Contains(","))
         {
-            string[] data4 = endColor.Split(',');
-            if (data4.Length > 3)
+            string[] endColorParts = endColor.Split(',');
+            if (endColorParts.Length > 3)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
-                float.TryParse(data4[3], out newEndColor.a);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
+                float.TryParse(endColorParts[3], out newEndColor.a);
                 useGradient = true;
             }
-            else if (data4.Length > 2)
+            else if (endColorParts.Length > 2)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
                 useGradient = true;
             }
         }
@@ -843,39 +843,39 @@ partial class InData
             float.TryParse(data[2], out newPos.z);
         }
 
-        string[] data3 = color.Split(',');
-        if (data3.Length > 3)
+        string[] colorParts = color.Split(',');
+        if (colorParts.Length > 3)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
-            float.TryParse(data3[3], out startColor.a);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
+            float.TryParse(colorParts[3], out startColor.a);
         }
-        else if (data3.Length > 2)
+        else if (colorParts.Length > 2)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
         }
 
         bool useGradient = false;
 
         if (endColor != "" && endColor.Contains(","))
         {
-            string[] data4 = endColor.Split(',');
-            if (data4.Length > 3)
+            string[] endColorParts = endColor.Split(',');
+            if (endColorParts.Length > 3)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
-                float.TryParse(data4[3], out newEndColor.a);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
+                float.TryParse(endColorParts[3], out newEndColor.a);
                 useGradient = true;
             }
-            else if (data4.Length > 2)
+            else if (endColorParts.Length > 2)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
                 useGradient = true;
             }
         }
@@ -954,39 +954,39 @@ partial class InData
             float.TryParse(data[2], out newPos.z);
         }
 
-        string[] data3 = color.Split(',');
-        if (data3.Length > 3)
+        string[] colorParts = color.Split(',');
+        if (colorParts.Length > 3)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
-            float.TryParse(data3[3], out startColor.a);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
+            float.TryParse(colorParts[3], out startColor.a);
         }
-        else if (data3.Length > 2)
+        else if (colorParts.Length > 2)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
         }
 
         bool useGradient = false;
 
         if (endColor != "" && endColor.Contains(","))
         {
-            string[] data4 = endColor.Split(',');
-            if (data4.Length > 3)
+            string[] endColorParts = endColor.Split(',');
+            if (endColorParts.Length > 3)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
-                float.TryParse(data4[3], out newEndColor.a);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
+                float.TryParse(endColorParts[3], out newEndColor.a);
                 useGradient = true;
             }
-            else if (data4.Length > 2)
+            else if (endColorParts.Length > 2)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
                 useGradient = true;
             }
         }
@@ -1035,39 +1035,39 @@ partial class InData
             float.TryParse(data[2], out newPos.z);
         }
 
-        string[] data3 = color.Split(',');
-        if (data3.Length > 3)
+        string[] colorParts = color.Split(',');
+        if (colorParts.Length > 3)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
-            float.TryParse(data3[3], out startColor.a);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
+            float.TryParse(colorParts[3], out startColor.a);
         }
-        else if (data3.Length > 2)
+        else if (colorParts.Length > 2)
         {
-            float.TryParse(data3[0], out startColor.r);
-            float.TryParse(data3[1], out startColor.g);
-            float.TryParse(data3[2], out startColor.b);
+            float.TryParse(colorParts[0], out startColor.r);
+            float.TryParse(colorParts[1], out startColor.g);
+            float.TryParse(colorParts[2], out startColor.b);
         }
 
         bool useGradient = false;
 
         if (endColor != "" && endColor.Contains(","))
         {
-            string[] data4 = endColor.Split(',');
-            if (data4.Length > 3)
+            string[] endColorParts = endColor.Split(',');
+            if (endColorParts.Length > 3)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
-                float.TryParse(data4[3], out newEndColor.a);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
+                float.TryParse(endColorParts[3], out newEndColor.a);
                 useGradient = true;
             }
-            else if (data4.Length > 2)
+            else if (endColorParts.Length > 2)
             {
-                float.TryParse(data4[0], out newEndColor.r);
-                float.TryParse(data4[1], out newEndColor.g);
-                float.TryParse(data4[2], out newEndColor.b);
+                float.TryParse(endColorParts[0], out newEndColor.r);
+                float.TryParse(endColorParts[1], out newEndColor.g);
+                float.TryParse(endColorParts[2], out newEndColor.b);
                 useGradient = true;
             }
         }
@@ -1105,89 +1105,89 @@ partial class InData
         Vector3 newPosA = new Vector3(0, 0, 0);
         Vector3 newPosB = new Vector3(0, 0, 0);
         Vector3 newPosC = new Vector3(0, 0, 0);
-        Color startColor = new Color(1, 1, 1, 1);
-        Color colorB2 = new Color(1, 1, 1, 1);
-        Color colorC2 = new Color(1, 1, 1, 1);
+        Color newColorA = new Color(1, 1, 1, 1);
+        Color newColorB = new Color(1, 1, 1, 1);
+        Color newColorC = new Color(1, 1, 1, 1);
 
-        string[] data = positionA.Split(',');
-        if (data.Length > 2)
+        string[] posPartsA = positionA.Split(',');
+        if (posPartsA.Length > 2)
         {
-            float.TryParse(data[0], out newPosA.x);
-            float.TryParse(data[1], out newPosA.y);
-            float.TryParse(data[2], out newPosA.z);
+            float.TryParse(posPartsA[0], out newPosA.x);
+            float.TryParse(posPartsA[1], out newPosA.y);
+            float.TryParse(posPartsA[2], out newPosA.z);
         }
 
-        string[] data2 = positionB.Split(',');
-        if (data2.Length > 2)
+        string[] posPartsB = positionB.Split(',');
+        if (posPartsB.Length > 2)
         {
-            float.TryParse(data2[0], out newPosB.x);
-            float.TryParse(data2[1], out newPosB.y);
-            float.TryParse(data2[2], out newPosB.z);
+            float.TryParse(posPartsB[0], out newPosB.x);
+            float.TryParse(posPartsB[1], out newPosB.y);
+            float.TryParse(posPartsB[2], out newPosB.z);
         }
 
-        string[] data3 = positionC.Split(',');
-        if (data3.Length > 2)
+        string[] posPartsC = positionC.Split(',');
+        if (posPartsC.Length > 2)
         {
-            float.TryParse(data3[0], out newPosC.x);
-            float.TryParse(data3[1], out newPosC.y);
-            float.TryParse(data3[2], out newPosC.z);
+            float.TryParse(posPartsC[0], out newPosC.x);
+            float.TryParse(posPartsC[1], out newPosC.y);
+            float.TryParse(posPartsC[2], out newPosC.z);
         }
 
-        string[] data4 = colorA.Split(',');
-        if (data4.Length > 3)
+        string[] colorPartsA = colorA.Split(',');
+        if (colorPartsA.Length > 3)
         {
-            float.TryParse(data4[0], out startColor.r);
-            float.TryParse(data4[1], out startColor.g);
-            float.TryParse(data4[2], out startColor.b);
-            float.TryParse(data4[3], out startColor.a);
+            float.TryParse(colorPartsA[0], out newColorA.r);
+            float.TryParse(colorPartsA[1], out newColorA.g);
+            float.TryParse(colorPartsA[2], out newColorA.b);
+            float.TryParse(colorPartsA[3], out newColorA.a);
         }
-        else if (data4.Length > 2)
+        else if (colorPartsA.Length > 2)
         {
-            float.TryParse(data4[0], out startColor.r);
-            float.TryParse(data4[1], out startColor.g);
-            float.TryParse(data4[2], out startColor.b);
+            float.TryParse(colorPartsA[0], out newColorA.r);
+            float.TryParse(colorPartsA[1], out newColorA.g);
+            float.TryParse(colorPartsA[2], out newColorA.b);
         }
 
-        colorB2 = startColor;
-        colorC2 = startColor;
+        newColorB = newColorA;
+        newColorC = newColorA;
 
         if (colorB != "" && colorB.Contains(","))
         {
-            string[] data5 = colorB.Split(',');
-            if (data5.Length > 3)
+            string[] colorPartsB = colorB.Split(',');
+            if (colorPartsB.Length > 3)
             {
-                float.TryParse(data5[0], out colorB2.r);
-                float.TryParse(data5[1], out colorB2.g);
-                float.TryParse(data5[2], out colorB2.b);
-                float.TryParse(data5[3], out colorB2.a);
+                float.TryParse(colorPartsB[0], out newColorB.r);
+                float.TryParse(colorPartsB[1], out newColorB.g);
+                float.TryParse(colorPartsB[2], out newColorB.b);
+                float.TryParse(colorPartsB[3], out newColorB.a);
             }
-            else if (data5.Length > 2)
+            else if (colorPartsB.Length > 2)
             {
-                float.TryParse(data5[0], out colorB2.r);
-                float.TryParse(data5[1], out colorB2.g);
-                float.TryParse(data5[2], out colorB2.b);
+                float.TryParse(colorPartsB[0], out newColorB.r);
+                float.TryParse(colorPartsB[1], out newColorB.g);
+                float.TryParse(colorPartsB[2], out newColorB.b);
             }
         }
 
         if (colorC != "" && colorC.Contains(","))
         {
-            string[] data6 = colorC.Split(',');
-            if (data6.Length > 3)
+            string[] colorPartsC = colorC.Split(',');
+            if (colorPartsC.Length > 3)
             {
-                float.TryParse(data6[0], out colorC2.r);
-                float.TryParse(data6[1], out colorC2.g);
-                float.TryParse(data6[2], out colorC2.b);
-                float.TryParse(data6[3], out colorC2.a);
+                float.TryParse(colorPartsC[0], out newColorC.r);
+                float.TryParse(colorPartsC[1], out newColorC.g);
+                float.TryParse(colorPartsC[2], out newColorC.b);
+                float.TryParse(colorPartsC[3], out newColorC.a);
             }
-            else if (data6.Length > 2)
+            else if (colorPartsC.Length > 2)
             {
-                float.TryParse(data6[0], out colorC2.r);
-                float.TryParse(data6[1], out colorC2.g);
-                float.TryParse(data6[2], out colorC2.b);
+                float.TryParse(colorPartsC[0], out newColorC.r);
+                float.TryParse(colorPartsC[1], out newColorC.g);
+                float.TryParse(colorPartsC[2], out newColorC.b);
             }
         }
 
-        Draw.Triangle(newPosA, newPosB, newPosC, startColor, colorB2, colorC2);
+        Draw.Triangle(newPosA, newPosB, newPosC, newColorA, newColorB, newColorC);
     }
 
 }

@@ -31,13 +31,13 @@ internal partial class InData
     {
         if (myScript != null)
         {
-            int myIndex = myScript.gameObject.GetInstanceID();
+            int myInstanceID = myScript.gameObject.GetInstanceID();
 
             // storedIndexes holds the instance ID of each entry in storedObjs, so a position found
             // here is also a valid storedObjs position.
-            if (storedIndexes.Contains(myIndex))
+            if (storedIndexes.Contains(myInstanceID))
             {
-                return storedIndexes.IndexOf(myIndex);
+                return storedIndexes.IndexOf(myInstanceID);
             }
             else
             {
