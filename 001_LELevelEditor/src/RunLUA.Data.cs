@@ -838,8 +838,7 @@ partial class InData
             GameObject tempobj = storedObjs[index];
             if (tempobj != null)
             {
-                MeshFilter[] mesharr = tempobj.GetComponentsInChildren<MeshFilter>();
-                foreach (MeshFilter mf in mesharr){
+                foreach (MeshFilter mf in tempobj.GetComponentsInChildren<MeshFilter>()){
                     if (mf.mesh != null)
                     {
                         ParticleSystemRenderer renderer = myScript.m_Particles.GetComponent<ParticleSystemRenderer>();
@@ -848,8 +847,7 @@ partial class InData
                         // particle renderer do not alter the stored object.
                         renderer.mesh = GameObject.Instantiate(mf.mesh);
                         // This assumes the MeshFilter's object also has a MeshRenderer.
-                        Material tmpmat = new Material(mf.GetComponent<MeshRenderer>().material);
-                        renderer.material = tmpmat;
+                        renderer.material = new Material(mf.GetComponent<MeshRenderer>().material);
                         break;
                     }
                 }

@@ -101,7 +101,7 @@ public class RunLUA : MonoBehaviour {
     private GameObject rightHand;
     private bool inGrab;
     private bool wasKinematic;
-    private Vector3 handAcceleration = new Vector3(0, 0, 0);
+    private Vector3 handVelocity = new Vector3(0, 0, 0);
     private Vector3 handLastPos = new Vector3(0, 0, 0);
 
     public WebCamTexture webcamTexture;
@@ -199,7 +199,7 @@ public class RunLUA : MonoBehaviour {
 
         m_VRHand = 0;
         inGrab = false;
-        handAcceleration = new Vector3(0, 0, 0);
+        handVelocity = new Vector3(0, 0, 0);
         handLastPos = new Vector3(0, 0, 0);
         leftHand = null;
         rightHand = null;
@@ -286,10 +286,10 @@ public class RunLUA : MonoBehaviour {
                 m_Text.anchor = TextAnchor.MiddleCenter;
                 m_Text.alignment = TextAlignment.Center;
 
-                Shader font = Shader.Find("GUI/3D Text Shader - Cull Back");
-                if (font != null)
+                Shader textShader = Shader.Find("GUI/3D Text Shader - Cull Back");
+                if (textShader != null)
                 {
-                    m_Text.font.material.shader = font;
+                    m_Text.font.material.shader = textShader;
                 }
 
                 m_TextObj.AddComponent<CopyTextColor>();
@@ -309,10 +309,10 @@ public class RunLUA : MonoBehaviour {
                     m_Text.anchor = TextAnchor.MiddleCenter;
                     m_Text.alignment = TextAlignment.Center;
 
-                    Shader font = Shader.Find("GUI/3D Text Shader - Cull Back");
-                    if (font != null)
+                    Shader textShader = Shader.Find("GUI/3D Text Shader - Cull Back");
+                    if (textShader != null)
                     {
-                        m_Text.font.material.shader = font;
+                        m_Text.font.material.shader = textShader;
                     }
 
                     m_TextObj.AddComponent<CopyTextColor>();
@@ -876,7 +876,7 @@ public class RunLUA : MonoBehaviour {
                     }
 
                     //calculate velocity
-                    handAcceleration = calcHandVel(leftHand.transform.position, handLastPos);
+                    handVelocity = calcHandVel(leftHand.transform.position, handLastPos);
                     handLastPos = leftHand.transform.position;
                 }
             }
@@ -903,7 +903,7 @@ public class RunLUA : MonoBehaviour {
                     }
 
                     //calculate velocity
-                    handAcceleration = calcHandVel(rightHand.transform.position, handLastPos);
+                    handVelocity = calcHandVel(rightHand.transform.position, handLastPos);
                     handLastPos = rightHand.transform.position;
                 }
             }
@@ -915,11 +915,11 @@ public class RunLUA : MonoBehaviour {
                     if (m_Rigidbody != null)
                     {
                         m_Rigidbody.isKinematic = wasKinematic;
-                        m_Rigidbody.velocity = handAcceleration;
+                        m_Rigidbody.velocity = handVelocity;
                     }
 
                     transform.parent = null;
-                    handAcceleration = new Vector3(0, 0, 0);
+                    handVelocity = new Vector3(0, 0, 0);
                     handLastPos = new Vector3(0, 0, 0);
                     inGrab = false;
                 }
@@ -933,11 +933,11 @@ public class RunLUA : MonoBehaviour {
                 if (m_Rigidbody != null)
                 {
                     m_Rigidbody.isKinematic = wasKinematic;
-                    m_Rigidbody.velocity = handAcceleration;
+                    m_Rigidbody.velocity = handVelocity;
                 }
 
                 transform.parent = null;
-                handAcceleration = new Vector3(0, 0, 0);
+                handVelocity = new Vector3(0, 0, 0);
                 handLastPos = new Vector3(0, 0, 0);
                 inGrab = false;
             }
@@ -948,9 +948,9 @@ public class RunLUA : MonoBehaviour {
     /// Frame displacement divided by deltaTime. For example, a move of (0.1, 0, 0) in 0.02 s gives
     /// (5, 0, 0).
     /// </summary>
-    Vector3 calcHandVel(Vector3 og, Vector3 ol)
+    Vector3 calcHandVel(Vector3 currentPos, Vector3 lastPos)
     {
-        return new Vector3((og.x - ol.x) / Time.deltaTime, (og.y - ol.y) / Time.deltaTime, (og.z - ol.z) / Time.deltaTime);
+        return new Vector3((currentPos.x - lastPos.x) / Time.deltaTime, (currentPos.y - lastPos.y) / Time.deltaTime, (currentPos.z - lastPos.z) / Time.deltaTime);
     }
 
     /// <summary>
@@ -964,14 +964,12 @@ public class RunLUA : MonoBehaviour {
         {
             //internal handling for TEXT_COLOR variables
             //will be overridden by script if necessary in the later ExecuteScript
-            var txtCol = m_Text.color;
             try
             {
                 if (m_Text.font.material != null)
                 {
                     if (m_Text.font.material.HasProperty("_Color"))
                     {
-                        var fnCol = m_Text.font.material.color;
                         m_Text.font.material.color = m_Text.color;
                     }
                 }
@@ -1256,19 +1254,19 @@ public class RunLUA : MonoBehaviour {
         if (reference != null)
         {
             bool found = false;
-            int totes = 0; //should always exist if found is true and function used correctly
+            int index = 0; //should always exist if found is true and function used correctly
             foreach (GameObject obj in triggerObjects)
             {
                 if (obj != null)
                 {
                     if (obj.GetInstanceID() == reference.GetInstanceID())
                     {
-                        lastTriggerObj = totes; //store the last item which came in line in case anything is interested
+                        lastTriggerObj = index; //store the last item which came in line in case anything is interested
                         found = true; //let the system know this is an old object returning which shouldn't be readded
                         break;
                     }
                 }
-                totes += 1;
+                index += 1;
             }
 
             if (found == false)
@@ -1378,19 +1376,19 @@ public class RunLUA : MonoBehaviour {
         if (reference != null)
         {
             bool found = false;
-            int totes = 0; //should always exist if found is true and function used correctly
+            int index = 0; //should always exist if found is true and function used correctly
             foreach (GameObject obj in collideObjects)
             {
                 if (obj != null)
                 {
                     if (obj.GetInstanceID() == reference.GetInstanceID())
                     {
-                        lastCollideObj = totes; //store the last item which came in line in case anything is interested
+                        lastCollideObj = index; //store the last item which came in line in case anything is interested
                         found = true; //let the system know this is an old object returning which shouldn't be readded
                         break;
                     }
                 }
-                totes += 1;
+                index += 1;
             }
 
             if (found == false)
@@ -1574,7 +1572,7 @@ public class RunLUA : MonoBehaviour {
     /// The import is parented at this object's origin with unit scale and no rotation. Any
     /// animation clips are switched to legacy and played on an Animation component.
     /// </summary>
-    private void OnFinishGLTF(GameObject obj, AnimationClip[] clip)
+    private void OnFinishGLTF(GameObject obj, AnimationClip[] clips)
     {
         /*reparent imported asset*/
         obj.transform.parent = this.transform;
@@ -1583,20 +1581,20 @@ public class RunLUA : MonoBehaviour {
         obj.transform.localRotation = Quaternion.identity;
 
         /*legacy animations?*/
-        if (clip.Length > 0)
+        if (clips.Length > 0)
         {
             m_LegacyAnim = obj.GetComponent<Animation>();
             if (m_LegacyAnim == null) m_LegacyAnim = obj.AddComponent<Animation>();
-            for (int i = 0; i < clip.Length; i++)
+            for (int i = 0; i < clips.Length; i++)
             {
                 // Set to legacy so the clip can be added to an Animation component.
-                clip[i].legacy = true; //must set as legacy to load on regular Animation component
-                m_LegacyAnim.AddClip(clip[i], clip[i].name);
-                m_LegacyClips.Add(clip[i]);
+                clips[i].legacy = true; //must set as legacy to load on regular Animation component
+                m_LegacyAnim.AddClip(clips[i], clips[i].name);
+                m_LegacyClips.Add(clips[i]);
             }
 
             // Clips from each import are appended to m_LegacyClips; this import's first clip plays.
-            m_LegacyAnim.clip = m_LegacyAnim.GetClip(clip[0].name);
+            m_LegacyAnim.clip = m_LegacyAnim.GetClip(clips[0].name);
             m_LegacyAnim.Play();
         }
     }
@@ -2792,11 +2790,11 @@ public class RunLUA : MonoBehaviour {
             scriptEditor.EvalJS("editor.textContent;", "scripted command").Then((ret) => {
                 script = (string)ret;
                 return script;
-            }).Then((blah) =>
+            }).Then((_) =>
             {
                 RunScript = true;
                 return RunScript;
-            }).Done((blah) =>
+            }).Done((_) =>
             {
                 scriptEditor.gameObject.SetActive(false);
             });
@@ -2861,16 +2859,16 @@ public class RunLUA : MonoBehaviour {
 
             if (saveBtn != null)
             {
-                UnityEngine.UI.Button removeSave = saveBtn.GetComponent<UnityEngine.UI.Button>();
-                removeSave.onClick.RemoveAllListeners();
-                removeSave.onClick.AddListener(GetScriptText);
+                UnityEngine.UI.Button saveButton = saveBtn.GetComponent<UnityEngine.UI.Button>();
+                saveButton.onClick.RemoveAllListeners();
+                saveButton.onClick.AddListener(GetScriptText);
             }
 
             if (canBtn != null)
             {
-                UnityEngine.UI.Button removeCan = canBtn.GetComponent<UnityEngine.UI.Button>();
-                removeCan.onClick.RemoveAllListeners();
-                removeCan.onClick.AddListener(CancelScript);
+                UnityEngine.UI.Button cancelButton = canBtn.GetComponent<UnityEngine.UI.Button>();
+                cancelButton.onClick.RemoveAllListeners();
+                cancelButton.onClick.AddListener(CancelScript);
             }
 
             SetScriptText(script);
