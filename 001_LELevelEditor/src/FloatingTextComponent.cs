@@ -13,7 +13,7 @@ public class FloatingTextComponent : MonoBehaviour
     [SerializeField] private TextMesh textMesh;
     private RectTransform rectTransform;
 
-    private float amount, fontSize;
+    private float targetFontSize, fontSize;
     private Vector3 startPosition;
     
     private AnimationCurve animCurveX, animCurveY, fontSizeAnimCurve;
@@ -61,9 +61,9 @@ public class FloatingTextComponent : MonoBehaviour
         {
             icon.enabled = true;
 
-            var _rectTransform = icon.rectTransform;
-            _rectTransform.localPosition = sct._iconPosition;
-            _rectTransform.sizeDelta = sct._iconSize;
+            var iconRect = icon.rectTransform;
+            iconRect.localPosition = sct._iconPosition;
+            iconRect.sizeDelta = sct._iconSize;
 
             icon.sprite = sct._Icon;
 
@@ -71,7 +71,7 @@ public class FloatingTextComponent : MonoBehaviour
 
         fontSize = sct._fontSize;
         // Target font size. For example, size 20 plus increase 10 grows toward 30.
-        amount = sct._increaseAmount + sct._fontSize;
+        targetFontSize = sct._increaseAmount + sct._fontSize;
         text.fontSize = sct._fontSize;
         colorGradient = sct._colorGradient;
         fontSizeAnimCurve = sct._fontSizeAnimation;
@@ -107,8 +107,8 @@ public class FloatingTextComponent : MonoBehaviour
         float x = 0, y = 0;
         float rectX, rectY;
         
-        // Shadows the field this.fontSize. It holds the curve value used as the lerp factor.
-        float fontSize = 0;
+        // The curve value used as the lerp factor.
+        float sizeCurveValue = 0;
 
         float animationTime = animDuration;
         Color tempColor = icon.color;
@@ -116,10 +116,10 @@ public class FloatingTextComponent : MonoBehaviour
         {
             x = animCurveX.Evaluate(timer);
             y = animCurveY.Evaluate(timer);
-            if (amount != 0)
+            if (targetFontSize != 0)
             {
-                fontSize = fontSizeAnimCurve.Evaluate(timer);
-                text.fontSize = (int)Mathf.Lerp(this.fontSize, amount, fontSize);
+                sizeCurveValue = fontSizeAnimCurve.Evaluate(timer);
+                text.fontSize = (int)Mathf.Lerp(fontSize, targetFontSize, sizeCurveValue);
             }
             // The gradient is read by seconds elapsed and clamps after 1, so longer animations
             // hold its final color.

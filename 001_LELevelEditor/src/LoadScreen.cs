@@ -2,18 +2,18 @@ using UnityEngine;
 
 public class LoadScreen : MonoBehaviour
 {
-    float loadTime = 0f;
+    float elapsedTime = 0f;
 
     // Update is called once per frame
     void Update()
     {
         // Hides on the first frame after elapsed time exceeds LevelHandler.LoadTime.
-        if (loadTime> LevelHandler.LoadTime)
+        if (elapsedTime> LevelHandler.LoadTime)
         {
             this.gameObject.SetActive(false);
             LevelHandler.sceneLoaded = true;
         }
 
-        loadTime += 1 * Time.deltaTime;
+        elapsedTime += 1 * Time.deltaTime;
     }
 }

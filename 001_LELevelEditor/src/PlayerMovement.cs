@@ -13,9 +13,9 @@ public class PlayerMovement : MonoBehaviour
     private Vector3 moveDir;
 
     /// <summary>
-    /// Despite the name, this is a layer index compared with GameObject.layer.
+    /// A layer index compared with GameObject.layer.
     /// </summary>
-    private int layerMask = 8;
+    private int collisionSoundLayer = 8;
 
     private float xRot;
     void Start()
@@ -55,15 +55,13 @@ public class PlayerMovement : MonoBehaviour
     {
         // Yaw builds up without limit, and only horizontal mouse motion turns the player.
         xRot += Input.GetAxis("Mouse X") * rotSpeed;
-        Quaternion xQuaternion = Quaternion.Euler(0, xRot, 0);
-
-        transform.rotation = xQuaternion;
+        transform.rotation = Quaternion.Euler(0, xRot, 0);
  
     }
 
     void OnCollisionEnter(Collision collision)
     {
-        if(collision.gameObject.layer == layerMask)
+        if(collision.gameObject.layer == collisionSoundLayer)
         {
             AudioManager.instance.PlayClip(3, transform.position);
         }

@@ -42,21 +42,21 @@ public class TriggerClickUI : MonoBehaviour
             RaycastHit hit;
             if(Physics.Raycast(ray, out hit))
             {
-                GameObject cubo = hit.transform.gameObject;
-                RunLUA rlUA = cubo.GetComponent<RunLUA>();
+                GameObject hitObj = hit.transform.gameObject;
+                RunLUA runLua = hitObj.GetComponent<RunLUA>();
                 // Only one parent level is searched; a RunLUA higher up is not found.
-                if(rlUA == null && cubo != null && cubo.transform.parent != null)
+                if(runLua == null && hitObj != null && hitObj.transform.parent != null)
                 {
-                    rlUA = cubo.transform.parent.GetComponent<RunLUA>();
+                    runLua = hitObj.transform.parent.GetComponent<RunLUA>();
                 }
 
-                if(rlUA != null)
+                if(runLua != null)
                 {
                     try
                     {
                         // Exceptions from the handler are dropped, so the remaining inputs are
                         // still checked this frame.
-                        rlUA.TriggerClick(0);
+                        runLua.TriggerClick(0);
                     }
                     catch
                     {
@@ -74,18 +74,18 @@ public class TriggerClickUI : MonoBehaviour
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit))
             {
-                GameObject cubo = hit.transform.gameObject;
-                RunLUA rlUA = cubo.GetComponent<RunLUA>();
-                if (rlUA == null && cubo != null && cubo.transform.parent != null)
+                GameObject hitObj = hit.transform.gameObject;
+                RunLUA runLua = hitObj.GetComponent<RunLUA>();
+                if (runLua == null && hitObj != null && hitObj.transform.parent != null)
                 {
-                    rlUA = cubo.transform.parent.GetComponent<RunLUA>();
+                    runLua = hitObj.transform.parent.GetComponent<RunLUA>();
                 }
 
-                if (rlUA != null)
+                if (runLua != null)
                 {
                     try
                     {
-                        rlUA.TriggerClick(3);
+                        runLua.TriggerClick(3);
                     }
                     catch
                     {
@@ -103,18 +103,18 @@ public class TriggerClickUI : MonoBehaviour
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit))
             {
-                GameObject cubo = hit.transform.gameObject;
-                RunLUA rlUA = cubo.GetComponent<RunLUA>();
-                if (rlUA == null && cubo != null && cubo.transform.parent != null)
+                GameObject hitObj = hit.transform.gameObject;
+                RunLUA runLua = hitObj.GetComponent<RunLUA>();
+                if (runLua == null && hitObj != null && hitObj.transform.parent != null)
                 {
-                    rlUA = cubo.transform.parent.GetComponent<RunLUA>();
+                    runLua = hitObj.transform.parent.GetComponent<RunLUA>();
                 }
 
-                if (rlUA != null)
+                if (runLua != null)
                 {
                     try
                     {
-                        rlUA.TriggerClick(4);
+                        runLua.TriggerClick(4);
                     }
                     catch
                     {
@@ -167,18 +167,18 @@ public class TriggerClickUI : MonoBehaviour
                 RaycastHit hit;
                 if (Physics.Raycast(ray, out hit))
                 {
-                    GameObject cubo = hit.transform.gameObject;
-                    RunLUA rlUA = cubo.GetComponent<RunLUA>();
-                    if (rlUA == null && cubo != null && cubo.transform.parent != null)
+                    GameObject hitObj = hit.transform.gameObject;
+                    RunLUA runLua = hitObj.GetComponent<RunLUA>();
+                    if (runLua == null && hitObj != null && hitObj.transform.parent != null)
                     {
-                        rlUA = cubo.transform.parent.GetComponent<RunLUA>();
+                        runLua = hitObj.transform.parent.GetComponent<RunLUA>();
                     }
 
-                    if (rlUA != null)
+                    if (runLua != null)
                     {
                         try
                         {
-                            rlUA.TriggerClick(5);
+                            runLua.TriggerClick(5);
                         }
                         catch
                         {
@@ -197,18 +197,18 @@ public class TriggerClickUI : MonoBehaviour
                 RaycastHit hit;
                 if (Physics.Raycast(ray, out hit))
                 {
-                    GameObject cubo = hit.transform.gameObject;
-                    RunLUA rlUA = cubo.GetComponent<RunLUA>();
-                    if (rlUA == null && cubo != null && cubo.transform.parent != null)
+                    GameObject hitObj = hit.transform.gameObject;
+                    RunLUA runLua = hitObj.GetComponent<RunLUA>();
+                    if (runLua == null && hitObj != null && hitObj.transform.parent != null)
                     {
-                        rlUA = cubo.transform.parent.GetComponent<RunLUA>();
+                        runLua = hitObj.transform.parent.GetComponent<RunLUA>();
                     }
 
-                    if (rlUA != null)
+                    if (runLua != null)
                     {
                         try
                         {
-                            rlUA.TriggerClick(6);
+                            runLua.TriggerClick(6);
                         }
                         catch
                         {
@@ -257,22 +257,22 @@ public class TriggerClickUI : MonoBehaviour
             {
                 if (Physics.Raycast(rightHand.transform.position, rightHand.transform.forward, out hit, 1.0f))
                 {
-                    GameObject cubo = hit.transform.gameObject;
+                    GameObject hitObj = hit.transform.gameObject;
                     // A hit on the hand object itself is ignored; colliders on its children are
                     // not excluded.
-                    if(cubo.GetInstanceID() != rightHand.GetInstanceID())
+                    if(hitObj.GetInstanceID() != rightHand.GetInstanceID())
                     {
-                        RunLUA rlUA = cubo.GetComponent<RunLUA>();
-                        if (rlUA == null && cubo != null && cubo.transform.parent != null)
+                        RunLUA runLua = hitObj.GetComponent<RunLUA>();
+                        if (runLua == null && hitObj != null && hitObj.transform.parent != null)
                         {
-                            rlUA = cubo.transform.parent.GetComponent<RunLUA>();
+                            runLua = hitObj.transform.parent.GetComponent<RunLUA>();
                         }
 
-                        if (rlUA != null)
+                        if (runLua != null)
                         {
                             try
                             {
-                                rlUA.TriggerClick(2);
+                                runLua.TriggerClick(2);
                             }
                             catch
                             {
@@ -290,20 +290,20 @@ public class TriggerClickUI : MonoBehaviour
             {
                 if (Physics.Raycast(leftHand.transform.position, leftHand.transform.forward, out hit, 1.0f))
                 {
-                    GameObject cubo = hit.transform.gameObject;
-                    if (cubo.GetInstanceID() != leftHand.GetInstanceID())
+                    GameObject hitObj = hit.transform.gameObject;
+                    if (hitObj.GetInstanceID() != leftHand.GetInstanceID())
                     {
-                        RunLUA rlUA = cubo.GetComponent<RunLUA>();
-                        if (rlUA == null && cubo != null && cubo.transform.parent != null)
+                        RunLUA runLua = hitObj.GetComponent<RunLUA>();
+                        if (runLua == null && hitObj != null && hitObj.transform.parent != null)
                         {
-                            rlUA = cubo.transform.parent.GetComponent<RunLUA>();
+                            runLua = hitObj.transform.parent.GetComponent<RunLUA>();
                         }
 
-                        if (rlUA != null)
+                        if (runLua != null)
                         {
                             try
                             {
-                                rlUA.TriggerClick(1);
+                                runLua.TriggerClick(1);
                             }
                             catch
                             {

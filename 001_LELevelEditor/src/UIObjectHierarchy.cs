@@ -57,7 +57,7 @@ public class UIObjectHierarchy : MonoBehaviour
 	
 	private Toggle myToggle;
 	
-	private int firstObj = -1;
+	private int dragIndex = -1;
 	
 	///clear, update, hide & toggle
 	private bool showEditor;
@@ -141,7 +141,7 @@ public class UIObjectHierarchy : MonoBehaviour
 						hob.parent = -1;
 					}
 					
-					hob.label = Instantiate(templateEntry, contentSection.transform) as GameObject;;
+					hob.label = Instantiate(templateEntry, contentSection.transform);
 					
 					if(hob.label != null)
 					{
@@ -309,15 +309,15 @@ public class UIObjectHierarchy : MonoBehaviour
 				}
 				
 				orderCount = 0;
-				int rootIter = 0;
+				int rowIndex = 0;
 				
 				foreach(HierarchyObj hob in sortedObjs)
 				{
 					Vector3 p = hob.label.transform.localPosition;
 					p.x = minX + (hob.parentCount * tabX);
-					// rootIter counts only visible rows, so filtered-out rows leave no gaps. Those
+					// rowIndex counts only visible rows, so filtered-out rows leave no gaps. Those
 					// rows are parked at y = 2000, out of view.
-					p.y = startY + (gapY * rootIter);
+					p.y = startY + (gapY * rowIndex);
 					
 					bool foundfilter = true;
 					
@@ -338,20 +338,20 @@ public class UIObjectHierarchy : MonoBehaviour
 						{
 							// Hues are spread evenly across roots, e.g. 4 roots give hues 0, 0.25,
 							// 0.5 and 0.75. Every descendant takes its root's colour.
-							float baseColor = 1.0f / rootObjCount;
-							hob.txt.color = Color.HSVToRGB(baseColor * orderCount, 0.6f, 0.6f);
+							float hueStep = 1.0f / rootObjCount;
+							hob.txt.color = Color.HSVToRGB(hueStep * orderCount, 0.6f, 0.6f);
 							
 							if(hob.children.Count > 0)
 							{
-								foreach(HierarchyObj oBob in sortedObjs)
+								foreach(HierarchyObj other in sortedObjs)
 								{
-									if(oBob.uid == hob.uid)
+									if(other.uid == hob.uid)
 									{
 										continue;
 									}
-									else if(hob.children.Contains(oBob.uid))
+									else if(hob.children.Contains(other.uid))
 									{
-										oBob.txt.color = hob.txt.color;
+										other.txt.color = hob.txt.color;
 									}
 								}
 							}
@@ -359,7 +359,7 @@ public class UIObjectHierarchy : MonoBehaviour
 							orderCount++;
 						}
 						
-						rootIter++;
+						rowIndex++;
 					}
 				}
 				
@@ -383,39 +383,39 @@ public class UIObjectHierarchy : MonoBehaviour
 				{
 					if(myHObj.txt != null && myHObj.obj != null)
 					{
-						string d1 = "";
-						string d2 = "";
-						string d3 = myHObj.name = myHObj.obj.name.Substring(myHObj.obj.name.LastIndexOf('/') + 1);
+						string uidString = "";
+						string tagString = "";
+						string labelText = myHObj.name = myHObj.obj.name.Substring(myHObj.obj.name.LastIndexOf('/') + 1);
 						
 						RunLUA luaObj = myHObj.obj.GetComponent<RunLUA>();
 						ObjUID uidObj = myHObj.obj.GetComponent<ObjUID>();
 						
 						if(uidObj != null && uidObj.myUID >= 0)
 						{
-							d1 = uidObj.myUID.ToString();
+							uidString = uidObj.myUID.ToString();
 						}
 						
 						if(myHObj.obj.tag != "Untagged")
 						{
-							d2 = myHObj.obj.tag;
+							tagString = myHObj.obj.tag;
 						}
 						
 						if(luaObj != null && luaObj.editorName != "")
 						{
-							d3 += " - " + luaObj.editorName;
+							labelText += " - " + luaObj.editorName;
 						}
 						
-						if(d1 != "")
+						if(uidString != "")
 						{
-							d3 += " - " + d1;
+							labelText += " - " + uidString;
 						}
 						
-						if(d2 != "")
+						if(tagString != "")
 						{
-							d3 += " - " + d2;
+							labelText += " - " + tagString;
 						}
 						
-						myHObj.txt.text = d3;
+						myHObj.txt.text = labelText;
 					}
 					
 					if(m_Highlight != null)
@@ -464,7 +464,7 @@ public class UIObjectHierarchy : MonoBehaviour
 	{
 		showEditor = false;
 		m_DebugUpdate = true;
-		firstObj = -1;
+		dragIndex = -1;
 		clearObjs();
 	}
 	
@@ -472,7 +472,7 @@ public class UIObjectHierarchy : MonoBehaviour
 	{
 		showEditor = !showEditor;
 		m_DebugUpdate = true;
-		firstObj = -1;
+		dragIndex = -1;
 	}
 	
 	public void clearObjs()
@@ -502,7 +502,7 @@ public class UIObjectHierarchy : MonoBehaviour
 		vR.y = 0.0f;
 		c.localPosition = vR;
 		
-		firstObj = -1;
+		dragIndex = -1;
 	}
 	
 	/// <summary>
@@ -516,7 +516,7 @@ public class UIObjectHierarchy : MonoBehaviour
 		{
 			if(hob.label.GetInstanceID() == obj.GetInstanceID())
 			{
-				firstObj = orderCount;
+				dragIndex = orderCount;
 				
 				break;
 			}
@@ -532,43 +532,43 @@ public class UIObjectHierarchy : MonoBehaviour
 		{
 			if(hob.label.GetInstanceID() == obj.GetInstanceID())
 			{
-				if(firstObj == -1)
+				if(dragIndex == -1)
 				{
 					break;
 				}
 				
 				// Dropping an entry on itself detaches it to the root.
-				if(orderCount == firstObj)
+				if(orderCount == dragIndex)
 				{
 					hob.obj.transform.parent = null;
 					hob.parent = -1;
 					
-					firstObj = -1;
+					dragIndex = -1;
 					m_UpdateList = true;
 					break;
 				}
 				
 				// The dragged object is reparented under the target unless the target is one of
 				// its descendants, which would form a cycle.
-				if(!myObjs[firstObj].children.Contains(hob.uid))
+				if(!myObjs[dragIndex].children.Contains(hob.uid))
 				{
-					myObjs[firstObj].obj.transform.parent = hob.obj.transform;
-					myObjs[firstObj].parent = hob.uid;
+					myObjs[dragIndex].obj.transform.parent = hob.obj.transform;
+					myObjs[dragIndex].parent = hob.uid;
 					
-					firstObj = -1;
+					dragIndex = -1;
 					
 					m_UpdateList = true;
 					break;
 				}
 				
 				//Reset tree
-				myObjs[firstObj].obj.transform.parent = null;
-				myObjs[firstObj].parent = -1;
+				myObjs[dragIndex].obj.transform.parent = null;
+				myObjs[dragIndex].parent = -1;
 				
 				hob.obj.transform.parent = null;
 				hob.parent = -1;
 				
-				firstObj = -1;
+				dragIndex = -1;
 				m_UpdateList = true;
 				break;
 			}
@@ -585,7 +585,7 @@ public class UIObjectHierarchy : MonoBehaviour
 			hob.parent = -1;
 		}
 		
-		firstObj = -1;
+		dragIndex = -1;
 		
 		m_UpdateList = true;
 	}
@@ -638,16 +638,16 @@ public class UIObjectHierarchy : MonoBehaviour
 		
 		if(hob.directchildren.Count > 0)
 		{
-			foreach(HierarchyObj oBob in myObjs)
+			foreach(HierarchyObj other in myObjs)
 			{
-				if(oBob.uid == hob.uid)
+				if(other.uid == hob.uid)
 				{
 					continue;
 				}
 				
-				if(hob.directchildren.Contains(oBob.uid))
+				if(hob.directchildren.Contains(other.uid))
 				{
-					ChildDive(oBob, sorted);
+					ChildDive(other, sorted);
 				}
 			}
 		}

@@ -45,10 +45,10 @@ public class UITabSelect : MonoBehaviour
 			
 			if(foundSelf)
 			{
-				bool isPressed = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+				bool shiftHeld = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
 				bool keydown = Input.GetKeyDown(KeyCode.Tab);
 				
-				if(isPressed && keydown)
+				if(shiftHeld && keydown)
 				{
 					doPrevious = true;
 				}

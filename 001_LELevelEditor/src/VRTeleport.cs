@@ -65,7 +65,7 @@ public class VRTeleport : MonoBehaviour
 	{
 		if(LevelHandler.PlayerVRTeleport)
 		{
-			float dir = 0.0f;
+			float inputValue = 0.0f;
 			
 			// "triggers" lets each hand use its own trigger. "maintrigger" and "secondarytrigger"
 			// choose one hand, and flipVRHands swaps which.
@@ -76,12 +76,12 @@ public class VRTeleport : MonoBehaviour
 				{
 					if(m_Hand == 0)
 					{
-						dir = OVRInput.Get(OVRInput.Axis1D.PrimaryIndexTrigger, OVRInput.Controller.Active);
+						inputValue = OVRInput.Get(OVRInput.Axis1D.PrimaryIndexTrigger, OVRInput.Controller.Active);
 					}
 					
 					if(m_Hand == 1)
 					{
-						dir = OVRInput.Get(OVRInput.Axis1D.SecondaryIndexTrigger, OVRInput.Controller.Active);
+						inputValue = OVRInput.Get(OVRInput.Axis1D.SecondaryIndexTrigger, OVRInput.Controller.Active);
 					}
 				}
 				else if(LevelHandler.vrTeleButton.ToLower().Contains("maintrigger"))
@@ -90,14 +90,14 @@ public class VRTeleport : MonoBehaviour
 					{
 						if(m_Hand == 0)
 						{
-							dir = OVRInput.Get(OVRInput.Axis1D.PrimaryIndexTrigger, OVRInput.Controller.Active);
+							inputValue = OVRInput.Get(OVRInput.Axis1D.PrimaryIndexTrigger, OVRInput.Controller.Active);
 						}
 					}
 					else
 					{
 						if(m_Hand == 1)
 						{
-							dir = OVRInput.Get(OVRInput.Axis1D.SecondaryIndexTrigger, OVRInput.Controller.Active);
+							inputValue = OVRInput.Get(OVRInput.Axis1D.SecondaryIndexTrigger, OVRInput.Controller.Active);
 						}
 					}
 				}
@@ -107,21 +107,21 @@ public class VRTeleport : MonoBehaviour
 					{
 						if(m_Hand == 0)
 						{
-							dir = OVRInput.Get(OVRInput.Axis1D.PrimaryIndexTrigger, OVRInput.Controller.Active);
+							inputValue = OVRInput.Get(OVRInput.Axis1D.PrimaryIndexTrigger, OVRInput.Controller.Active);
 						}
 					}
 					else
 					{
 						if(m_Hand == 1)
 						{
-							dir = OVRInput.Get(OVRInput.Axis1D.SecondaryIndexTrigger, OVRInput.Controller.Active);
+							inputValue = OVRInput.Get(OVRInput.Axis1D.SecondaryIndexTrigger, OVRInput.Controller.Active);
 						}
 					}
 				}
 			}
 			else
 			{
-				// Button modes fire only on the press frame (GetDown), so dir exceeds the deadzone
+				// Button modes fire only on the press frame (GetDown), so inputValue exceeds the deadzone
 				// for that single frame and the teleport happens on the next frame.
 				OVRInput.Button vrButton = OVRInput.Button.Any;
 				bool doButton = false;
@@ -165,25 +165,25 @@ public class VRTeleport : MonoBehaviour
 				{
 					if(OVRInput.GetDown(OVRInput.Touch.PrimaryThumbRest, OVRInput.Controller.Active))
 					{
-						dir = 1.0f;
+						inputValue = 1.0f;
 					}
 				}
 				else if(m_Hand == 1 && LevelHandler.vrTeleButton.ToLower() == "touchr")
 				{
 					if(OVRInput.GetDown(OVRInput.Touch.SecondaryThumbRest, OVRInput.Controller.Active))
 					{
-						dir = 1.0f;
+						inputValue = 1.0f;
 					}
 				}
 				
 				if(doButton && OVRInput.GetDown(vrButton, OVRInput.Controller.Active))
 				{
-					dir = 1.0f;
+					inputValue = 1.0f;
 				}
 			}
 			
 			//Only do teleport ray cast if input is toggled
-			if(Mathf.Abs(dir) > m_Deadzone)
+			if(Mathf.Abs(inputValue) > m_Deadzone)
 			{
 				doingTeleport = true;
 				

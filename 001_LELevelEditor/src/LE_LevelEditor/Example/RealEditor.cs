@@ -68,8 +68,8 @@ namespace LE_LevelEditor.Example
 					string theLevelFile = Path.Combine(LevelHandler.GetDataDir(), LevelHandler.EditorSaveLevel+".txt");
 					string theLevelImg = Path.Combine(LevelHandler.GetDataDir(), LevelHandler.EditorSaveLevel+".png");
 					
-					string levelFinalDir = Path.Combine(dir, LevelHandler.EditorSaveLevel+".txt");
-					string levelImgDir = Path.Combine(dir, LevelHandler.EditorSaveLevel+".png");
+					string exportLevelFile = Path.Combine(dir, LevelHandler.EditorSaveLevel+".txt");
+					string exportLevelImg = Path.Combine(dir, LevelHandler.EditorSaveLevel+".png");
 					string exportDir = Path.Combine(dir, LevelHandler.EditorSaveLevel);
 
 					System.IO.Directory.CreateDirectory(exportDir);
@@ -92,7 +92,7 @@ namespace LE_LevelEditor.Example
 					}catch{} 
 
 					//Get all scripts and their references.
-					List<string> theSkyboxfiles = new List<string>();
+					List<string> referencedFiles = new List<string>();
 					try
 					{
 						RunLUA[] rList = GameObject.FindObjectsOfType<RunLUA>();
@@ -107,7 +107,7 @@ namespace LE_LevelEditor.Example
 									{
 										if(m.Groups[i].Value != "" && m.Groups[i].Value.Contains("."))
 										{
-											theSkyboxfiles.Add(m.Groups[i].Value.Replace("\"", "").Trim('\''));
+											referencedFiles.Add(m.Groups[i].Value.Replace("\"", "").Trim('\''));
 										}
 									}
 								}
@@ -117,7 +117,7 @@ namespace LE_LevelEditor.Example
 
 					try
 					{
-						foreach(string resFile in theSkyboxfiles)
+						foreach(string resFile in referencedFiles)
 						{
 							if(resFile != "" && !resFile.Contains("http://") && !resFile.Contains("https://"))
 							{
@@ -126,20 +126,20 @@ namespace LE_LevelEditor.Example
 								string theFilePBR = Path.Combine(LevelHandler.GetDataDir(), "PBR", resFile); //PBR subfolder
 								string theFileXML = Path.Combine(LevelHandler.GetDataDir(), "XML", resFile); //XML subfolder
 
-								string sExportDir = Path.Combine(exportDir, resFile);
-								if(File.Exists(theFile) && !File.Exists(sExportDir)) //Root Resource Folder
+								string exportFile = Path.Combine(exportDir, resFile);
+								if(File.Exists(theFile) && !File.Exists(exportFile)) //Root Resource Folder
 								{
-									string theDirs = Path.GetDirectoryName(sExportDir);
+									string theDirs = Path.GetDirectoryName(exportFile);
 									if(!Directory.Exists(theDirs))
 									{
 										Directory.CreateDirectory(theDirs);
 									}
 
-									File.Copy(theFile, sExportDir);
+									File.Copy(theFile, exportFile);
 								}
-								else if(File.Exists(theFileGLTF) && !File.Exists(sExportDir)) //GLTF Model
+								else if(File.Exists(theFileGLTF) && !File.Exists(exportFile)) //GLTF Model
 								{
-									string theDirs = Path.GetDirectoryName(sExportDir);
+									string theDirs = Path.GetDirectoryName(exportFile);
 									if(!Directory.Exists(theDirs))
 									{
 										Directory.CreateDirectory(theDirs);
@@ -147,11 +147,11 @@ namespace LE_LevelEditor.Example
 
 									if(resFile.ToLower().Contains(".gltf"))
 									{
-										string sGLTFFileName = Path.Combine(LevelHandler.GetDataDir(), "GLTF", Path.GetFileNameWithoutExtension(resFile));
+										string gltfFolder = Path.Combine(LevelHandler.GetDataDir(), "GLTF", Path.GetFileNameWithoutExtension(resFile));
 										string exportGLTFDir = Path.Combine(new string[]{theDirs});
-										if(Directory.Exists(sGLTFFileName))
+										if(Directory.Exists(gltfFolder))
 										{
-											string[] gltffiles = System.IO.Directory.GetFiles(sGLTFFileName); 
+											string[] gltffiles = System.IO.Directory.GetFiles(gltfFolder); 
 											foreach(string s in gltffiles)
 											{ 
 												if(!s.Contains(".meta"))
@@ -161,27 +161,27 @@ namespace LE_LevelEditor.Example
 											} 
 										} 
 									}
-									File.Copy(theFileGLTF, sExportDir);
+									File.Copy(theFileGLTF, exportFile);
 								}
-								else if(File.Exists(theFilePBR) && !File.Exists(sExportDir)) //PBR Model
+								else if(File.Exists(theFilePBR) && !File.Exists(exportFile)) //PBR Model
 								{
-									string theDirs = Path.GetDirectoryName(sExportDir);
+									string theDirs = Path.GetDirectoryName(exportFile);
 									if(!Directory.Exists(theDirs))
 									{
 										Directory.CreateDirectory(theDirs);
 									}
 
-									File.Copy(theFilePBR, sExportDir);
+									File.Copy(theFilePBR, exportFile);
 								}
-								else if(File.Exists(theFileXML) && !File.Exists(sExportDir)) //XML Model
+								else if(File.Exists(theFileXML) && !File.Exists(exportFile)) //XML Model
 								{
-									string theDirs = Path.GetDirectoryName(sExportDir);
+									string theDirs = Path.GetDirectoryName(exportFile);
 									if(!Directory.Exists(theDirs))
 									{
 										Directory.CreateDirectory(theDirs);
 									}
 
-									File.Copy(theFileXML, sExportDir);
+									File.Copy(theFileXML, exportFile);
 								}
 							}
 						} 
@@ -193,11 +193,11 @@ namespace LE_LevelEditor.Example
 					{
 						if(File.Exists(theLevelFile)) //Get the Level file
 						{
-							File.Copy(theLevelFile, levelFinalDir);
+							File.Copy(theLevelFile, exportLevelFile);
 						}
 						if(File.Exists(theLevelImg)) //Get the Thumbnail Preview
 						{
-							File.Copy(theLevelImg, levelImgDir); 
+							File.Copy(theLevelImg, exportLevelImg); 
 						}
 					}catch
 					{
@@ -235,8 +235,7 @@ namespace LE_LevelEditor.Example
 						if(exportText != null)
 						{
 							//Set the Export Text to the Export Version's Folder Directory.
-							string dir = (Path.Combine(LevelHandler.GetDataDir(), "Export", LevelHandler.EditorSaveLevel+branch));
-							exportText.text = dir;
+							exportText.text = Path.Combine(LevelHandler.GetDataDir(), "Export", LevelHandler.EditorSaveLevel+branch);
 						}
 					}
 				}
@@ -309,29 +308,29 @@ namespace LE_LevelEditor.Example
 			Archiver.Decompress(zipPath, destDir);
 		}
 
-		public IEnumerator DownloadLevel(string finalPath, bool isLevel = false, bool stack = false)
+		public IEnumerator DownloadLevel(string url, bool isLevel = false, bool stack = false)
 		{
-			if(finalPath != "")
+			if(url != "")
 			{
-				using(WWW localFile = new WWW(finalPath))
+				using(WWW www = new WWW(url))
 				{
-					yield return localFile;
+					yield return www;
 
-					if(localFile.error == null)
+					if(www.error == null)
 					{
-						byte[] b = localFile.bytes;
+						byte[] b = www.bytes;
 						string fnamepath = Path.Combine(Application.persistentDataPath, "temp.zip");
 						File.WriteAllBytes(fnamepath, b);
 						if(File.Exists(fnamepath))
 						{
 							DecompressInto(fnamepath, LevelHandler.GetDataDir());
 
-							if(isLevel && File.Exists(Path.Combine(LevelHandler.GetDataDir(), Path.GetFileNameWithoutExtension(finalPath)+".txt")))
+							if(isLevel && File.Exists(Path.Combine(LevelHandler.GetDataDir(), Path.GetFileNameWithoutExtension(url)+".txt")))
 							{
 								if(stack)
-									stackLevel(Path.GetFileNameWithoutExtension(finalPath));
+									stackLevel(Path.GetFileNameWithoutExtension(url));
 								else
-									TryLoadLevel(Path.GetFileNameWithoutExtension(finalPath));
+									TryLoadLevel(Path.GetFileNameWithoutExtension(url));
 							}
 						}
 					}
@@ -466,7 +465,7 @@ namespace LE_LevelEditor.Example
             {
                 webBrowser.EvalJS("editor.textContent;", "scripted command")
 										.Then(delegate(JSONNode ret) { return theScript.text = (string)ret; })
-                    .Done(delegate(string blah)
+                    .Done(delegate(string _)
                     {
                         webBrowser.gameObject.SetActive(false);
                     });
@@ -738,27 +737,27 @@ namespace LE_LevelEditor.Example
         {
             if (selectedObj != null)
             {
-                float x = 0.0f;
-                float.TryParse(yField.text, out x);
+                float y = 0.0f;
+                float.TryParse(yField.text, out y);
 
                 Vector3 pos = new Vector3(0, 0, 0);
 
                 if (editMode == 0)
                 {
                     pos = selectedObj.transform.position;
-                    lastPos.y = x;
+                    lastPos.y = y;
                     selectedObj.transform.position = lastPos;
                 }
                 else if (editMode == 1)
                 {
                     pos = selectedObj.transform.eulerAngles;
-                    lastRot.y = x;
+                    lastRot.y = y;
                     selectedObj.transform.eulerAngles = lastRot;
                 }
                 else if (editMode == 2)
                 {
                     pos = selectedObj.transform.localScale;
-                    lastScale.y = x;
+                    lastScale.y = y;
                     selectedObj.transform.localScale = lastScale;
                 }
             }
@@ -768,27 +767,27 @@ namespace LE_LevelEditor.Example
         {
             if (selectedObj != null)
             {
-                float x = 0.0f;
-                float.TryParse(zField.text, out x);
+                float z = 0.0f;
+                float.TryParse(zField.text, out z);
 
                 Vector3 pos = new Vector3(0, 0, 0);
 
                 if (editMode == 0)
                 {
                     pos = selectedObj.transform.position;
-                    lastPos.z = x;
+                    lastPos.z = z;
                     selectedObj.transform.position = lastPos;
                 }
                 else if (editMode == 1)
                 {
                     pos = selectedObj.transform.eulerAngles;
-                    lastRot.z = x;
+                    lastRot.z = z;
                     selectedObj.transform.eulerAngles = lastRot;
                 }
                 else if (editMode == 2)
                 {
                     pos = selectedObj.transform.localScale;
-                    lastScale.z = x;
+                    lastScale.z = z;
                     selectedObj.transform.localScale = lastScale;
                 }
             }
@@ -885,10 +884,10 @@ namespace LE_LevelEditor.Example
 			m_lastSaveFrame = Time.frameCount + 1;
 		}
 
-		private IEnumerator LatePlay(string p_levelName)
+		private IEnumerator LatePlay(string p_sceneName)
 		{
             yield return new WaitForSeconds(0.3f);
-            SceneManager.LoadScene(p_levelName);
+            SceneManager.LoadScene(p_sceneName);
 		}
 
         private bool IsLevelPlayable(out string o_errorMessage)

@@ -64,7 +64,7 @@ namespace Wing.Gizmos
 		{
 			// Spawns a fresh instance from Resources on every call; unlike the rotate gizmo, it is
 			// not parented under this object.
-			GameObject instance = Instantiate(Resources.Load("Prefabs/GizmosMove") as GameObject) as GameObject;
+			GameObject instance = Instantiate(Resources.Load("Prefabs/GizmosMove") as GameObject);
 			return instance.GetComponent<GizmosMove>();
 		}
 
@@ -80,7 +80,7 @@ namespace Wing.Gizmos
 		
 		public GizmosScale CreateScale()
 		{
-			GameObject instance = Instantiate(Resources.Load("Prefabs/GizmosScale") as GameObject) as GameObject;
+			GameObject instance = Instantiate(Resources.Load("Prefabs/GizmosScale") as GameObject);
 			return instance.GetComponent<GizmosScale>();
 		}
 	}
